@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+using Xceed.Wpf.AvalonDock.Layout;
+using MEFedMVVM.ViewModelLocator;
+using DALLETRA.CommandsCore;
+using DALLETRA.Common;
+using DALLETRA.Plugin;
+using DALLETRA.Rendering;
+
+namespace DALLETRA.ProjectEditor
+{
+    public partial class BirdsEyeViewContent : WorkspaceDockableContent
+    {
+        public BirdsEyeViewContent()
+        {
+            // Loads the overview layout from XAML before any named element can be used.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+using DALLETRA.ProjectEditor.Sidebar.Model.ViewModels;
+using DALLETRA.ViewModel;
+using DALLETRA.ProjectEditor.ViewModels;
+using DALLETRA.Plugins;
+
+namespace DALLETRA.ProjectEditor
+{
+    /// <summary>
+    /// Interaction logic for CalculationBuilderWindow.xaml
+    /// </summary>
+    public partial class CalculationBuilderWindow
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Initializes the <see cref="CalculationBuilderWindow"/> class.
+        /// </summary>
+        public CalculationBuilderWindow()
+        {
+            // Builds the window from its XAML. Named elements are null until this returns, and the
+            // base type comes from the XAML root.
+            this.InitializeComponent();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using Expression = DALLETRA.Framework.Expression;
+using MEFedMVVM.ViewModelLocator;
+using DALLETRA.CommandsCore;
+using DALLETRA.Common;
+using DALLETRA.Plugin;
+using Flows = DALLETRA.Framework.Flows;
+using Xceed.Wpf.AvalonDock.Layout;
+
+namespace DALLETRA.ProjectEditor
+{
+    /// <summary>
+    /// Interaction logic for ReentrantPathSummaryContent.xaml
+    /// </summary>
+    public partial class ReentrantPathSummaryContent : WorkspaceDockableContent
+    {
+        public ReentrantPathSummaryContent()
+        {
+            // Loads the summary layout from XAML; any setup that touches named elements must come
+            // after this call, not before.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DALLETRA.ProjectEditor
+{
+	/// <summary>
+	/// Interaction logic for ResourceProviderSelectorWindow.xaml
+	/// </summary>
+	public partial class ResourceProviderSelectorWindow : Window
+	{
+		public ResourceProviderSelectorWindow()
+		{
+			// Loads the window content from its XAML; named elements exist only after this call.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,65 @@
+using System;
+
+using DALLETRA.Common;
+
+namespace DALLETRA.Lookup
+{
+    /// <summary>
+    /// A rule with one input test whose nested rules and defaults yield three outputs.
+    /// </summary>
+    [Serializable]
+    public sealed class LookupEntry<T, O1, O2, O3> : Lookup<O1, O2, O3>
+        where T : IComparable<T>
+    {
+        private LookupTable<O1, O2, O3> m_table;
+
+        internal LookupEntry(LookupTable<O1, O2, O3> table, string name, Operator<T> op)
+            : base(name)
+        {
+            this.SetProperties(table, op);
+        }
+
+        internal LookupEntry(LookupTable<O1, O2, O3> table, string name, Operator<T> op, O1 defaultValue1, O2 defaultValue2, O3 defaultValue3)
+            : base(name, defaultValue1, defaultValue2, defaultValue3)
+        {
+            this.SetProperties(table, op);
+        }
+
+        private void SetProperties(LookupTable<O1, O2, O3> table, Operator<T> op)
+        {
+            ArgumentValidator.CheckForNullReference(table, "table");
+            ArgumentValidator.CheckForNullReference(op, "op");
+
+            m_table = table;
+            this.Operator = op;
+        }
+
+        protected override LookupTable<O1, O2, O3> Table
+        {
+            get { return m_table; }
+        }
+
+        internal Operator<T> Operator
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// The rule fails when the input named after it is missing, of another type than T, or
+        /// rejected by its operator.
+        /// </summary>
+        public override OutputParameterSet Find(InputParameterSet ips)
+        {
+            T value;
+            // Short-circuit: the operator only sees a value that was actually supplied with type
+            // T.
+            if (!ips.GetParameter(this.Name, out value) || !this.Operator.Test(value))
+            {
+                return null;
+            }
+
+            return base.Find(ips);
+        }
+    }
+}

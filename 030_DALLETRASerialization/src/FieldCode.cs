@@ -1,0 +1,13 @@
+using System;
+
+namespace DALLETRA.Serialization
+{
+	internal enum FieldCode
+	{
+		Null,
+		String,
+		Primitive,
+		Array,
+		NonPrimitive
+	}
+}

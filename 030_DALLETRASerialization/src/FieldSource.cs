@@ -1,0 +1,10 @@
+namespace DALLETRA.Serialization
+{
+	internal enum FieldSource : byte
+	{
+		None,
+		Surrogate,
+		SerializableInterface,
+		Reflection
+	}
+}

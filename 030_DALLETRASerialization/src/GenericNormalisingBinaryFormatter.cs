@@ -1,0 +1,9 @@
+using System;
+
+namespace DALLETRA.Serialization
+{
+    [Serializable()]
+    public class GenericNormalisingBinaryFormatter : GenericFormatter<NormalisingBinaryFormatter>
+    {
+    }
+}

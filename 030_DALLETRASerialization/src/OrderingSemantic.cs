@@ -1,0 +1,9 @@
+namespace DALLETRA.Serialization
+{
+	enum OrderingSemantic
+	{
+		NotApplicable,
+		Ordered,
+		Unordered
+	}
+}

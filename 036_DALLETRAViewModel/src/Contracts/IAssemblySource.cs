@@ -1,0 +1,9 @@
+using System.Reflection;
+
+namespace DALLETRA.ViewModel.Contracts
+{
+    public interface IAssemblySource
+    {
+        Assembly[] Load();
+    }
+}

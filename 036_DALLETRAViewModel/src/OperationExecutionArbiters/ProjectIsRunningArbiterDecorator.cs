@@ -1,0 +1,24 @@
+using DALLETRA.MvvmCore;
+using DALLETRA.MvvmCore.Contracts;
+using DALLETRA.ViewModel.Services.Contracts;
+
+namespace DALLETRA.ViewModel.OperationExecutionArbiters
+{
+    /// <summary>
+    /// Only allow command execution when the project is running
+    /// </summary>
+    internal class ProjectIsRunningArbiterDecorator : ProjectExecutionStateArbiterDecorator
+    {
+        public ProjectIsRunningArbiterDecorator(OperationExecutionArbiter arbiter, IMediator mediator, IMostRecentMessageCache cache)
+            : base(arbiter, mediator, cache)
+        {
+        }
+
+        protected override bool CanExecuteInternal(object param)
+        {
+            // The command parameter is ignored; only the inherited IsRunning state decides whether
+            // the command may run.
+            return IsRunning;
+        }
+    }
+}

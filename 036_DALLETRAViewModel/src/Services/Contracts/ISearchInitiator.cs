@@ -1,0 +1,7 @@
+namespace DALLETRA.ViewModel.Services.Contracts
+{
+    public interface ISearchInitiator
+    {
+        void Initiate();
+    }
+}
