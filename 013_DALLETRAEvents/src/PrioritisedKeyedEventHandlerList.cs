@@ -19,6 +19,7 @@ namespace DALLETRA.Events
 		/// </summary>
 		static NullLastComparer<TPriority> s_priorityComparer = new NullLastComparer<TPriority>();
 		
+		[Serializable]
 		private struct PriorityHandler
 		{
 			public TPriority Priority{get;set;}

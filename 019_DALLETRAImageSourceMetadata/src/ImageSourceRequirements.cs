@@ -12,7 +12,19 @@ namespace DALLETRA.ImageSourceMetadata
     {
         Width = 0,
         Height = 1,
-        Both = 2
+        Both = 2,
+        /// <summary>
+        /// Same as Width.
+        /// </summary>
+        Horizontal = Width,
+        /// <summary>
+        /// Same as Height.
+        /// </summary>
+        Vertical = Height,
+        /// <summary>
+        /// Same as Both.
+        /// </summary>
+        TwoDimensional = Both
     }
 
     /// <summary>
@@ -28,7 +40,13 @@ namespace DALLETRA.ImageSourceMetadata
         AdorningAttribute, //matches required target and size
         ObjectState, //matches required target
         ObjectType, //matches required target type
-        Other
+        Other,
+        Exact, //matches the required target exactly
+        Type, //matches the required target's type
+        ExactType, //matches the required target type exactly
+        Fallback, //a general image used when nothing specific matches
+        Length, //matches the required size in length
+        Width //matches the required size in width
     }
 
     /// <summary>

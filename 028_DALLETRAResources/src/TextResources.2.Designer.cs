@@ -819,6 +819,12 @@ namespace DALLETRA.Resources
         }
 
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        public static string LD_AttachedPropertyCoordinator_PropertyName
+        {
+            get { return ResourceManager.GetString("LD_AttachedPropertyCoordinator_PropertyName", resourceCulture); }
+        }
+
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         public static string LD_AttachedPropertyTest_PropertyName
         {
             get { return ResourceManager.GetString("LD_AttachedPropertyTest_PropertyName", resourceCulture); }

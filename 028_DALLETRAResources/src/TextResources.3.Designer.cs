@@ -322,6 +322,24 @@ namespace DALLETRA.Resources {
             }
         }
         
+        public static string LD_UncoupledUpdateInstruction_DeleteParameterValues {
+            get {
+                return ResourceManager.GetString("LD_UncoupledUpdateInstruction_DeleteParameterValues", resourceCulture);
+            }
+        }
+        
+        public static string LD_UncoupledUpdateInstruction_InsertParameterValues {
+            get {
+                return ResourceManager.GetString("LD_UncoupledUpdateInstruction_InsertParameterValues", resourceCulture);
+            }
+        }
+        
+        public static string LD_UncoupledUpdateInstruction_UpdateParameterValues {
+            get {
+                return ResourceManager.GetString("LD_UncoupledUpdateInstruction_UpdateParameterValues", resourceCulture);
+            }
+        }
+        
         public static string LD_UnitsProductBase_A {
             get {
                 return ResourceManager.GetString("LD_UnitsProductBase_A", resourceCulture);

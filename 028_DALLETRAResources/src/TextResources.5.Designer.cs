@@ -1420,6 +1420,15 @@ namespace DALLETRA.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to First Or Last Of.
+        /// </summary>
+        public static string Template_FirstOrLastOf {
+            get {
+                return ResourceManager.GetString("Template_FirstOrLastOf", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Fixed Length Queue.
         /// </summary>
         public static string Template_FixedQueue {

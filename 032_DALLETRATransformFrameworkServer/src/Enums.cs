@@ -6,7 +6,13 @@ namespace DALLETRA.TransformFramework.Server
     public enum ElementOrder
     {
         RootToLeaf,
-        LeafToRoot
+        LeafToRoot,
+
+        // Names the callers use for the values above.
+        Normal = RootToLeaf,
+        FirstToLast = RootToLeaf,
+        Reversed = LeafToRoot,
+        FromSelfToRoot = LeafToRoot
     }
 
 
@@ -26,7 +32,24 @@ namespace DALLETRA.TransformFramework.Server
         ConnectorUserNameChanging,
         ConnectorUserNameChanged,
         EnabledChanged,
-        BusyChanged
+        BusyChanged,
+
+        // Names the callers use for the values above.
+        Name = NameChanged,
+        Renamed = NameChanged,
+        DependencyChanged = NameChanged,
+        TransformStateChanged = ApiChanged,
+        FeatureUpdated = ApiChanged,
+        ConnectionStateChanged = ApiChanged,
+        StateChanging = ParentChanging,
+        Removing = ParentChanging,
+        StateChanged = ParentChanged,
+        Added = ParentChanged,
+        ConnectorNameChanged = ConnectorUserNameChanged,
+        ConnectionGraphicChanged = ConnectorUserNameChanged,
+        SettingChanged = EnabledChanged,
+        Busy = BusyChanged,
+        IdleChanged = BusyChanged
     }
 
 
@@ -34,7 +57,17 @@ namespace DALLETRA.TransformFramework.Server
     public enum ConnectorEvent
     {
         UserNameChanging,
-        UserNameChanged
+        UserNameChanged,
+        DataReceived,
+
+        // Names the callers use for the values above.
+        DisplayNameChanging = UserNameChanging,
+        DisplayNameChanged = UserNameChanged,
+        Changed = UserNameChanged,
+        HasChanged = UserNameChanged,
+        Name = UserNameChanged,
+        NameChanged = UserNameChanged,
+        StateChanged = UserNameChanged
     }
 
 
@@ -42,7 +75,13 @@ namespace DALLETRA.TransformFramework.Server
     public enum ConfigurableGroupEvent
     {
         InwardFacingApiChanging,
-        InwardFacingApiChanged
+        InwardFacingApiChanged,
+
+        // Names the callers use for the values above.
+        ApiChanging = InwardFacingApiChanging,
+        ConnectorRemoved = InwardFacingApiChanging,
+        ApiChanged = InwardFacingApiChanged,
+        ConnectorAdded = InwardFacingApiChanged
     }
 
 
@@ -51,7 +90,12 @@ namespace DALLETRA.TransformFramework.Server
     {
         PlugConnected,
         PlugDisconnected,
-        UseMultithreadingChanged
+        UseMultithreadingChanged,
+
+        // Names the callers use for the values above.
+        Connected = PlugConnected,
+        Disconnected = PlugDisconnected,
+        Parameterised = UseMultithreadingChanged
     }
 
 
@@ -75,7 +119,11 @@ namespace DALLETRA.TransformFramework.Server
     public enum PasswordRequesterEvent
     {
         CorrectPasswordSupplied,
-        IncorrectPasswordSupplied
+        IncorrectPasswordSupplied,
+
+        // Names the callers use for the values above.
+        ProjectPasswordSupplied = CorrectPasswordSupplied,
+        ProjectPasswordRequestCancelled = IncorrectPasswordSupplied
     }
 
 
@@ -83,7 +131,17 @@ namespace DALLETRA.TransformFramework.Server
     public enum RefreshStrategy
     {
         Preserve,
-        Reset
+        Reset,
+
+        // Names the callers use for the values above.
+        AddMissing = Preserve,
+        Soft = Preserve,
+        ClearActiveWarningsAndErrors = Preserve,
+        RebuildFromGraphOnly = Preserve,
+        Hard = Reset,
+        Interrupt = Reset,
+        ImmediateRefresh = Reset,
+        GraphAndGeometry = Reset
     }
 
 
@@ -91,7 +149,13 @@ namespace DALLETRA.TransformFramework.Server
     public enum InterruptibleEvent
     {
         Blocked,
-        Released
+        Released,
+
+        // Names the callers use for the values above.
+        Block = Blocked,
+        SignalToAbort = Blocked,
+        Release = Released,
+        ClearAbort = Released
     }
 
 
@@ -103,6 +167,16 @@ namespace DALLETRA.TransformFramework.Server
     {
         CannotConnect,
         CanConnectTransmissionNotGuaranteed,
-        CanConnectTransmissionGuaranteed
+        CanConnectTransmissionGuaranteed,
+
+        // Names the callers use for the values above.
+        No = CannotConnect,
+        False = CannotConnect,
+        GuaranteedWithUpgrade = CanConnectTransmissionNotGuaranteed,
+        NoGuaranteeExistsThatTransmissionSuccessful = CanConnectTransmissionNotGuaranteed,
+        Yes = CanConnectTransmissionGuaranteed,
+        True = CanConnectTransmissionGuaranteed,
+        Candidate = CanConnectTransmissionGuaranteed,
+        GuaranteeSuccessfulTransmission = CanConnectTransmissionGuaranteed
     }
 }

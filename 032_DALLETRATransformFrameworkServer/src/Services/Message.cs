@@ -319,7 +319,15 @@ namespace DALLETRA.TransformFramework.Server.Services
     public enum ClientMode
 	{
 		Batch,
-		Interactive
+		Interactive,
+		Unknown,
+
+		// Names the callers use for the values above.
+		ST = Batch,
+		SingleCallback = Batch,
+		DevelopmentSession = Interactive,
+		Operation = Interactive,
+		GraphicsClient = Interactive
 	}
     #endregion
 }

@@ -8,8 +8,6 @@ using System.Security.Permissions;
 using System.Net.Security;
 
 
-using DALLETRA.Transforms;
-
 namespace DALLETRA.TransformFramework.Server.Services
 {
     /// <summary>
@@ -232,6 +230,58 @@ namespace DALLETRA.TransformFramework.Server.Services
         void OnLoadedChanged(String[] hierarchicalFeatureGroupName, Boolean loaded);
     }
 
+    /// <summary>Service through which a Remote Server reports errors to its client.</summary>
+    [ServiceContract(Namespace = "http://www.transforms.example/transforms/2009/01", Name = "IErrorService",
+        SessionMode = SessionMode.Required, CallbackContract = typeof(IErrorServiceCallback))]
+    public interface IErrorService
+    {
+    }
+
+    /// <summary>Service through which a Remote Server reports feature status to its client.</summary>
+    [ServiceContract(Namespace = "http://www.transforms.example/transforms/2009/01", Name = "IStatusService",
+        SessionMode = SessionMode.Required, CallbackContract = typeof(IStatusServiceCallback))]
+    public interface IStatusService
+    {
+    }
+
+    /// <summary>Service through which a Remote Server writes output to its client.</summary>
+    [ServiceContract(Namespace = "http://www.transforms.example/transforms/2009/01", Name = "IOutputService",
+        SessionMode = SessionMode.Required, CallbackContract = typeof(IOutputServiceCallback))]
+    public interface IOutputService
+    {
+    }
+
+    /// <summary>Service through which a Remote Server tells its client that the session ended.</summary>
+    [ServiceContract(Namespace = "http://www.transforms.example/transforms/2009/01", Name = "ISessionEndService",
+        SessionMode = SessionMode.Required, CallbackContract = typeof(ISessionEndServiceCallback))]
+    public interface ISessionEndService
+    {
+    }
+
+    /// <summary>Project service with interrupt (debugging) operations.</summary>
+    [ServiceContract(Namespace = "http://www.transforms.example/transforms/2009/01", Name = "IFullProjectService",
+        SessionMode = SessionMode.Required, CallbackContract = typeof(IFullProjectServiceCallback))]
+    public interface IFullProjectService : IBasicProjectService, IInterruptService
+    {
+    }
+
+    /// <summary>Callbacks of the <see cref="IFullProjectService"/>.</summary>
+    public interface IFullProjectServiceCallback : IBasicProjectServiceCallback, IInterruptServiceCallback
+    {
+    }
+
+    /// <summary>Project service with interrupt operations and status callbacks.</summary>
+    [ServiceContract(Namespace = "http://www.transforms.example/transforms/2009/01", Name = "IFullProjectStatusService",
+        SessionMode = SessionMode.Required, CallbackContract = typeof(IFullProjectStatusServiceCallback))]
+    public interface IFullProjectStatusService : IFullProjectService, IStatusService
+    {
+    }
+
+    /// <summary>Callbacks of the <see cref="IFullProjectStatusService"/>.</summary>
+    public interface IFullProjectStatusServiceCallback : IFullProjectServiceCallback, IStatusServiceCallback
+    {
+    }
+
     /// <summary>The remote service reasons a session may end.</summary>
     [DataContract(Namespace = "http://schemas.transforms.example/transforms/2009/01")]
     public enum SessionEndReason
@@ -264,6 +314,26 @@ namespace DALLETRA.TransformFramework.Server.Services
         /// <summary>The local (client) Project has been invoked (run/start/etc) a second 
         /// time after a Start(..) remote call has already been made.</summary>
         [EnumMember]
-        ProjectInvokedAfterStart
+        ProjectInvokedAfterStart,
+
+        // Names the callers use for the values above.
+        None = Unknown,
+        Completed = ProjectEnded,
+        ProjectAlreadyComplete = ProjectEnded,
+        ProjectTimedOut = TimedOut,
+        Timeout = TimedOut,
+        ErrorCountExceeded = ErrorIterationsExceeded,
+        OutOfErrorBudget = ErrorIterationsExceeded,
+        Forcibly = ErrorIterationsExceeded,
+        SessionAborted = Aborted,
+        AbortProcessing = Aborted,
+        Stopped = Aborted,
+        ProjectStartupDataMissing = StartupDataMissing,
+        InputError = StartupDataMissing,
+        FailProjectStartupDataConversion = StartupDataConversionProblem,
+        RuntimeError = StartupDataConversionProblem,
+        EndRequest = RemoteGroupUnloaded,
+        UnloadComplete = RemoteGroupUnloaded,
+        Conflict = ProjectInvokedAfterStart
     }
 }

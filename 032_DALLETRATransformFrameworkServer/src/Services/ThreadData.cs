@@ -87,7 +87,15 @@ namespace DALLETRA.TransformFramework.Server.Services
         EnumeratedItem,
 
         [EnumMember]
-        AttachedProperty
+        AttachedProperty,
+
+        // Names the callers use for the values above.
+        Root = RootValue,
+        Stateless = RootValue,
+        Dynamic = Property,
+        EnumeratedMember = EnumeratedItem,
+        Stateful = EnumeratedItem,
+        Attached = AttachedProperty
     }
     #endregion
 }

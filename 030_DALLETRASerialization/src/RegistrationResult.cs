@@ -1,0 +1,10 @@
+using System;
+
+namespace DALLETRA.Serialization
+{
+	internal struct RegistrationResult
+	{
+		public Type Type;
+		public bool Registered;
+	}
+}
