@@ -1344,7 +1344,7 @@ namespace DALLETRA.TransformFramework.Features
         {
             // Includes excluded Enable and Error connectors so the sequencing manager records
             // their place even while hidden, and they come back in order when shown again.
-            IConnector[] allConnectors = GetConnectors().Union(GetExcludedConnectors()).ToArray();
+            IConnector[] allConnectors = this.GetConnectors().Union(GetExcludedConnectors()).ToArray();
             m_sequencingManager.Serializing(allConnectors);
         }
 

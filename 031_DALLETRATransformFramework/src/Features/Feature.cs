@@ -6,17 +6,16 @@ namespace DALLETRA.TransformFramework.Features
     using System.Linq;
     using System.Text.RegularExpressions;
 
+    using Common;
     using Common.Attributes;
     using Events;
     using Server;
     using Server.Services;
-    using Services;
     using Extensions;
     using Utilities;
     using Resources;
     using Attributes;
     using Serialization;
-    using TransformFramework.Utilities;
 
     /// <summary>
     /// Base for named pipeline units that sit under an IFeatureGroup parent, expose plugs and

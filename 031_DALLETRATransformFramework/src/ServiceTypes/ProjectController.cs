@@ -106,7 +106,7 @@ public class ProjectController : Controller
     }
 
     public void Start(ClientMode mode, byte[] binaryEncodedProject) {
-        Start(mode, binaryEncodedProject, null);
+        Start(mode, binaryEncodedProject, (string)null);
     }
 
 	public void Start(ClientMode mode, byte[] binaryEncodedProject, string signature) {
