@@ -8,7 +8,7 @@ namespace DALLETRA.Filters
   /// resource type by key.
   /// </summary>
   [Serializable]
-  [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
+  [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
   public sealed class FilterAttribute : Attribute
   {
     #region Fields

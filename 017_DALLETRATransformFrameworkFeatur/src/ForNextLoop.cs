@@ -1,6 +1,5 @@
 using System;
 using DALLETRA.Common.Attributes;
-using DALLETRA.Common.Helpers;
 using DALLETRA.Events;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;

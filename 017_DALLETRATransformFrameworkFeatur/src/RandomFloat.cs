@@ -7,7 +7,6 @@ using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Features;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.Units;
-using DALLETRA.Units.Signals.Time;
 
 namespace DALLETRA.TransformFramework.Features
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALLETRA.TransformFramework.Events;
-using DALLETRA.TransformFramework.EditorInteraction;
 using DALLETRA.Events;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.Resources;

@@ -3,7 +3,8 @@ using System;
 namespace DALLETRA.LicenceFacilitator
 {
 	/// <summary>
-	/// Bit flags. AllUserOptions is 14 and leaves out ThirdPartyExecution.
+	/// Bit flags. AllUserOptions is 14 and leaves out ThirdPartyExecution. ServerSideException lets a
+	/// server run for any client; ServiceMonitorTransform permits the service monitor's transforms.
 	/// </summary>
 	[Flags]
 	[Serializable]
@@ -15,5 +16,7 @@ namespace DALLETRA.LicenceFacilitator
 		BatchClientUsage = 4,
 		EditorUsage = 8,
 		AllUserOptions = ServerUsage | BatchClientUsage | EditorUsage,
+		ServerSideException = 16,
+		ServiceMonitorTransform = 32,
 	}
 }

@@ -8,6 +8,7 @@ namespace DALLETRA.LicenceFacilitator
 		Invalid = 0,
 		PendingActivation,
 		Activated,
-		Expired
+		Expired,
+		Expiring
 	}
 }

@@ -38,6 +38,17 @@ namespace DALLETRA.TransformFramework
 		
 		
 
+		// Root constructors for a blocked thread's data; the root's key is its name.
+		public InterruptibleDataInfo(object data, string name, bool isReadOnly)
+			: this(data, name, n => n, isReadOnly, true)
+		{
+		}
+
+		public InterruptibleDataInfo(Type dataType, string name, bool isReadOnly)
+			: this(dataType, name, n => n, isReadOnly, true)
+		{
+		}
+
 		// Root constructor
 		private InterruptibleDataInfo(object data, string name, Func<string, string> getKey, bool isReadOnly, bool isRoot)
 		{

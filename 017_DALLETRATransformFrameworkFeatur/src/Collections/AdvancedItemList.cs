@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DALLETRA.Common.Helpers;
 using DALLETRA.Events;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;

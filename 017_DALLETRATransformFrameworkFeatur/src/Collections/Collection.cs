@@ -4,7 +4,6 @@ using System.Linq;
 using DALLETRA.Events;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
-using DALLETRA.TransformFramework.Events;
 using DALLETRA.TypeBrowser;
 
 namespace DALLETRA.TransformFramework.Features.Collections

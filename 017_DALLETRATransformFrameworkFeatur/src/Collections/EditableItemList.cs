@@ -8,7 +8,6 @@ using DALLETRA.Extensions;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.TransformFramework.Server.Validators;
 using DALLETRA.TypeBrowser;
 
 namespace DALLETRA.TransformFramework.Features.Collections

@@ -6,7 +6,6 @@ using DALLETRA.Common.Attributes;
 using DALLETRA.Events;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
-using DALLETRA.TransformFramework.Events;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.TypeBrowser;
 

@@ -2,7 +2,6 @@ using System;
 
 using DALLETRA.Common.Attributes;
 using DALLETRA.Common.Extensions;
-using DALLETRA.Common.Extensions.System;
 using DALLETRA.Events;
 using DALLETRA.Filters;
 using DALLETRA.Resources;

@@ -3,7 +3,6 @@ using System.Linq;
 using DALLETRA.Events;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.TransformFramework.Attributes;
-using DALLETRA.TransformFramework.Events;
 using DALLETRA.TypeBrowser;
 using DALLETRA.Resources;
 using DALLETRA.Common.Attributes;

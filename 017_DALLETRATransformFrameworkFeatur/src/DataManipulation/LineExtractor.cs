@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using DALLETRA.Common.Attributes;
-using DALLETRA.Common.Helpers;
 using DALLETRA.Events;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;

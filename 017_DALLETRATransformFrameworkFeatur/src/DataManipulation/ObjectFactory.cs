@@ -6,7 +6,6 @@ using System.Text;
 using DALLETRA.Events;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
-using DALLETRA.TransformFramework.EditorInteraction;
 using DALLETRA.TypeBrowser;
 using System.Reflection;
 using System.Collections.Specialized;

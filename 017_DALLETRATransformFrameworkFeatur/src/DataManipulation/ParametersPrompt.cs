@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 
-using DALLETRA.Common.Extensions.System;
 using DALLETRA.Events;
 using DALLETRA.FrameworkToolkit.Wpf.Services;
 using DALLETRA.FrameworkToolkit.Wpf.Services.Contracts;

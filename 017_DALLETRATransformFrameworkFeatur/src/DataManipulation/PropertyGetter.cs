@@ -3,7 +3,6 @@ using System.Linq;
 using DALLETRA.Events;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
-using DALLETRA.TransformFramework.EditorInteraction;
 using DALLETRA.TypeBrowser;
 using System.ComponentModel;
 using DALLETRA.TransformFramework.Server;

@@ -4,9 +4,7 @@ using System.Text;
 using DALLETRA.Events;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
-using DALLETRA.TransformFramework.EditorInteraction;
 using DALLETRA.TypeBrowser;
-using DALLETRA.TransformFramework.Events;
 using DALLETRA.Units;
 
 namespace DALLETRA.TransformFramework.Features.DataManipulation

@@ -4,7 +4,6 @@ using DALLETRA.Common;
 using DALLETRA.Common.Attributes;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.Resources;
-using DALLETRA.TransformFramework.Server.Validators;
 
 namespace DALLETRA.TransformFramework.Features.FileManipulation
 {

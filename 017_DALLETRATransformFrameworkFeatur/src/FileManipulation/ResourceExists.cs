@@ -5,7 +5,6 @@ using DALLETRA.Common.Attributes;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.TransformFramework.Server.Validators;
 
 namespace DALLETRA.TransformFramework.Features.FileManipulation
 {

@@ -4,7 +4,6 @@ using DALLETRA.MathExpressions;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.TransformFramework.Server.Validators;
 
 namespace DALLETRA.TransformFramework.Features.LogicGates
 {

@@ -1,7 +1,6 @@
 using System;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
-using DALLETRA.TransformFramework.Events;
 using DALLETRA.TypeBrowser;
 
 namespace DALLETRA.TransformFramework.Features.LogicGates

@@ -3,7 +3,6 @@ using DALLETRA.MathExpressions;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.TransformFramework.Server.Validators;
 using System;
 
 namespace DALLETRA.TransformFramework.Features.Routing

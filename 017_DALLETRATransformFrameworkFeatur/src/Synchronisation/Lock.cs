@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using DALLETRA.Events;
-using DALLETRA.Serialization.Attributes;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.Resources;

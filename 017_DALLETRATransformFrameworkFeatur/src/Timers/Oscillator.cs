@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using DALLETRA.Common.Attributes;
 using DALLETRA.Events;
-using DALLETRA.Serialization.Attributes;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.Resources;

@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 
 using DALLETRA.TransformFramework;
 using DALLETRA.TransformFramework.Attributes;
-using DALLETRA.TransformFramework.Validation;
 using DALLETRA.Events;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.Resources;

@@ -10,6 +10,7 @@ using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Server;
 using System.ComponentModel;
 using System.Runtime.Serialization;
+using System.Windows;
 
 namespace DALLETRA.TransformFramework.Features.Transforms
 {

@@ -403,6 +403,33 @@ namespace DALLETRA.TransformFramework.Features
 	}
 
 	/// <summary>
+	/// Represents signal <see cref="Router" />.
+	/// </summary>
+    [Serializable]
+    [FeatureConnectorDescription("I", typeof(TextResources), "FCD_SignalRouter_I")]
+    public abstract class SignalRouter : Router
+    {
+        protected SignalRouter() { }
+
+        protected SignalRouter(string name)
+            : base(name)
+        { }
+
+        protected override void AddDefaultPlugs()
+        {
+            base.AddDefaultPlugs();
+            AddPlug("I", Signal);
+        }
+
+        protected override ISocket GetNewVariableOutputSocket(string name)
+        {
+            return CreateSocket(name);
+        }
+
+        protected abstract void Signal();
+    }
+
+	/// <summary>
 	/// Represents data <see cref="Router" />.
 	/// </summary>
 	/// <typeparam name="T">The type of object that this <see cref="DataRouter{T}"/> processes.</typeparam>

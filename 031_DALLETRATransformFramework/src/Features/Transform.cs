@@ -2,7 +2,6 @@ using System;
 using DALLETRA.TransformFramework.Attributes;
 using DALLETRA.TransformFramework.Connections;
 using DALLETRA.TransformFramework.Server.Services;
-using DALLETRA.Common.AttributeParameterTypes;
 using DALLETRA.TypeConversion;
 using DALLETRA.Resources;
 using DALLETRA.Events;

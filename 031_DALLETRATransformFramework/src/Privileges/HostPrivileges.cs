@@ -5,7 +5,6 @@ using System.ServiceModel;
 
 using DALLETRA.Common;
 using DALLETRA.Common.Attributes;
-using DALLETRA.Extensions.Serialization;
 using DALLETRA.Serialization;
 using DALLETRA.TransformFramework.Attributes;
 

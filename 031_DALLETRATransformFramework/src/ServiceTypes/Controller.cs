@@ -6,7 +6,6 @@ using System.Runtime.Remoting;
 using System.Runtime.Serialization;
 using System.Threading;
 using DALLETRA.Common;
-using DALLETRA.Errors;
 using DALLETRA.Events;
 using DALLETRA.Extensions;
 using DALLETRA.LoggingApplicationBlockHelper;

@@ -4,7 +4,6 @@ using DALLETRA.Filters;
 using DALLETRA.Resources;
 using DALLETRA.Extensions;
 using DALLETRA.TypeBrowser;
-using DALLETRA.Common.Exceptions;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.TransformFramework.Attributes;
 

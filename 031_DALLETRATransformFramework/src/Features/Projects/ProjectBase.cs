@@ -7,7 +7,6 @@ using DALLETRA.Common;
 using DALLETRA.Common.Attributes;
 using DALLETRA.Events;
 using DALLETRA.Serialization;
-using DALLETRA.ResourceProvision.Core;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework;
 using DALLETRA.TransformFramework.Attributes;

@@ -23,7 +23,11 @@ namespace DALLETRA.TransformFramework.Features.Utilities
         {
             Other,
             Add,
-            Paste
+            Paste,
+
+            // Names the callers use for the values above.
+            Added = Add,
+            Create = Paste
         }
 
         public static Boolean SetUniqueFeatureName(this IFeatureGroup group, FeatureAction action, ref String candidateName)

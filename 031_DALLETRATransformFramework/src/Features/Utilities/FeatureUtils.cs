@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using DALLETRA.Common.Saving;
 using DALLETRA.Extensions;
 using DALLETRA.Serialization;
 using DALLETRA.TransformFramework.Attributes;
@@ -222,7 +221,7 @@ namespace DALLETRA.TransformFramework.Features.Utilities
         /// <param name="target">The instance to be cloned.</param>
         /// <returns>A discrete instance of <see cref="IFeature"/> type <typeparamref name="T"/>.</returns>
         /// <remarks>This method ensures all connections to the supplied <paramref name="target"/> are preserved.</remarks>
-        public static T Clone<T>(T target)
+        public static T Clone<T>(this T target)
             where T : IFeature
         {
             // One global lock serialises every clone, because the target is detached and

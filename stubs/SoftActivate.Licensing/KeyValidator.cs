@@ -1,0 +1,45 @@
+// Stand-in for SoftActivate.Licensing, written from DALLETRA's caller: checks a licence key against a
+// template. The stand-in holds no signature verifier, so it refuses every key, and a key that has not
+// validated yields no data.
+using System;
+using System.Collections.Generic;
+
+namespace SoftActivate.Licensing
+{
+    public class KeyValidator
+    {
+        private readonly KeyTemplate m_template;
+        private readonly string m_key;
+        private readonly Dictionary<string, string> m_validationData = new Dictionary<string, string>();
+
+        public KeyValidator(KeyTemplate template, string key)
+        {
+            if (template == null)
+                throw new ArgumentNullException("template");
+            m_template = template;
+            m_key = key;
+        }
+
+        public void SetValidationData(string fieldName, string value)
+        {
+            if (!m_template.HasValidationField(fieldName))
+                throw new ArgumentException("The key template has no validation field of that name.", "fieldName");
+            m_validationData[fieldName] = value;
+        }
+
+        /// <summary>
+        /// Always false: the stand-in validates no key.
+        /// </summary>
+        public bool IsKeyValid()
+        {
+            return false;
+        }
+
+        public int QueryIntKeyData(string fieldName)
+        {
+            if (!m_template.HasDataField(fieldName))
+                throw new ArgumentException("The key template has no data field of that name.", "fieldName");
+            throw new InvalidOperationException("The licence key is not valid.");
+        }
+    }
+}
