@@ -116,7 +116,7 @@ namespace DALLETRA.LicenceManager {
                 ILicenceData activationSource = param as ILicenceData;
                 ActivationOutcome ap = activationSource.Activate();
                 switch (ap.Result) {
-                case ActivationResult.Success:
+                case ActivationResult.Ok:
                     m_cache.Save();
                     RepopulateItems();
                     break;
@@ -125,15 +125,15 @@ namespace DALLETRA.LicenceManager {
                     strMessage = string.Format(TextResources.MessageBox_Text_AlreadyActivated, activationSource.LicenceKey);
                     break;
 
-                case ActivationResult.NotAuthorisedFailure:
+                case ActivationResult.ActivationRejected:
                     strMessage = TextResources.MessageBox_Text_ActivationRejected;
                     break;
 
-                case ActivationResult.NoResponseFailure:
+                case ActivationResult.NoServerResponse:
                     strMessage = TextResources.MessageBox_Text_NoServerResponse;
                     break;
 
-                case ActivationResult.UnexpectedFailure:
+                case ActivationResult.Unknown:
                     strMessage = string.Format(TextResources.MessageBox_Text_UnknownActivationServerResponse, ap.Message);
                     break;
                 }
@@ -240,7 +240,7 @@ namespace DALLETRA.LicenceManager {
             ILicenceData li;
             Guid? clientId = GetClientId();
             LicenceDataResult ldr = m_cache.CreateLicenceData(licenceKey, false, this.LicenseeName, clientId, out li);
-            if (ldr == LicenceDataResult.Success) {
+            if (ldr == LicenceDataResult.KeyIsValid) {
                 ClearNewLicenceFields();
                 RepopulateItems();
             } else {

@@ -134,7 +134,7 @@ namespace DALLETRA.RuntimeServer
 
             // Whilst a licence may be found it may not contain the current client in the authorised list of client ids
 
-            return licence.Supports(LicenceOption.ServerSide) && clientId != Guid.Empty && licence.ClientIds.Contains(clientId) || licence.Supports(LicenceOption.ServerSideException);
+            return licence.Supports(LicenceOption.ServerUsage) && clientId != Guid.Empty && licence.ClientIds.Contains(clientId) || licence.Supports(LicenceOption.ServerSideException);
         }
 
         private static void Close(ServiceHost host)

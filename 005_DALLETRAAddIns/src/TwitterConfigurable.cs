@@ -6,6 +6,7 @@ using DALLETRA.Common;
 
 namespace DALLETRA.AddIns
 {
+	using Resources = DALLETRA.AddIns.Properties.Resources;
 	/// <summary>
 	/// Provides a <see cref="ConfigurableBase"/> for Twitter web services for 
 	/// <see cref="TweetSharp"/>.

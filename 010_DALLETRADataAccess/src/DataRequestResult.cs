@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using DALLETRA.Common.DBOs;
 namespace DALLETRA.DataAccess
 {
     internal sealed class DataRequestResult : IDataRequestResult

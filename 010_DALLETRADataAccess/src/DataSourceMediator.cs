@@ -336,6 +336,10 @@ namespace DALLETRA.DataAccess
             catch (InvalidOperationException)
             {
             }
+            catch (NotImplementedException)
+            {
+                // no service control on this platform (Mono), hence no DTC
+            }
 
             return result;
         }

@@ -32,13 +32,13 @@ namespace DALLETRA.FrameworkAdapter
 
 			RegistrationResult result;
 
-			// Only Success and Exists proceed; any other result reports the key as not valid.
+			// Only KeyIsValid and KeyExists proceed; any other result reports the key as not valid.
 			switch (cache.CreateLicenceData(licenceKey, true, licenseeName, clientId, out ld))
 			{
-				case LicenceDataResult.Success:
+				case LicenceDataResult.KeyIsValid:
 					result = Activate(ld, cache);
 					break;
-				case LicenceDataResult.Exists:
+				case LicenceDataResult.KeyExists:
 					// An existing key that was never activated is activated now instead of
 					// reporting success.
 					if (cache.KeyIsActivated(licenceKey))
@@ -62,13 +62,13 @@ namespace DALLETRA.FrameworkAdapter
 			var outcome = ld.Activate();
 			switch (outcome.Result)
 			{
-				case ActivationResult.OkWithNewValidityPeriod:
-					// Only a new validity period changes the licence data, so only that outcome is
-					// saved.
+				case ActivationResult.Ok:
+					// Only a new activation gives a new validity period and changes the licence data,
+					// so only that outcome is saved.
 					cache.Save();
 					result = RegistrationResult.Ok;
 					break;
-				case ActivationResult.OkWithExistingValidityPeriod:
+				case ActivationResult.AlreadyActivated:
 					result = RegistrationResult.Ok;
 					break;
 				default:

@@ -49,7 +49,7 @@ namespace DALLETRA.FrameworkAdapter
 
 		internal override LicenceOption RequiredLicenceOption
 		{
-			get { return LicenceOption.Execute; }
+			get { return LicenceOption.EditorUsage; }
 		}
 
 		internal override ClientMode Mode
@@ -140,12 +140,12 @@ namespace DALLETRA.FrameworkAdapter
 
 		public void Step(IHierarchicalComponent component)
 		{
-			PerformServiceAction(delegate(T channel) { channel.StepByComponent(component.Hierarchy); });
+			PerformServiceAction(delegate(T channel) { channel.Step(component.GetHierarchicalName().ToArray()); });
 		}
 
 		public void Step(IHierarchicalComponent component, int threadId)
 		{
-			PerformServiceAction(delegate(T channel) { channel.StepByComponentIdAndThreadId(component.Hierarchy, threadId); });
+			PerformServiceAction(delegate(T channel) { channel.Step(component.GetHierarchicalName().ToArray(), threadId); });
 		}
 
 		public void Resume()
@@ -155,12 +155,12 @@ namespace DALLETRA.FrameworkAdapter
 
 		public void Resume(IHierarchicalComponent component)
 		{
-			PerformServiceAction(delegate(T channel) { channel.ResumeByComponent(component.Hierarchy); });
+			PerformServiceAction(delegate(T channel) { channel.Resume(component.GetHierarchicalName().ToArray()); });
 		}
 
 		public void Resume(IHierarchicalComponent component, int threadId)
 		{
-			PerformServiceAction(delegate(T channel) { channel.ResumeByComponentIdAndThreadId(component.Hierarchy, threadId); });
+			PerformServiceAction(delegate(T channel) { channel.Resume(component.GetHierarchicalName().ToArray(), threadId); });
 		}
 
 		public void Stop()
@@ -171,24 +171,16 @@ namespace DALLETRA.FrameworkAdapter
 
 		public void SetInterrupt(IHierarchicalComponent component, IInterruptBehaviour behaviour)
 		{
+			// The behaviour travels to the host binary encoded.
 			PerformServiceAction(delegate(T channel)
 			    {
-					try
-					{
-						channel.SetInterruptBehaviour(component.Hierarchy, behaviour);
-					}
-					catch(FaultException<InvalidArgumentsFault> f)
-					{
-						// The host fault type is rewrapped with the same reason, so callers of
-						// this method catch InvalidArgumentFault.
-						throw new FaultException<InvalidArgumentFault>(new InvalidArgumentFault(f.Detail), f.Reason);
-					}
+					channel.SetInterrupt(component.GetHierarchicalName().ToArray(), Serialise(behaviour));
 			    });
 		}
 
 		public void ClearInterrupt(IHierarchicalComponent component)
 		{
-			PerformServiceAction(delegate(T channel) { channel.ClearInterruptBehaviour(component.Hierarchy); });
+			PerformServiceAction(delegate(T channel) { channel.ClearInterrupt(component.GetHierarchicalName().ToArray()); });
 		}
 
 		public ThreadData GetData(IHierarchicalComponent component, int threadId)
@@ -196,7 +188,7 @@ namespace DALLETRA.FrameworkAdapter
 			ThreadData td = null;
 			// The thread data is written by the delegate, so the result stays null if
 			// PerformServiceAction returns without running it.
-			PerformServiceAction(delegate(T channel) { td = channel.GetThreadData(component.Hierarchy, default(XsAnySimpleType), threadId); });
+			PerformServiceAction(delegate(T channel) { td = channel.GetData(component.GetHierarchicalName().ToArray(), threadId); });
 
 			return td;
 		}
@@ -204,9 +196,7 @@ namespace DALLETRA.FrameworkAdapter
 		public ThreadData[] GetPropertyValues(IHierarchicalComponent component, int threadId, string[] hierarchicalParentPropertyName)
 		{
 			ThreadData[] tds = null;
-			// A thread id of 0 is sent as the default XsAnySimpleType; any other id is sent as its
-			// decimal string, for example 7 becomes "7".
-			PerformServiceAction(delegate(T channel) { tds = channel.GetThreadProperties(component.Hierarchy, (threadId == 0 ? default(XsAnySimpleType) : threadId.ToString()), hierarchicalParentPropertyName); });
+			PerformServiceAction(delegate(T channel) { tds = channel.GetPropertyValues(component.GetHierarchicalName().ToArray(), threadId, hierarchicalParentPropertyName); });
 
 			return tds;
 		}
@@ -214,7 +204,7 @@ namespace DALLETRA.FrameworkAdapter
 		public SetDataResult SetData(IHierarchicalComponent component, int threadId, string[] hierarchicalPropertyName, string data)
 		{
 			SetDataResult result = default(SetDataResult);
-			PerformServiceAction(delegate(T channel) { result = channel.SetThreadData(component.Hierarchy, default(XsAnySimpleType), threadId, hierarchicalPropertyName, data); });
+			PerformServiceAction(delegate(T channel) { result = channel.SetData(component.GetHierarchicalName().ToArray(), threadId, hierarchicalPropertyName, data); });
 
 			return result;
 		}

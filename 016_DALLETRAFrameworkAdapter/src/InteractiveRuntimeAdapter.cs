@@ -24,13 +24,13 @@ namespace DALLETRA.FrameworkAdapter
         #region Properties
 
         /// <summary>
-        /// Using this adapter requires the Interactive licence option.
+        /// Using this adapter requires the editor licence option.
         /// </summary>
         internal override LicenceOption RequiredLicenceOption
         {
             get
             {
-                return LicenceOption.Interactive;
+                return LicenceOption.EditorUsage;
             }
         }
 

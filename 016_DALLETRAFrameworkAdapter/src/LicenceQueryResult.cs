@@ -6,8 +6,8 @@ namespace DALLETRA.FrameworkAdapter
 #pragma warning disable 1591
 
     /// <summary>
-    /// Exactly one of three states: not found (default constructor), a known status, or a trial
-    /// with its remaining time.
+    /// Exactly one of three states: not found (default constructor), a known status, or an expiring
+    /// licence with its remaining time.
     /// </summary>
     public sealed class LicenceQueryResult
     {
@@ -17,13 +17,13 @@ namespace DALLETRA.FrameworkAdapter
         }
 
         /// <summary>
-        /// TrialExpired is refused here because that status must come with a remaining time through
-        /// the TimeSpan constructor.
+        /// Expiring is refused here because that status must come with a remaining time through the
+        /// TimeSpan constructor.
         /// </summary>
         public LicenceQueryResult(LicenceStatus status)
             : this()
         {
-            if (status == LicenceStatus.TrialExpired)
+            if (status == LicenceStatus.Expiring)
             {
                 throw new ArgumentException();
             }
@@ -33,14 +33,14 @@ namespace DALLETRA.FrameworkAdapter
         }
 
         /// <summary>
-        /// Status is always TrialExpired on this path; RemainingTime is set only here and stays
+        /// Status is always Expiring on this path; RemainingTime is set only here and stays
         /// null otherwise.
         /// </summary>
         public LicenceQueryResult(TimeSpan remainingTime)
             : this()
         {
             NotFound = false;
-            Status = LicenceStatus.TrialExpired;
+            Status = LicenceStatus.Expiring;
             RemainingTime = remainingTime;
         }
 

@@ -10,7 +10,6 @@ using System.ServiceModel.Description;
 using DALLETRA.LicenceFacilitator;
 using DALLETRA.Resources;
 using DALLETRA.Serialization;
-using DALLETRA.Serialization.Xml;
 using DALLETRA.Events;
 using DALLETRA.TransformFramework;
 using DALLETRA.TransformFramework.Server;
@@ -132,9 +131,8 @@ namespace DALLETRA.FrameworkAdapter
 			{
 				byte[] bytes = byteAcquirer();
 
-				// WaitTillFinished is passed to the host as an argument; completion arrives later
-				// through the callbacks that set m_concludeOpMre.
-				PerformServiceAction(delegate (T channel) { channel.Execute(bytes, WaitTillFinished); });
+				// Completion arrives later through the callbacks that set m_concludeOpMre.
+				PerformServiceAction(delegate (T channel) { channel.Start(Mode, bytes); });
 
 				return ConcludeSynchronousOperation();
 			}
@@ -232,7 +230,7 @@ namespace DALLETRA.FrameworkAdapter
 			{
 				byte[] bytes = byteAcquirer();
 
-				PerformServiceAction(delegate (T channel) { channel.Execute(bytes, signature, WaitTillFinished); });
+				PerformServiceAction(delegate (T channel) { channel.Start(Mode, bytes, signature); });
 
 				return ConcludeSynchronousOperation();
 			}
@@ -305,7 +303,7 @@ namespace DALLETRA.FrameworkAdapter
 				byte[] projectBytes = byteAcquirer();
 				byte[] dataBytes = Serialise(data);
 
-				PerformServiceAction(delegate(T channel) { channel.Execute(projectBytes, dataBytes, WaitTillFinished); });
+				PerformServiceAction(delegate(T channel) { channel.Start(Mode, projectBytes, dataBytes); });
 
 				return ConcludeSynchronousOperation();
 			}
@@ -454,7 +452,7 @@ namespace DALLETRA.FrameworkAdapter
 				byte[] projectBytes = byteAcquirer();
 				byte[] dataBytes = Serialise(data);
 
-				PerformServiceAction(delegate(T channel) { channel.Execute(projectBytes, dataBytes, signature, WaitTillFinished); });
+				PerformServiceAction(delegate(T channel) { channel.Start(Mode, projectBytes, dataBytes, signature); });
 
 				return ConcludeSynchronousOperation();
 			}
@@ -588,7 +586,7 @@ namespace DALLETRA.FrameworkAdapter
 			// Waits at most OperationTimeout for the project to be submitted; a handle disposed in
 			// the meantime throws, and that is swallowed so the terminate request is still sent.
 			WaitForSignalOrTimeout(m_initiateOpMre);
-			PerformServiceAction(delegate(T channel) { channel.Terminate(); });
+			PerformServiceAction(delegate(T channel) { channel.Stop(); });
 		}
 
 		private void WaitForSignalOrTimeout(ManualResetEvent mre)

@@ -315,6 +315,31 @@ namespace DALLETRA.FrameworkAdapter
             }
         }
 
+        /// <summary>
+        /// Gives up the channel and its monitor; the channel closes in the background, because this
+        /// may run inside one of its own callbacks.
+        /// </summary>
+        private void StopService()
+        {
+            var channel = m_serviceProxy as ICommunicationObject;
+            RelinquishServiceProxy(channel);
+            if (channel != null)
+            {
+                try
+                {
+                    channel.BeginClose(ar =>
+                    {
+                        try { channel.EndClose(ar); }
+                        catch { channel.Abort(); }
+                    }, null);
+                }
+                catch
+                {
+                    channel.Abort();
+                }
+            }
+        }
+
         private void Dispose(object obj)
         {
             using (obj as IDisposable) { }

@@ -178,9 +178,9 @@ namespace DALLETRA.FrameworkAdapter
 		{
 			LicenceOption requiredOption = RequiredLicenceOption;
 			Guid? cid = m_clientId;
-			return (requiredOption != LicenceOption.AdditionalClients && licence.Supports(requiredOption)) ||
+			return (requiredOption != LicenceOption.ThirdPartyExecution && licence.Supports(requiredOption)) ||
 						 (
-							 licence.Supports(LicenceOption.AdditionalClients) && cid.HasValue &&
+							 licence.Supports(LicenceOption.ThirdPartyExecution) && cid.HasValue &&
 							 licence.ClientIds.Contains(cid.Value)
 						 );
 		}
@@ -210,7 +210,7 @@ namespace DALLETRA.FrameworkAdapter
 		/// </internal>
 		internal virtual LicenceOption RequiredLicenceOption
 		{
-			get { return LicenceOption.NonCommercial; }
+			get { return LicenceOption.BatchClientUsage; }
 		}
 
 		/// <summary>

@@ -48,7 +48,7 @@ namespace DALLETRA.FrameworkAdapter
                 typeof(IFullProjectService).FullName;
             s_fullProjectStatusTypeName =
                 typeof(IFullProjectStatusService).FullName;
-            s_hostExecutableName = "AbsyntaxServer.exe";
+            s_hostExecutableName = "DALLETRA.RuntimeServer.exe";
             s_bindingConfigName =
                 ConfigurationManager.AppSettings["TransformHostBindingConfigName"];
             // BindingConfigurationName reads s_bindingConfigName, so the previous line must run

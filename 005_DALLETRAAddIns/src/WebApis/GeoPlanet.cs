@@ -11,6 +11,7 @@ using DALLETRA.TransformFramework.Features;
 
 namespace DALLETRA.AddIns.WebApis
 {
+    using Resources = DALLETRA.AddIns.Properties.Resources;
     [FeatureAttribute(ResourceType = typeof(Resources), 
         UserFacing = true, 
         TemplateNameKey = "Template_GeoPlanet", 
@@ -118,11 +119,11 @@ namespace DALLETRA.AddIns.WebApis
         /// </summary>
         void FindAndOutput(FindManyInfo info, Action<GeoPlanetPlace[]> outputResults) {
             if (IsConfigured()) {
-                const String queryFormat = @"http://where.yahooapis.com/v1/places.q({0});count={1}?appid={2}";
+                const String queryFormat = @"{3}places.q({0});count={1}?appid={2}";
 
                 // Search text is inserted unescaped into the query. MaxRecords of 0, meaning all
                 // records, gives count=0, e.g. "places.q(Paris);count=0?appid=...".
-                String queryString = String.Format(queryFormat, info.SearchText, info.MaxRecords, ApplicationId);
+                String queryString = String.Format(queryFormat, info.SearchText, info.MaxRecords, ApplicationId, System.Configuration.ConfigurationManager.AppSettings["GeoPlanetBaseAddress"] ?? "http://where.yahooapis.com/v1/");
 
                 GeoPlanetPlace[] results = PerformQuery(queryString);
                 

@@ -7,6 +7,7 @@ using DALLETRA.TransformFramework.Features;
 
 namespace DALLETRA.AddIns.WebApis
 {
+    using Resources = DALLETRA.AddIns.Properties.Resources;
     /// <summary>
     /// Provides a generalized Twitter (https://twitter.com/) base implementation.
     /// </summary>

@@ -12,6 +12,7 @@ using DALLETRA.TransformFramework.Attributes;
 
 namespace DALLETRA.AddIns.WebApis
 {
+    using Resources = DALLETRA.AddIns.Properties.Resources;
     /// <summary>
     /// Provides the ability to query <see href="https://twitter.com/">Twitter</see>. 
     /// </summary>
@@ -73,6 +74,7 @@ namespace DALLETRA.AddIns.WebApis
         /// </summary>
         /// <param name="name">The name of this plugin.</param>
         public TwitterSearch(string name)
+            : base(name)
         {
         }
 
@@ -238,11 +240,11 @@ namespace DALLETRA.AddIns.WebApis
         }
 
         /// <summary>
-        /// Every unit other than Kilometer is sent as miles.
+        /// Every unit other than Kilometres is sent as miles.
         /// </summary>
         private static TwitterGeoLocationSearch.RadiusType ConvertRadiusUnits(RadiusUnits ru)
         {
-            if (ru != RadiusUnits.Kilometer)
+            if (ru != RadiusUnits.Kilometres)
             {
                 return TwitterGeoLocationSearch.RadiusType.Mi;
             }
@@ -261,7 +263,7 @@ namespace DALLETRA.AddIns.WebApis
                 return null;
             }
 
-            var u = geocode.Units == RadiusUnits.Kilometer ? "km" : "mi";
+            var u = geocode.Units == RadiusUnits.Kilometres ? "km" : "mi";
             var r = string.Format("{0}{1}", geocode.Radius, u);
 
             return new object[]

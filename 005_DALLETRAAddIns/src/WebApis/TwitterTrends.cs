@@ -7,6 +7,7 @@ using TweetSharp;
 
 namespace DALLETRA.AddIns.WebApis
 {
+    using Resources = DALLETRA.AddIns.Properties.Resources;
     /// <summary>
     /// Provides the ability to query the most recent <see href="https://twitter.com/">Twitter</see> trends. 
     /// </summary>

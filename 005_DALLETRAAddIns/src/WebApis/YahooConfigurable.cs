@@ -6,6 +6,7 @@ using DALLETRA.Common;
 
 namespace DALLETRA.AddIns.WebApis
 {
+    using Resources = DALLETRA.AddIns.Properties.Resources;
     [Serializable]
 	internal sealed class YahooConfigurable : ConfigurableBase
 	{

@@ -5,7 +5,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Threading;
 using DALLETRA.MvvmCore;
-using DALLETRA.MvvmCore.Helpers;
 using System.Windows.Interactivity;
 
 namespace DALLETRA.MvvmCore.BlendBehaviors

@@ -505,7 +505,7 @@ namespace DALLETRA.TransformFramework.Connections
             {
                 // Unlike the handler receivers, this one has no serialization hooks, so the action
                 // is serialized as a plain delegate field.
-                this.m_receiver( data );
+                this.m_receiver.Invoke( data );
             }
         }
         #endregion
@@ -553,7 +553,7 @@ namespace DALLETRA.TransformFramework.Connections
             {
                 // The stored index is passed on every call; there is no intermediary path for
                 // cascading actions.
-                m_receiver( data, m_index );
+                m_receiver.Invoke( data, m_index );
             }
         }
         #endregion

@@ -492,7 +492,7 @@ namespace DALLETRA.TransformFramework.Connections
             {
                 // This receiver has no serialization hooks, so the action is serialized as a plain
                 // delegate field.
-                this.m_receiver();
+                this.m_receiver.Invoke();
             }
         }
         #endregion
@@ -539,7 +539,7 @@ namespace DALLETRA.TransformFramework.Connections
             {
                 // The stored index is the only argument; cascading actions have no intermediary
                 // path.
-                m_receiver( m_index );
+                m_receiver.Invoke( m_index );
             }
         }
         #endregion

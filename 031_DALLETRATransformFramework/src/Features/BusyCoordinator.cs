@@ -93,7 +93,7 @@ namespace DALLETRA.TransformFramework.Features
 					// The increment is inside try, so the decrement in finally runs even when the
 					// action throws and the count stays balanced.
 					IncrementProcessingInputCount();
-					action();
+					action.Invoke();
 				}
 				finally
 				{
@@ -117,7 +117,7 @@ namespace DALLETRA.TransformFramework.Features
 				{
 					IncrementProcessingInputCount();
 					// Same balanced increment and decrement as Receive1, carrying one data value.
-					action(data);
+					action.Invoke(data);
 				}
 				finally
 				{
@@ -143,7 +143,7 @@ namespace DALLETRA.TransformFramework.Features
 				{
 					IncrementProcessingInputCount();
 					// Same balanced increment and decrement, carrying two data values.
-					action(data1, data2);
+					action.Invoke(data1, data2);
 				}
 				finally
 				{
