@@ -49,9 +49,9 @@ namespace DALLETRA.TransformFramework.Features.Routing
 			{
 				// Update the index of the current output
 				outputIndex = CurrentOutputIndex;
-				// Wraps to zero after the last output, so with three outputs the sequence is 0, 1,
-				// 2, 0, 1, and an index beyond the count also restarts at zero.
-				nextOutputIndex = (outputIndex >= VariableOutputCount - 1 ? 0 : outputIndex + 1);
+				// Output indices run from 1, so with three outputs the sequence is 1, 2, 3, 1, 2,
+				// and an index beyond the count also restarts at 1.
+				nextOutputIndex = (outputIndex >= VariableOutputCount ? 1 : outputIndex + 1);
 
 				// Read and write happen under one lock so concurrent signals each take a distinct
 				// slot in the rotation.

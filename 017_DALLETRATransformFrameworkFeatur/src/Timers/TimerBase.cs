@@ -19,7 +19,7 @@ namespace DALLETRA.TransformFramework.Features.Timers
   /// </summary>
   [Serializable]
   [FeatureCategory(typeof(TextResources), "Category_Timers")]
-  public abstract class TimerBase : AbortableConnectorHost, IActiveFeature
+  public abstract class TimerBase : AbortableConnectorHost, IActiveFeature, IKeyedEventSubscriber<InterruptibleEvent>
   {
     /// <summary>
     /// A flag indicating if the timer is blocked from firing.
