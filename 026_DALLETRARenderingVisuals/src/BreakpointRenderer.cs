@@ -99,15 +99,15 @@ namespace DALLETRA.Rendering.Visuals
 
         /// <summary>
         /// Draws the markers centred on centre. The breakpoint circle appears only when the
-        /// IsBreakpoint flag is set, but the blocked-thread arrow is drawn whenever
+        /// Breakpoint flag is set, but the blocked-thread arrow is drawn whenever
         /// showBlockedThread is true.
         /// </summary>
         public static void Render(DrawingContext c, Point centre, InterruptBehaviourStatus status, bool showBlockedThread)
         {
-            if ((status & InterruptBehaviourStatus.IsBreakpoint) > 0)
+            if ((status & InterruptBehaviourStatus.Breakpoint) > 0)
             {
                 var radius = BreakpointRadius;
-                var enabled = (status & InterruptBehaviourStatus.IsEnabled) > 0;
+                var enabled = (status & InterruptBehaviourStatus.Enabled) > 0;
 
                 if (enabled)
                 {

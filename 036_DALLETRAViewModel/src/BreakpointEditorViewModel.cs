@@ -10,7 +10,6 @@ using Cinch;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Extensions;
 using DALLETRA.MvvmCore;
-using DALLETRA.MvvmCore.Commands;
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.TransformFramework.InterruptBehaviours;
 using DALLETRA.TransformFramework.Server;

@@ -9,7 +9,6 @@ using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.Resources;
 using DALLETRA.TypeConversion;
 using DALLETRA.TypeEditor.Wpf;
-using DALLETRA.ViewModel.Dialogs;
 using DALLETRA.ViewModel.Services.Contracts;
 
 namespace DALLETRA.ViewModel

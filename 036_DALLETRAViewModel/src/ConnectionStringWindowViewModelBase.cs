@@ -85,21 +85,21 @@ namespace DALLETRA.ViewModel
                 m_service.Invoke(work);
 
                 
-                // Only Success replaces ConnectionString; AlreadyExists and Error leave the user's
+                // Only Ok replaces ConnectionString; DatabaseAlreadyExists and Unknown leave the user's
                 // string untouched and only show a message.
                 switch (result.Status)
                 {
-                    case DbCreationStatus.Success:
+                    case DbCreationStatus.Ok:
 
                         ConnectionString = result.ConnectionString;
                         break;
 
-                    case DbCreationStatus.AlreadyExists:
+                    case DbCreationStatus.DatabaseAlreadyExists:
 
                         DisplayMessage("MessageBox_Warning_Ok", TextResources.MessageBox_Text_DatabaseAlreadyExists);
                         break;
 
-                    case DbCreationStatus.Error:
+                    case DbCreationStatus.Unknown:
 
                         DisplayMessage("MessageBox_Error_Ok", TextResources.MessageBox_Text_UnknownDatabaseCreationError);
                         break;

@@ -3,12 +3,12 @@ using System.ComponentModel.Composition;
 
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Common;
+using DALLETRA.MvvmCore;
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.TransformFramework.Features.Utilities;
-using DALLETRA.TransformFramework.Features.Gateways;
 using DALLETRA.TypeEditor;
 
 namespace DALLETRA.ViewModel
@@ -77,7 +77,7 @@ namespace DALLETRA.ViewModel
 
             // This returns before a type is chosen, and the group is captured until the selector
             // calls back.
-            m_typeSelector.SelectTypeAsync(argumentsSelected);
+            m_typeSelector.SelectTypeAsync(argumentsSelected, null);
         }
 
         private void AddSignalSocket(IConfigurableFeatureGroup group, Action<Func<bool>> callback)
@@ -104,7 +104,7 @@ namespace DALLETRA.ViewModel
                 return addedGateway;
             });
 
-            m_typeSelector.SelectTypeAsync(argumentsSelected);
+            m_typeSelector.SelectTypeAsync(argumentsSelected, null);
         }
 
         /// <summary>

@@ -1,19 +1,15 @@
 using System.ComponentModel.Composition;
 using System.Windows;
-using Cinch.WPF;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Events;
 using DALLETRA.Extensions;
 using DALLETRA.LicenceFacilitator;
-using DALLETRA.LicenceFacilitator.Logic;
 using DALLETRA.Lookup;
 using DALLETRA.MvvmCore;
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.ResourceProvision;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.ViewModel.FileTypeAssociation;
-using DALLETRA.ViewModel.Logic;
 using DALLETRA.ViewModel.Services.Contracts;
 
 namespace DALLETRA.ViewModel

@@ -1,7 +1,6 @@
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.MvvmCore.MenuItemProxies;
 using DALLETRA.Resources;
-using DALLETRA.Serialization.Componentisation;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.ViewModel.Services.Contracts;
 

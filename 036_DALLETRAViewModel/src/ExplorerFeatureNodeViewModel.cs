@@ -4,6 +4,7 @@ using DALLETRA.Common;
 using DALLETRA.Events;
 using DALLETRA.Lookup;
 using DALLETRA.MvvmCore;
+using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.MvvmCore.MenuItemProxies;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Server;

@@ -44,7 +44,7 @@ namespace DALLETRA.ViewModel
       // names; the delegate always reports true.
       adder.PerformOperationWithinUndoableTransaction(actionText, true, () =>
         {
-          groupParent.Exclude(excludedConnector);
+          groupParent.Exclude(new[] { excludedConnector });
           return true;
         });
     }

@@ -1,7 +1,6 @@
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Resources;
 
 namespace DALLETRA.ViewModel
 {

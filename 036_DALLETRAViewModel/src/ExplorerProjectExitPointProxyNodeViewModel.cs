@@ -2,10 +2,8 @@ namespace DALLETRA.ViewModel
 {
     using DALLETRA.ViewModel.Services;
     using DALLETRA.TransformFramework.Server;
-    using DALLETRA.TransformFramework.Server.Events;    
     using DALLETRA.MvvmCore.Contracts;
     using DALLETRA.ViewModel.Services.Contracts;
-    using DALLETRA.TransformFramework.Server.Evaluators;
 
     public sealed class ExplorerProjectExitPointProxyNodeViewModel : ExplorerOutputConnectorNodeViewModel
     {

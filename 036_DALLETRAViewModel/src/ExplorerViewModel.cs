@@ -11,7 +11,6 @@ namespace DALLETRA.ViewModel
     using DALLETRA.MvvmCore.Contracts;
     using DALLETRA.Resources;
     using DALLETRA.TransformFramework.Server;
-    using DALLETRA.ViewModel.Manipulation;
     using DALLETRA.ViewModel.Properties;
     using DALLETRA.ViewModel.Reference;
     using DALLETRA.ViewModel.Services.Contracts;

@@ -14,15 +14,8 @@ using DALLETRA.TransformFramework.Connections;
 using DALLETRA.TransformFramework.Connections.Utilities;
 using DALLETRA.TransformFramework.Features.Utilities;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.ViewModel.Core;
-using DALLETRA.ViewModel.DeviceItems;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Services.Contracts.Events;
-using DALLETRA.ViewModel.Services.Contracts.EventUtilities;
-using DALLETRA.ViewModel.Services.Contracts.ServiceContainers;
 using DALLETRA.ViewModel.ToolHandlers;
-using DALLETRA.ViewModel.ToolHandlers.ViewModels;
-using DALLETRA.ViewModel.VariableInfo;
 using DALLETRA.ViewModel.Visuals;
 
 namespace DALLETRA.ViewModel

@@ -12,20 +12,15 @@ using DALLETRA.ResourceProvision;
 using DALLETRA.Resources;
 using DALLETRA.Serialization;
 using DALLETRA.TransformFramework;
-using DALLETRA.TransformFramework.Common;
 using DALLETRA.TransformFramework.Features.Utilities;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.ViewModel.Extensions;
 using DALLETRA.ViewModel.Reference;
-using DALLETRA.ViewModel.Roots;
 using DALLETRA.ViewModel.Services;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.ViewModel.ToolHandlers;
 using DALLETRA.ViewModel.UndoableActions;
 using DALLETRA.ViewModel.Visuals;
-using DALLETRA.WPFUIFramework;
-using DALLETRA.WPFUIFramework.Attributes;
-using DALLETRA.WPFUIFramework.Services.Mediator;
 using DALLETRA.MvvmCore.Contracts;
 
 using DataObjectExtensions = DALLETRA.ViewModel.Extensions.DataObjectExtensions;
@@ -519,7 +514,7 @@ namespace DALLETRA.ViewModel
         {
             var viewModel = Find<T>(predicate);
             if (viewModel != null)
-                m_selectionManager.SetSelection(viewModel);
+                m_selectionManager.SetSelection(new FrameworkVisualViewModel[] { viewModel });
         }
         private void SelectViewModels<T>(Func<T, bool> predicate) where T : FrameworkVisualViewModel
         {

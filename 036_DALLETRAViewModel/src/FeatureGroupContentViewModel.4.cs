@@ -5,32 +5,18 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows;
 using System.Windows.Input;
-using DALLETRA.Common.MathHelpers;
-using DALLETRA.ViewModel.FeatureGroupContentViewModels.FeatureGroupSelectionViewModels;
-using DALLETRA.ViewModel.FeatureViewModels;
-using DALLETRA.ViewModel.FeatureViewModels.FeatureSelection;
-using DALLETRA.ViewModel.Observation;
 using DALLETRA.ViewModel.Reference;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Services.MementoRegistry;
-using DALLETRA.ViewModel.Toolbox;
 using DALLETRA.ViewModel.ToolHandlers;
 using DALLETRA.ViewModel.Visuals;
 using DALLETRA.ViewModel.Workspace;
 using DALLETRA.MvvmCore;
 using DALLETRA.OrthogonalRouter;
-using DALLETRA.TransformFramework.Controls;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.TransformFramework.Connections;
 using DALLETRA.TransformFramework.Features;
 using DALLETRA.TransformFramework.Features.Utilities;
-using DALLETRA.TransformFramework.Features.Utilities.Comparers;
-using DALLETRA.TransformFramework.Splitters;
 using DALLETRA.ViewModel.Services;
-using DALLETRA.ViewModel.Utilities.WpfUtils;
-using DALLETRA.TransformFramework.Config;
-using DALLETRA.TransformFramework.Server.Exceptions;
-using DALLETRA.Security.Permissions.Server;
 using DALLETRA.Resources;
 
 namespace DALLETRA.ViewModel
@@ -62,12 +48,12 @@ namespace DALLETRA.ViewModel
         {
             foreach (Connection conn in connections)
             {
-                if (conn.IsConnected)
+                if (conn.ConnectionNumber >= 0)
                 {
                     var socketViewModel = GetConnectorViewModel(conn.Socket);
                     var plugViewModel = GetConnectorViewModel(conn.Plug);
-                    Point socketPoint = socketViewModel.AttachmentAreaVm.AbsoluteBindingPoint;
-                    Point plugPoint = plugViewModel.AttachmentAreaVm.AbsoluteBindingPoint;
+                    Point socketPoint = socketViewModel.ConnectionBindingPoint;
+                    Point plugPoint = plugViewModel.ConnectionBindingPoint;
                     yield return new ConnectionInfo(conn, socketPoint, plugPoint);
                 }
                 else

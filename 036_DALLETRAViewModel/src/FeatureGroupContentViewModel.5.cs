@@ -1,19 +1,11 @@
 using DALLETRA.Events;
 using DALLETRA.Extensions;
-using DALLETRA.MvvmCore.DragDrop;
 using DALLETRA.MvvmCore.MenuItemProxies;
-using DALLETRA.MvvmCore.Widgets;
-using DALLETRA.Presentation.Commands;
-using DALLETRA.Presentation.Converters;
-using DALLETRA.Presentation.Visuals;
 using DALLETRA.Resources;
 using DALLETRA.Serialization;
 using DALLETRA.TransformFramework;
 using DALLETRA.TransformFramework.Connections;
 using DALLETRA.TransformFramework.Connections.Utilities;
-using DALLETRA.TransformFramework.Parameters;
-using DALLETRA.TransformFramework.Parameters.Utilities;
-using DALLETRA.TransformFramework.Reference.Meta;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.ViewModel.ToolHandlers;
@@ -26,21 +18,8 @@ using System.Windows.Input;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
 using Cinch;
-using DALLETRA.Configurability;
-using DALLETRA.Dynamic;
-using DALLETRA.FrameworkAdapter.EventArgsData;
-using DALLETRA.FrameworkAdapter.Models;
-using DALLETRA.FrameworkAdapter.ReferenceData;
-using DALLETRA.MvvmCore.Configuration;
-using DALLETRA.TransformFramework.Calculations;
-using DALLETRA.TransformFramework.DataAccess;
-using DALLETRA.TransformFramework.Evidence;
 using DALLETRA.Units;
-using DALLETRA.ViewModel.Configuration;
 using DALLETRA.ViewModel.Reference;
-using DALLETRA.ViewModel.Reference.Extensions;
-using DALLETRA.ViewModel.SubjacentTypes;
-using DALLETRA.ViewModel.Visuals.Printing;
 using Point = System.Windows.Point;
 
 namespace DALLETRA.ViewModel
@@ -424,7 +403,7 @@ namespace DALLETRA.ViewModel
             // deselect only.
             if(m_selectionManager.SelectedItems.Contains(vm))
             {
-                m_selectionManager.ToggleSelection(vm);
+                m_selectionManager.ToggleSelection(new FrameworkVisualViewModel[] { vm });
             }
         }
 

@@ -14,12 +14,9 @@ using DALLETRA.TransformFramework;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.TransformFramework.Features.Utilities;
 using DALLETRA.TransformFramework.Connections;
-using DALLETRA.TransformFramework.Templates;
-using DALLETRA.TransformFramework.InterfacingRegulation;
 using DALLETRA.TransformFramework.Features;
 using DALLETRA.ViewModel.ToolHandlers;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Services.Impl;
 using DALLETRA.ViewModel.Visuals;
 using DALLETRA.ViewModel.Reference;
 using DALLETRA.ViewModel.Extensions;
@@ -216,11 +213,11 @@ namespace DALLETRA.ViewModel
                 {
                     IFeature[] tempFeatures = featureGroup.GetFeatures();
 
-                    IFeature[] transferredFeatures = this.FeatureTransferer.TransferTo(tempFeatures, parent);
+                    FeatureTransferResult transferResult = this.FeatureTransferer.TransferToGrandparent(tempFeatures);
 
-                    // The transferer returns fewer features than it was given when some had to be
-                    // renamed; this is reported to the user after the transaction.
-                    if(tempFeatures.Length > transferredFeatures.Length)
+                    // Features renamed on the way into the parent are reported to the user after
+                    // the transaction.
+                    if((transferResult & FeatureTransferResult.FeatureNamesChanged) > 0)
                         namesChanged = true;
 
                     // The transaction's result reflects only the last group removed. Features of a

@@ -89,6 +89,14 @@ namespace DALLETRA.ViewModel
         /// </summary>
         private struct ConnectionInfo
         {
+            public ConnectionInfo(DALLETRA.TransformFramework.Connections.Connection connection, Point bindingPoint1, Point bindingPoint2)
+                : this()
+            {
+                Connection = connection;
+                BindingPoint1 = bindingPoint1;
+                BindingPoint2 = bindingPoint2;
+            }
+
             public DALLETRA.TransformFramework.Connections.Connection Connection { get; set; }
             
             public Point BindingPoint1 { get; set; }

@@ -13,21 +13,16 @@ using DALLETRA.MvvmCore.UndoRedo;
 using DALLETRA.TransformFramework;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.ViewModel.Reference;
-using DALLETRA.ViewModel.Reference.EnhancedTypeResolver;
 using DALLETRA.ViewModel.Services;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.ViewModel.ToolHandlers;
 using DALLETRA.ViewModel.UndoableActions;
 using DALLETRA.ViewModel.Visuals;
-using DALLETRA.ViewModel.RunAnimations;
 using DALLETRA.TransformFramework.Connections;
-using IContainer = DALLETRA.ViewModel.Visuals.IContainer;
-using QueueProcessor = DALLETRA.ViewModel.QueueProcessor.QueueProcessor;
 using Size = System.Windows.Size;
 using DALLETRA.Resources;
 using System.Windows.Resources;
 using System.Runtime.Remoting;
-using DALLETRA.TransformFramework.Filters;
 using DALLETRA.OrthogonalRouter;
 using DALLETRA.Common.Extensions;
 namespace DALLETRA.ViewModel
@@ -447,7 +442,7 @@ namespace DALLETRA.ViewModel
                 }
                 else
                 {
-                    fvm.TopLeft = GetAddedVisualViewModelPanelLocation(fvm.Bounds.Size, new Point(), Adjacency.Far);
+                    fvm.TopLeft = GetAddedVisualViewModelPanelLocation(fvm.Bounds.Size, new Point(), Adjacency.ToRight);
                     fvm.ZOrder = GetAddedVisualZOrder(fvm);
                 }
             }

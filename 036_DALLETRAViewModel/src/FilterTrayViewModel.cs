@@ -12,7 +12,6 @@ namespace DALLETRA.ViewModel
     using DALLETRA.Resources;
     using DALLETRA.ViewModel.Reference;
     using DALLETRA.ViewModel.Services.Contracts;
-    using DALLETRA.ViewModel.Services.Presentation;
 
     /// <summary>Represents a workspace view-model used to select filters to drag onto the filter builder view.</summary>
     [ExportViewModel("DALLETRA.ViewModel.FilterTrayViewModel")]

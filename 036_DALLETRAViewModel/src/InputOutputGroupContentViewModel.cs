@@ -5,7 +5,6 @@ using DALLETRA.TransformFramework.Server;
 using DALLETRA.ViewModel.Visuals;
 using IConnector = DALLETRA.TransformFramework.Server.IConnector;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.UndoableOperations.OperationFactories;
 using DALLETRA.TransformFramework.Connections;
 using DALLETRA.TransformFramework.Connections.Utilities;
 

@@ -126,7 +126,7 @@ namespace DALLETRA.ViewModel
             // The status is a flags value, and each flag is tested separately to pick one of four
             // icons. For example, Enabled without stop conditions gives "Breakpoint".
             var isEnabled = (status & InterruptBehaviourStatus.Enabled) > 0;
-            var hasConditions = (status & InterruptBehaviourStatus.SpecifiedStopConditions) > 0;
+            var hasConditions = (status & InterruptBehaviourStatus.HasConditions) > 0;
 
             if (isEnabled && hasConditions)
             {

@@ -7,8 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Data;
 using System.Windows.Threading;
-using MEFedMVVM.ValueConverters;
-using MEFedMVVM.ValueConverters.DependencyInjection.Reference;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Common;
 using DALLETRA.LoggingApplicationBlockHelper;

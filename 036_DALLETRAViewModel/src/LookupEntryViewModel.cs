@@ -13,6 +13,7 @@ namespace DALLETRA.ViewModel
     using MvvmCore;
     using MvvmCore.MenuItemProxies;
     using Resources;
+    using DALLETRA.Extensions;
 
     public sealed class LookupEntryViewModel : TreeViewItemViewModel<LookupEntryViewModel>, ICloneable
     {
@@ -878,7 +879,7 @@ namespace DALLETRA.ViewModel
 
         public void Show()
         {
-            TreeViewItemViewModel<LookupEntryViewModel> parent = this.Parent; // Must be done this way for C#3 compiler chained-attribution check.
+            TreeViewItemViewModel<LookupEntryViewModel> parent = this.Parent as TreeViewItemViewModel<LookupEntryViewModel>; // Must be done this way for C#3 compiler chained-attribution check.
             if(parent != null)
                 parent.IsExpanded = true;
 

@@ -181,7 +181,7 @@ namespace DALLETRA.ViewModel
 
         protected override DbCreationResult CreateDatabase()
         {
-            JetVersion jetVersion = CreateJetDatabase ? JetVersion.Jet_Standard : JetVersion.Jet_Engine_4_0;
+            JetVersion jetVersion = CreateJetDatabase ? JetVersion.ACE12 : JetVersion.Jet4;
             return MsJetConfigurationHelper.Create(jetVersion, Path, FileName);
         }
     }

@@ -96,7 +96,7 @@ namespace DALLETRA.ViewModel
                             Mediator.NotifyColleagues<object>("FindConfigurableComponents", null);
                             // Existing components are re-added inside one undoable transaction,
                             // after the mediator notifications above have been sent.
-                            UndoableActionAdder.PerformOperationWithinUndoableTransaction(string.Empty, enforceUniqueFlag: true, performOperation: () => { AddViewModelsForExistingComponents(); return false; });
+                            UndoableActionAdder.PerformOperationWithinUndoableTransaction(string.Empty, undoable: true, operation: () => { AddViewModelsForExistingComponents(); return false; });
                             break;
                         }
 

@@ -3,7 +3,6 @@ using Cinch;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Filters;
 using DALLETRA.MathExpressions;
-using DALLETRA.MvvmCore.Commands;
 using DALLETRA.MvvmCore.Contracts;
 
 namespace DALLETRA.ViewModel

@@ -1,12 +1,10 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using Cinch;
-using Cinch.WPF;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Events;
 using DALLETRA.Extensions;
 using DALLETRA.LicenceFacilitator;
-using DALLETRA.LicenceFacilitator.Logic;
 using DALLETRA.Lookup;
 using DALLETRA.MvvmCore;
 using DALLETRA.MvvmCore.Contracts;
@@ -15,14 +13,9 @@ using DALLETRA.Resources;
 using DALLETRA.Serialization;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.Units;
-using DALLETRA.ViewModel.Db;
-using DALLETRA.ViewModel.Instrumentation;
-using DALLETRA.ViewModel.Logic;
-using DALLETRA.ViewModel.Model.GridDataSources;
 using DALLETRA.ViewModel.OperationExecutionArbiters;
 using DALLETRA.ViewModel.Reference;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Util;
 
 namespace DALLETRA.ViewModel
 {

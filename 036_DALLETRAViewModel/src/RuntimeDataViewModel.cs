@@ -15,7 +15,6 @@ using DALLETRA.ViewModel.Reference;
 using DALLETRA.Events;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.TransformFramework.Server.Behaviours;
 
 namespace DALLETRA.ViewModel
 {

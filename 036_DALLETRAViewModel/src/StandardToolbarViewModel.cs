@@ -6,7 +6,6 @@ using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.ViewModel.Services.Contracts;
 
 namespace DALLETRA.ViewModel {
-    using DALLETRA.MvvmCore.ViewModel;
 
     /// <summary>
     /// NonShared gives each import its own instance rather than one shared toolbar.

@@ -7,12 +7,9 @@ using DALLETRA.Common;
 using DALLETRA.Events;
 using DALLETRA.MvvmCore;
 using DALLETRA.MvvmCore.Contracts;
-using DALLETRA.MvvmCore.Exceptions;
 using DALLETRA.Resources;
 using DALLETRA.ViewModel.Services;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Services.RecentProjects;
-using DALLETRA.MvvmCore.Utilities;
 
 namespace DALLETRA.ViewModel
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using MEFedMVVM.ValueConverters.DependencyInjection.Reference;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.MvvmCore;
 using DALLETRA.MvvmCore.Contracts;

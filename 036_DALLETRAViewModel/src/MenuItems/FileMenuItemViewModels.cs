@@ -6,15 +6,9 @@ using DALLETRA.MvvmCore;
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.Resources;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.TransformFramework.Server.ProjectManagement;
-using DALLETRA.TransformFramework.Server.Security;
 using DALLETRA.ViewModel.OperationExecutionArbiters;
-using DALLETRA.ViewModel.OperationExecutionArbiters.ArbiterBuilders;
 using DALLETRA.ViewModel.Reference;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.TransformFramework.Server.Security.Identity;
-using MessageBoxButton = DALLETRA.Resources.MessageBoxButton;
-using MessageBoxImage = DALLETRA.Resources.MessageBoxImage;
 
 namespace DALLETRA.ViewModel.MenuItems
 {

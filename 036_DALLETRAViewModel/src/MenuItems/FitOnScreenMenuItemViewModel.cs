@@ -6,6 +6,7 @@ namespace DALLETRA.ViewModel.MenuItems
     using DALLETRA.MvvmCore.Contracts;
     using DALLETRA.Resources;
     using DALLETRA.ViewModel.OperationExecutionArbiters;
+    using DALLETRA.ViewModel.Services.Contracts;
 
     /// <summary>Represents a <see cref="MenuItemViewModelBase"/> to zoom to fit.</summary>
     [ExportViewModel("DALLETRA.ViewModel.FitOnScreenMenuItemViewModel")]

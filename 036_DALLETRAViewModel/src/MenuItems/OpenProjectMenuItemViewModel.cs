@@ -4,7 +4,6 @@ using DALLETRA.Common;
 using DALLETRA.MvvmCore;
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.Resources;
-using DALLETRA.ViewModel.Authorization;
 using DALLETRA.ViewModel.OperationExecutionArbiters;
 using DALLETRA.ViewModel.Services.Contracts;
 using MEFedMVVM.ViewModelLocator;

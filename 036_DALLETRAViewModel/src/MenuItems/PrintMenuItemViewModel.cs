@@ -7,6 +7,7 @@ namespace DALLETRA.ViewModel.MenuItems
     using DALLETRA.MvvmCore.Contracts;
     using DALLETRA.Resources;
     using DALLETRA.ViewModel.OperationExecutionArbiters;
+    using DALLETRA.ViewModel.Services.Contracts;
 
     /// <summary>Represents a <see cref="MenuItemViewModelBase"/> to print a report.</summary>
     [ExportViewModel("DALLETRA.ViewModel.PrintMenuItemViewModel")]

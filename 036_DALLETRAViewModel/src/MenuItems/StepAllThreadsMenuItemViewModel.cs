@@ -6,7 +6,6 @@ using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.Resources;
 using DALLETRA.ViewModel.OperationExecutionArbiters;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Windows;
 using MEFedMVVM.ViewModelLocator;
 using System.Windows.Input;
 

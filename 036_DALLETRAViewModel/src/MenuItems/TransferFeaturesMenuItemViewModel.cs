@@ -1,7 +1,6 @@
 using System.Windows;
 using DALLETRA.Common;
 using DALLETRA.MvvmCore.Contracts;
-using DALLETRA.ViewModel.Authorization;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.Resources;

@@ -57,7 +57,7 @@ namespace DALLETRA.ViewModel.MenuItems
 
 			// The result is a flag set; the message shows only when conflicting names were renamed
 			// during the move.
-			if ((result & FeatureTransferResult.ConflictingFeatureNamesChanged) > 0)
+			if ((result & FeatureTransferResult.FeatureNamesChanged) > 0)
 				m_helper.ShowFeatureNamesChangedDuringTransferMessage();
 		}
 

@@ -75,7 +75,7 @@ namespace DALLETRA.ViewModel.MenuItems
 
                 // The result is a set of flags. The message appears whenever the name-conflict bit
                 // is set, whatever other bits are set.
-                if ((result & Services.Contracts.FeatureTransferResult.FeatureNamesConflicted) > 0)       
+                if ((result & Services.Contracts.FeatureTransferResult.FeatureNamesChanged) > 0)       
                 {
                     m_helper.ShowFeatureNamesChangedDuringTransferMessage();
                 }

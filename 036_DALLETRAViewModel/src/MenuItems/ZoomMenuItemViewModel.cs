@@ -7,7 +7,6 @@ using DALLETRA.Resources;
 using DALLETRA.ViewModel.MenuItems;
 using DALLETRA.ViewModel.OperationExecutionArbiters;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Visuals.Editor;
 using MEFedMVVM.ViewModelLocator;
 
 namespace DALLETRA.ViewModel.MenuItems

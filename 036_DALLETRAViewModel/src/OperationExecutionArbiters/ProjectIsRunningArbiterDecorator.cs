@@ -14,11 +14,17 @@ namespace DALLETRA.ViewModel.OperationExecutionArbiters
         {
         }
 
+        /// <summary>
+        /// Gets or sets a value indicating whether execution is allowed only while the project is
+        /// not running instead.
+        /// </summary>
+        public bool Invert { get; set; }
+
         protected override bool CanExecuteInternal(object param)
         {
             // The command parameter is ignored; only the inherited IsRunning state decides whether
             // the command may run.
-            return IsRunning;
+            return IsRunning != Invert;
         }
     }
 }

@@ -1,3 +1,4 @@
+using MEFedMVVM.ViewModelLocator;
 using System;
 using System.ComponentModel.Composition;
 using DALLETRA.Common;
@@ -11,6 +12,7 @@ namespace DALLETRA.ViewModel.Services
     /// <summary>
     /// Shared, so one editor is used throughout and its notices reach all colleagues alike.
     /// </summary>
+    [ExportService(ServiceType.Both, typeof(IBreakpointEditor))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     internal sealed class BreakpointEditor : IBreakpointEditor
     {

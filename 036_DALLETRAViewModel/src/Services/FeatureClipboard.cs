@@ -1,5 +1,6 @@
 namespace DALLETRA.ViewModel.Services
 {
+    using MEFedMVVM.ViewModelLocator;
     using System;
     using System.ComponentModel.Composition;
     using System.Windows;
@@ -14,6 +15,7 @@ namespace DALLETRA.ViewModel.Services
     /// Represents a clipboard for feature transfer between feature groups.
     /// </summary>
     [Serializable]
+    [ExportService(ServiceType.Both, typeof(IFeatureClipboard))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     internal sealed class FeatureClipboard : IFeatureClipboard
     {
@@ -88,7 +90,7 @@ namespace DALLETRA.ViewModel.Services
                 m_pasteInfo = new FeaturePasteInfo(features, connections, workspace);
 
                 // Populate the clipboard static with this instance
-                Clipboard.SetData(DataFormats.Serializable, this);
+                System.Windows.Clipboard.SetData(DataFormats.Serializable, this);
             });
         }
 
@@ -128,7 +130,7 @@ namespace DALLETRA.ViewModel.Services
         private static bool FeatureClipboardIsInWindowsClipboard()
         {
             // Only the type of the clipboard object is checked, not its contents.
-            return (Clipboard.GetData(DataFormats.Serializable) as FeatureClipboard) != null;
+            return (System.Windows.Clipboard.GetData(DataFormats.Serializable) as FeatureClipboard) != null;
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 
 using DALLETRA.Serialization;
 using DALLETRA.TransformFramework.Connections;
+using DALLETRA.TransformFramework.Features.Utilities;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.ViewModel.Workspace;
 

@@ -5,8 +5,6 @@ using DALLETRA.ViewModel.Reference;
 using DALLETRA.Common;
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.Serialization;
-using DALLETRA.AssemblyInspector;
-using DALLETRA.MyAssert;
 using DALLETRA.Configuration;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.FrameworkAdapter;

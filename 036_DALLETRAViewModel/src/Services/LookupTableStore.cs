@@ -10,6 +10,7 @@ using DALLETRA.ViewModel.Services.Contracts;
 
 namespace DALLETRA.ViewModel.Services
 {
+	[ExportService(ServiceType.Both, typeof(ILookupTableStore))]
 	[PartCreationPolicy(CreationPolicy.Shared)]
 	internal sealed class LookupTableStore : ILookupTableStore
 	{

@@ -12,6 +12,7 @@ namespace DALLETRA.ViewModel.Services
     /// <summary>
     /// Represents a helper for showing message boxes.
     /// </summary>
+    [ExportService(ServiceType.Both, typeof(IMessageBoxHelper))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     internal sealed class MessageBoxHelper : IMessageBoxHelper
     {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using DALLETRA.MvvmCore.Contracts;
-using DALLETRA.ViewModel.SelectFile;
 using DALLETRA.Common;
 using DALLETRA.ViewModel.Services.Contracts;
 using System.IO;

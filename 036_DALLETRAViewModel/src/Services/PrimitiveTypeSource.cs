@@ -7,10 +7,11 @@ using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.ViewModel.Contracts;
 using DALLETRA.ViewModel.Services.Contracts;
 using MEFedMVVM.ViewModelLocator;
-using Resources = DALLETRA.Resources.TextResources;
 
 namespace DALLETRA.ViewModel.Services
 {
+	using Resources = DALLETRA.Resources.TextResources;
+
 	/// <summary>
 	/// A concrete type source that provides the view model types that look after .NET primitive types.
 	/// </summary>

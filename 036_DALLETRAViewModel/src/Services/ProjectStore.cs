@@ -120,7 +120,7 @@ namespace DALLETRA.ViewModel.Services
             }
 
             FileSelectionResult result = m_fileSelector.SelectFile(initialDirectory, TextResources.ProjectFileSelectorDialog_Filter, fileName: fileName,
-                defaultExtension: ProjectExtensions.ProjectFileExtension, fileMustExist: false);
+                extension: ProjectExtensions.ProjectFileExtension, forOpening: false);
 
             if (result.FileSelected)
             {

@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Common;
 using DALLETRA.MvvmCore.Contracts;
-using DALLETRA.MvvmCore.Services;
 using DALLETRA.Serialization;
 using DALLETRA.TransformFramework.Features.Utilities;
 using DALLETRA.ViewModel.Reference;

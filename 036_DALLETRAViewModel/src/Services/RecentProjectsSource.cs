@@ -12,7 +12,6 @@ using DALLETRA.ViewModel.Services.Contracts;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.MvvmCore;
 using System.IO;
-using DALLETRA.ViewModel.SelectFile;
 using DALLETRA.Resources;
 using System.Windows;
 using DALLETRA.Events;

@@ -6,7 +6,6 @@ using DALLETRA.TransformFramework.Features.Utilities;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.ViewModel.Reference;
-using DALLETRA.ViewModel.Validation;
 using MEFedMVVM.ViewModelLocator;
 
 namespace DALLETRA.ViewModel.Services

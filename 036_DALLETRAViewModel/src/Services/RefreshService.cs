@@ -1,10 +1,8 @@
 using System.ComponentModel.Composition;
 using DALLETRA.MvvmCore.Contracts;
-using DALLETRA.MvvmCore.Messages;
 using DALLETRA.Resources;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.TypeBrowser.ViewModel;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Common;
 using System;

@@ -137,7 +137,7 @@ namespace DALLETRA.ViewModel.Services
 			if (group != null)
 				m_promptNegationManager.PerformPromptFreeOperation(() =>
 				{
-					infos = group.Find(regex, regexCaptures: false, fullNames: true, searchDepth: depth);
+					infos = group.Find(regex, includeEmbeddedElements: false, includeContainedElements: true, depth: depth);
 				});
 			return infos;
 		}

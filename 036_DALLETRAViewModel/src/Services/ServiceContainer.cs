@@ -1,3 +1,4 @@
+using MEFedMVVM.ViewModelLocator;
 using System.ComponentModel.Composition;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.MvvmCore.Contracts;
@@ -11,6 +12,7 @@ namespace DALLETRA.ViewModel.Services
   /// service objects. Each property is filled by MEF import after construction, so none of them can
   /// be read inside the constructor.
   /// </summary>
+  [ExportService(ServiceType.Both, typeof(IServiceContainer))]
   [PartCreationPolicy(CreationPolicy.Shared)]
   internal sealed class ServiceContainer : IServiceContainer
   {

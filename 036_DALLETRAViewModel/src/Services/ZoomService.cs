@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Common;
-using DALLETRA.ViewModel.Core;
 using DALLETRA.ViewModel.Services.Contracts;
 
 namespace DALLETRA.ViewModel.Services

@@ -119,7 +119,7 @@ namespace DALLETRA.ViewModel.ToolHandlers
                 // connection starts a segment drag, and only when the segment has an orientation.
                 if (connectionVM.IsSelected)
                 {
-                    if (connectionVM.SegmentOrientation != ConnectionSegmentOrientation.None)
+                    if (connectionVM.SegmentOrientation != ConnectionLineSegmentOrientation.None)
                     {
                         Provider.DraggableConnection = new DraggableConnectionViewModel(connectionVM)
                         {

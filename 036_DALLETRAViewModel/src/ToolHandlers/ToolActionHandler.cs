@@ -7,7 +7,6 @@ using DALLETRA.Resources;
 using DALLETRA.ViewModel.Reference;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.ViewModel.Visuals;
-using DALLETRA.ViewModel.Visuals.Framework;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security;

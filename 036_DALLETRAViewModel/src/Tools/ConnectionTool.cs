@@ -33,7 +33,7 @@ namespace DALLETRA.ViewModel.Tools
             {
                 // The modifiers are looked up from the register on each read and are returned in
                 // this fixed order.
-                return new[]
+                return new ITool[]
                 {
                     base.ToolRegister.GetTool<HorizontalScrollTool>(),
                     base.ToolRegister.GetTool<ZoomInTool>(),

@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using System.Windows.Threading;
-using MEFedMVVM.ValueConverters.DependencyInjection.Reference;
 using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Common;
 using DALLETRA.MvvmCore.Contracts;

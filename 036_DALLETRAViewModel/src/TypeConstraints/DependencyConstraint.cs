@@ -2,7 +2,7 @@ namespace DALLETRA.ViewModel.TypeConstraints
 {
     using System;
     using MvvmCore.Contracts;
-    using Extensions;
+    using DALLETRA.Extensions;
 
     internal abstract class DependencyConstraint : Constraint, IDiscardable
     {

@@ -1,13 +1,8 @@
 using System.ComponentModel.Composition;
 using System.Windows;
 using DALLETRA.MvvmCore.Contracts;
-using DALLETRA.MvvmCore.Services.Exceptions;
-using DALLETRA.MvvmCore.Utilities;
-using DALLETRA.MvvmCore.ViewModels;
-using DALLETRA.MvvmCore.ViewModels.Commands;
 using DALLETRA.TransformFramework.Features.Utilities;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.ViewModel.Constants;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.ViewModel.Workspace;
 

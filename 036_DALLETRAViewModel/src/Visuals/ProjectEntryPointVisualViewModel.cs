@@ -2,10 +2,8 @@ using System.Windows;
 
 using MEFedMVVM.ViewModelLocator;
 
-using DALLETRA.Framework;
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.ViewModel.Node;
 using DALLETRA.ViewModel.Services.Contracts;
 
 namespace DALLETRA.ViewModel.Visuals {

@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using System.Windows;
 using DALLETRA.Common;
-using DALLETRA.FrameworkToolkit.Visuals;
 
 namespace DALLETRA.ViewModel.Visuals
 {

@@ -158,7 +158,7 @@ namespace DALLETRA.ViewModel.Workspace
             foreach (WorkspaceProperties wp in PropertiesSet)
             {
                 result = wp.Hydrate(group);
-                if (result == WorkspacePropertiesHydrationResult.PlaceholderDoesNotExist)
+                if (result == WorkspacePropertiesHydrationResult.NotRecognised)
                 {
                     this.Remove(wp);
                 }
@@ -181,7 +181,7 @@ namespace DALLETRA.ViewModel.Workspace
             foreach (WorkspaceProperties wp in PropertiesSet)
             {
                 result = wp.Hydrate(features, connectorPairs);
-                if (result == WorkspacePropertiesHydrationResult.PlaceholderDoesNotExist)
+                if (result == WorkspacePropertiesHydrationResult.NotRecognised)
                 {
                     this.Remove(wp);
                 }
@@ -429,6 +429,16 @@ namespace DALLETRA.ViewModel.Workspace
             {
                 Add(w);
             }
+        }
+
+        /// <summary>
+        /// Returns a deep copy made by serialization. The copy holds the layout by name only; the
+        /// links to live groups are not serialized, so it is hydrated against whatever project it
+        /// is set on.
+        /// </summary>
+        public Workspace Clone()
+        {
+            return DALLETRA.Serialization.SerializationUtil.Clone(this);
         }
         #endregion
     }

@@ -4,7 +4,6 @@ using System.Linq;
 using DALLETRA.MvvmCore;
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.ViewModel.Resources;
 using DALLETRA.ViewModel.Services.Contracts;
 
 namespace DALLETRA.ViewModel.Reference.TransferHelpers

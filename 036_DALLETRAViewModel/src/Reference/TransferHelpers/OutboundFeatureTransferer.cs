@@ -7,7 +7,6 @@ namespace DALLETRA.ViewModel.Reference.TransferHelpers
 	using DALLETRA.TransformFramework.Server;
 	using DALLETRA.ViewModel;
 	using DALLETRA.ViewModel.Services.Contracts;
-	using DALLETRA.ViewModel.Services.UndoRedo;
 	
 	internal sealed class OutboundFeatureTransferer : GatewayConnectionFeatureTransferer
 	{

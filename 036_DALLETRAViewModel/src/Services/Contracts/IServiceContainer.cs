@@ -1,12 +1,8 @@
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.TypeBrowser.Services;
-using DALLETRA.TypeBrowser.Services.Contracts;
 using DALLETRA.TypeEditor.Wpf;
 using DALLETRA.ViewModel.Reference;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Services.Debugging;
-using DALLETRA.ViewModel.Services.LookupTables;
 using System.Windows;
 
 namespace DALLETRA.ViewModel.Services.Contracts
