@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.MvvmCore.UndoRedo;
 using Xunit;
 
@@ -56,23 +57,26 @@ namespace DALLETRA.MvvmCore.Tests
 
             Assert.Equal("move", manager.NextUndoAction.Name);
             Assert.Single(manager.UndoStack);
+            Assert.Equal(new[] { "a", "inner" }, ((IEnumerable<IUndoableAction>)manager.NextUndoAction).Select(x => x.Name));
             manager.Undo();
             Assert.Equal(new[] { "undo b", "undo a" }, log);
         }
 
         [Fact]
-        public void AbortRollsBackAndNonUndoableCommitRecordsNothing()
+        public void AbortAndNonUndoableCommitRecordNothingAndUndoNothing()
         {
             var log = new List<string>();
             var manager = new UndoManager();
+            var a = new LoggingAction("a", log);
             manager.StartTransaction("t");
-            manager.Add(new LoggingAction("a", log));
+            manager.Add(a);
             manager.AbortTransaction();
             manager.StartTransaction("t");
             manager.Add(new LoggingAction("b", log));
             manager.CommitTransaction(false);
 
-            Assert.Equal(new[] { "undo a" }, log);
+            Assert.Empty(log);
+            Assert.True(a.Discarded);
             Assert.Empty(manager.UndoStack);
         }
     }

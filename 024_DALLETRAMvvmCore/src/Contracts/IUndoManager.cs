@@ -20,9 +20,13 @@ namespace DALLETRA.MvvmCore.Contracts
 
         /// <summary>
         /// Actions added until the matching commit are gathered into one step with this name.
+        /// The recorded step enumerates them as IEnumerable&lt;IUndoableAction&gt;.
         /// </summary>
         void StartTransaction(string name);
         void CommitTransaction(bool undoable);
+        /// <summary>
+        /// Ends the transaction recording nothing; its actions are dropped, not undone.
+        /// </summary>
         void AbortTransaction();
 
         void Add(IUndoableAction action);

@@ -63,23 +63,15 @@ namespace DALLETRA.MvvmCore.UndoRedo
         }
 
         /// <summary>
-        /// Reverses the actions recorded since the transaction started, newest first, and drops
-        /// them.
+        /// Drops the actions recorded since the transaction started without reversing them: the
+        /// changes stay made, but nothing of them is recorded.
         /// </summary>
         public void AbortTransaction()
         {
             if (m_transactions.Count == 0)
                 throw new InvalidOperationException("No transaction has been started.");
 
-            var transaction = m_transactions.Pop();
-            try
-            {
-                transaction.Undo();
-            }
-            finally
-            {
-                transaction.Discard();
-            }
+            m_transactions.Pop().Discard();
         }
 
         public void Add(IUndoableAction action)
@@ -164,9 +156,10 @@ namespace DALLETRA.MvvmCore.UndoRedo
         }
 
         /// <summary>
-        /// The actions of one transaction, undone newest first and redone in their order.
+        /// The actions of one transaction, undone newest first and redone in their order. It
+        /// enumerates them, so callers can reach the actions inside a recorded step.
         /// </summary>
-        private sealed class TransactionUndoableAction : UndoableActionBase
+        private sealed class TransactionUndoableAction : UndoableActionBase, IEnumerable<IUndoableAction>
         {
             public TransactionUndoableAction(string name)
                 : base(name)
@@ -197,6 +190,16 @@ namespace DALLETRA.MvvmCore.UndoRedo
             protected override void DiscardInternal()
             {
                 DiscardAll(m_actions);
+            }
+
+            public IEnumerator<IUndoableAction> GetEnumerator()
+            {
+                return m_actions.GetEnumerator();
+            }
+
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+            {
+                return GetEnumerator();
             }
 
             private readonly List<IUndoableAction> m_actions = new List<IUndoableAction>();
