@@ -3,6 +3,7 @@ namespace DALLETRA.Events
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
+	using System.Runtime.Serialization;
 	
 	/// <summary>
 	/// Represents a collection of Multicast event-handlers that supports fast concurrent
@@ -13,7 +14,9 @@ namespace DALLETRA.Events
 	{
 		/// <summary>
 		/// Holds one multicast delegate per key; this dictionary is also the lock object.
+		/// Subscriptions are not serialized: subscribers resubscribe once they are deserialized.
 		/// </summary>
+		[NonSerialized]
 		private Dictionary<TKey, GenericEventHandler<object,KeyedEventArgs<TKey>>> m_handlers
 			= new Dictionary<TKey, GenericEventHandler<object,KeyedEventArgs<TKey>>>();
 
@@ -91,5 +94,11 @@ namespace DALLETRA.Events
 		}
 
 #endregion Public methods
+
+		[OnDeserializing]
+		private void OnDeserializing(StreamingContext context)
+		{
+			m_handlers = new Dictionary<TKey, GenericEventHandler<object,KeyedEventArgs<TKey>>>();
+		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 
 namespace DALLETRA.Events
 {
@@ -29,12 +30,15 @@ namespace DALLETRA.Events
 		/// <summary>
 		/// The sorted composite delegate for each key; it is what Fire invokes.
 		/// </summary>
+		[NonSerialized]
 		Dictionary<TKey,GenericEventHandler<object,KeyedEventArgs<TKey>>> m_prioritisedHandlers = new Dictionary<TKey, GenericEventHandler<object,KeyedEventArgs<TKey>>>();
 		
 		/// <summary>
 		/// Per-key registrations with their priorities, kept so the composite can be rebuilt in
 		/// order. It hides the base field of the same name, so base storage is left empty.
+		/// Like the base storage, it is not serialized.
 		/// </summary>
+		[NonSerialized]
 		private Dictionary<TKey,List<PriorityHandler>> m_handlers = new Dictionary<TKey, List<PriorityHandler>>();
 
 		/// <summary>
@@ -188,5 +192,12 @@ namespace DALLETRA.Events
 		}
 		
 		#endregion Private Methods
+
+		[OnDeserializing]
+		private void OnDeserializing(StreamingContext context)
+		{
+			m_prioritisedHandlers = new Dictionary<TKey, GenericEventHandler<object,KeyedEventArgs<TKey>>>();
+			m_handlers = new Dictionary<TKey, List<PriorityHandler>>();
+		}
 	}
 }

@@ -59,7 +59,7 @@ namespace DALLETRA.Events.Tests
         }
 
         [Fact]
-        public void PrioritisedSubscribersRunInPriorityOrderAndSurviveSerialization()
+        public void PrioritisedSubscribersRunInPriorityOrderAndAreNotSerialized()
         {
             var log = new List<string>();
             var publisher = new PrioritisedKeyedEventPublisher<TestEvent, EventPriority>(TestEvent.Opened);
@@ -73,7 +73,8 @@ namespace DALLETRA.Events.Tests
             publisher.Fire(TestEvent.Opened, this, new EventArgs<int>(1));
             Assert.Equal(new[] { "high:Opened:1", "default:Opened:1", "low:Opened:1" }, log);
 
-            // Features hold these publishers and are serialized with their subscribers.
+            // Features hold these publishers; their subscribers resubscribe once deserialized, so
+            // the subscriptions themselves do not travel.
             var formatter = new BinaryFormatter();
             var stream = new MemoryStream();
             formatter.Serialize(stream, new object[] { publisher, log });
@@ -81,8 +82,10 @@ namespace DALLETRA.Events.Tests
             var copy = (object[])formatter.Deserialize(stream);
             var copiedLog = (List<string>)copy[1];
             copiedLog.Clear();
-            ((PrioritisedKeyedEventPublisher<TestEvent, EventPriority>)copy[0]).Fire(TestEvent.Opened, this, new EventArgs<int>(2));
-            Assert.Equal(new[] { "high:Opened:2", "default:Opened:2", "low:Opened:2" }, copiedLog);
+            var copiedPublisher = (PrioritisedKeyedEventPublisher<TestEvent, EventPriority>)copy[0];
+            copiedPublisher.Subscribe(TestEvent.Opened, new Recorder("again", copiedLog));
+            copiedPublisher.Fire(TestEvent.Opened, this, new EventArgs<int>(2));
+            Assert.Equal(new[] { "again:Opened:2" }, copiedLog);
         }
 
         class Callback : IKeyedEventSubscriber<TestEvent>

@@ -51,7 +51,7 @@ namespace DALLETRA.RuntimeServer.Tests
             return (ServiceHost)program.GetMethod("GetSelfDescribingServiceHost", flags).Invoke(null, new[] { parameters[1] });
         }
 
-        [Fact(Skip = "The remoting formatter cannot read a project back yet: Dictionary.OnDeserialization meets the duplicate key ConnectorEvent.DisplayNameChanging")]
+        [Fact]
         public void AClientRunsASavedProjectOnTheHostAndHearsItsOutputAndEnd()
         {
             var fileFormatter = new GenericNormalisingBinaryFormatter { Context = new StreamingContext(StreamingContextStates.File) };

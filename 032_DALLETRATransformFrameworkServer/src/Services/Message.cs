@@ -10,6 +10,7 @@ namespace DALLETRA.TransformFramework.Server.Services
     /// Server-to-client contract for reporting errors; every operation is one-way, so the server
     /// never waits for the client to handle an error.
     /// </summary>
+    [ServiceContract]
     public interface IErrorServiceCallback
 	{
         /// <summary>
@@ -203,6 +204,7 @@ namespace DALLETRA.TransformFramework.Server.Services
 	/// Note: this service is implemented by client (Editor, Transmogrifier and Debugger) only. The interrupt service
 	/// can be invoked by the server to notify a client when a project has paused.
 	/// </summary>
+	[ServiceContract]
 	public interface IInterruptServiceCallback
 	{
 		/// <summary>

@@ -106,6 +106,7 @@ namespace DALLETRA.TransformFramework.Server.Services
     }
 
     /// <summary>Interface that the Remote Server's output service client will implement.</summary>
+    [ServiceContract]
     public interface IOutputServiceCallback
     {
         /// <summary>Writes an output string.</summary>
@@ -189,6 +190,7 @@ namespace DALLETRA.TransformFramework.Server.Services
     }
 
     /// <summary>Interface that a Remote Server's session end client will implement.</summary>
+    [ServiceContract]
     public interface ISessionEndServiceCallback
     {
         /// <summary>Handler invoked when the session ends.</summary>
@@ -200,6 +202,7 @@ namespace DALLETRA.TransformFramework.Server.Services
     }
 
     /// <summary>Interface that a Remote Server's status client will implement.</summary>
+    [ServiceContract]
     public interface IStatusServiceCallback
     {
         /// <summary>Enabled status callback.</summary>
