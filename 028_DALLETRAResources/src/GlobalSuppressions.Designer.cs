@@ -20,7 +20,7 @@ namespace DALLETRA.Resources {
     // To add or remove a member, edit your .ResX file then rerun ResGen
     // with the /str option, or rebuild your VS project.
     // The licensing values are not part of the sources: GlobalSuppressions.resx holds every
-    // key with an empty value until the product owner supplies them.
+    // key with an empty value.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

@@ -69,8 +69,12 @@ namespace DALLETRA.Security {
 
                 var bstr = IntPtr.Zero;
 
-                RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
-                    Try, Finally, bstr);
+                // Mono's ExecuteCodeWithGuaranteedCleanup runs neither delegate, so both are called here.
+                try {
+                    Try(bstr);
+                } finally {
+                    Finally(bstr, false);
+                }
             }
         }
 

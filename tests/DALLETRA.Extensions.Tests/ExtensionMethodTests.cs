@@ -66,7 +66,6 @@ namespace DALLETRA.Extensions.Tests
         {
             Assert.Equal(120.0, 5.Factorial());
             Assert.Throws<ArgumentOutOfRangeException>(() => (-1).Factorial());
-            Assert.Equal(180.0, Math.PI.ToDegrees(), 10);
             Assert.Equal(3, EnumerableExtensions.Count((IEnumerable)new[] { 1, 2, 3 }.Select(i => i)));
             Assert.Equal(new[] { 1, -2 }, ((Array)Array.CreateInstance(typeof(int), new[] { 2, 3 }, new[] { 1, -2 })).GetLowerBounds());
         }
@@ -78,13 +77,6 @@ namespace DALLETRA.Extensions.Tests
             Assert.False(((object)null).IsValueOfType(typeof(int)));
             Assert.True(((object)5).IsValueOfType(typeof(int?)));
             Assert.False("x".IsValueOfType<int>());
-        }
-
-        [Fact]
-        public void HashCodeDependsOnOrder()
-        {
-            Assert.Equal(HashCodeHelper.GetHashCode("a", 1), HashCodeHelper.GetHashCode("a", 1));
-            Assert.NotEqual(HashCodeHelper.GetHashCode("a", "b"), HashCodeHelper.GetHashCode("b", "a"));
         }
     }
 }

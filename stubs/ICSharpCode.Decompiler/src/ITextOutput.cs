@@ -1,6 +1,5 @@
 // Stand-in for ICSharpCode.Decompiler 2.x ITextOutput and PlainTextOutput: the text sink the
 // generated code is written to.
-using System;
 using System.IO;
 
 namespace ICSharpCode.Decompiler
@@ -16,19 +15,12 @@ namespace ICSharpCode.Decompiler
 
         public PlainTextOutput(TextWriter writer)
         {
-            if (writer == null)
-                throw new ArgumentNullException("writer");
             m_writer = writer;
         }
 
         public void Write(string text)
         {
             m_writer.Write(text);
-        }
-
-        public override string ToString()
-        {
-            return m_writer.ToString();
         }
     }
 }
