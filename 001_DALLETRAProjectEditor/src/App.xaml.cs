@@ -1,9 +1,6 @@
 using System.Windows;
 using Cinch;
 using MEFedMVVM.ViewModelLocator;
-using DALLETRA.ProjectEditor.Sidebar;
-using DALLETRA.ProjectEditor.Sidebar.Model.ViewModels;
-using DALLETRA.ProjectEditor.Startup;
 using System.Windows.Controls;
 using DALLETRA.Serialization;
 

@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using Xceed.Wpf.AvalonDock.Layout;
 using MEFedMVVM.ViewModelLocator;
-using DALLETRA.CommandsCore;
 using DALLETRA.Common;
-using DALLETRA.Plugin;
 using DALLETRA.Rendering;
 
 namespace DALLETRA.ProjectEditor

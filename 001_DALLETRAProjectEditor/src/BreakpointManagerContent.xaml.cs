@@ -2,11 +2,8 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 using MEFedMVVM.ViewModelLocator;
-using DALLETRA.Plugin;
 using DALLETRA.ViewModel;
-using DALLETRA.ViewModel.Commands;
 using DALLETRA.ViewModel.Services.Contracts;
-using DALLETRA.ViewModel.Visuals.GlobalEntry;
 
 namespace DALLETRA.ProjectEditor
 {

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using DALLETRA.ProjectEditor.Sidebar.Model.ViewModels;
 using DALLETRA.ViewModel;
-using DALLETRA.ProjectEditor.ViewModels;
-using DALLETRA.Plugins;
 
 namespace DALLETRA.ProjectEditor
 {

@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using DALLETRA.CommandsCore;
-using DALLETRA.Plugin;
 using DALLETRA.Common;
 using MEFedMVVM.ViewModelLocator;
-using Xceed.Wpf.AvalonDock.Layout;
 
 namespace DALLETRA.ProjectEditor
 {

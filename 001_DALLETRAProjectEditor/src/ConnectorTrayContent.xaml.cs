@@ -1,12 +1,8 @@
-using Xceed.Wpf.AvalonDock.Layout;
 using System.Windows;
 using System.Windows.Controls;
 using MEFedMVVM.ViewModelLocator;
-using DALLETRA.Plugin;
-using DALLETRA.CommandsCore;
 using DALLETRA.Common;
 using DALLETRA.Rendering;
-using PropertyTools.DataAnnotations;
 
 namespace DALLETRA.ProjectEditor
 {

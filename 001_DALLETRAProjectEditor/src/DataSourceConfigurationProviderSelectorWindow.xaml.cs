@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DALLETRA.ProjectEditor.DataSourceConfiguration;
-using DALLETRA.Plugins;
 
 namespace DALLETRA.ProjectEditor
 {

@@ -31,6 +31,29 @@ namespace DALLETRA.ProjectEditor
     [System.ComponentModel.Composition.PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.NonShared)]
     internal sealed class DocumentPaneProxyViewModel : FrameworkElement
     {
+        #region Constructor
+        /// <summary>
+        /// Placed, hidden, inside the main window's docking manager. The document collection view
+        /// model is attached at once, so it follows the mediator from the start; the tabs are
+        /// created once the proxy is loaded and its docking manager can be found.
+        /// </summary>
+        public DocumentPaneProxyViewModel()
+        {
+            m_documents = new List<DocumentContent>();
+            Visibility = Visibility.Collapsed;
+            SetDataContext();
+            Loaded += DocumentPaneProxyViewModel_Loaded;
+        }
+
+        private void DocumentPaneProxyViewModel_Loaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= DocumentPaneProxyViewModel_Loaded;
+            DockingManager = this.FirstAncestor<DockingManager>();
+            DockingManager.ActiveContentChanged += ActivateActiveDocumentIfActiveContentIsNull;
+            AddDocumentsCollectionChangedHandler();
+        }
+        #endregion // Constructor
+
         #region Renderer
         public IVisualRenderer Renderer { get; private set; }
         #endregion // Renderer

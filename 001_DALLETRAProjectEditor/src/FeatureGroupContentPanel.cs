@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using DALLETRA.ViewModel.Visuals.Shared;
 using DALLETRA.ViewModel.Visuals;
 using DALLETRA.ViewModel;
 using DALLETRA.ViewModel.Reference;
@@ -21,9 +20,9 @@ namespace DALLETRA.ProjectEditor
     {
         static FeatureGroupContentPanel()
         {
-            // Default rank is PhysicalBehind, so connections start out drawn beneath the other
+            // Default rank is OthersAboveConnections, so connections start out drawn beneath the other
             // elements; changing Rank rebuilds the child order.
-            RankProperty = DependencyProperty.Register("Rank", typeof(VisualRank), typeof(FeatureGroupContentPanel), new FrameworkPropertyMetadata(VisualRank.PhysicalBehind, OnRankChanged));
+            RankProperty = DependencyProperty.Register("Rank", typeof(VisualRank), typeof(FeatureGroupContentPanel), new FrameworkPropertyMetadata(VisualRank.OthersAboveConnections, OnRankChanged));
             // Overriding DataContext metadata lets the panel load components whenever a new view
             // model is assigned, without a separate binding.
             DataContextProperty.OverrideMetadata(typeof(FeatureGroupContentPanel), new FrameworkPropertyMetadata(OnDataContextChanged));
@@ -82,7 +81,7 @@ namespace DALLETRA.ProjectEditor
             RemoveVisualChild(NonConnectionsLayer);
             RemoveLogicalChild(NonConnectionsLayer);
 
-            if (Rank == VisualRank.PhysicalBehind)
+            if (Rank == VisualRank.OthersAboveConnections)
             {
                 AddVisualChild(ConnectionsLayer);
                 AddLogicalChild(ConnectionsLayer);
@@ -217,7 +216,7 @@ namespace DALLETRA.ProjectEditor
             // This order must match the add order in ArrangeLayers; index 1 is drawn last and so
             // sits on top.
             if (index > 1) throw new ArgumentOutOfRangeException();
-            if (Rank == VisualRank.PhysicalBehind)
+            if (Rank == VisualRank.OthersAboveConnections)
             {
                 //First layer will be ConnectionsLayer which is all Lines and is behind all non-connections
                 //Second layer is all non-connections so is physically in front of ConnectionsLayer
@@ -289,6 +288,12 @@ namespace DALLETRA.ProjectEditor
         {
             var pair = ConnectionsLayer.GetPair(visual);
             return pair.ViewModel ?? NonConnectionsLayer.GetPair(visual).ViewModel;
+        }
+
+        public bool Map(Visual visual, out object obj)
+        {
+            obj = GetViewModel(visual);
+            return obj != null;
         }
 
         #endregion

@@ -10,7 +10,7 @@ namespace DALLETRA.ProjectEditor
     /// Interaction logic for FeatureTrayContent.xaml
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewFor(typeof(FeatureTrayContentViewModel))]
+    [ExportViewFor(typeof(FeatureTrayViewModel))]
     [DockableContentMetadata(WorkspaceDockableContentViews.FeatureTrayView)]
     [ExportAsDockableContent]
     public partial class FeatureTrayContent : WorkspaceDockableContent

@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using MEFedMVVM.ViewModelLocator;
-using DALLETRA.CommandsCore;
 using DALLETRA.WpfCommon;
-using DALLETRA.Plugin;
-using Xceed.Wpf.AvalonDock.Layout;
 
 namespace DALLETRA.ProjectEditor
 {

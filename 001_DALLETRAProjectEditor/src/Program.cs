@@ -149,7 +149,7 @@ namespace DALLETRA.ProjectEditor
 
     static bool CheckLicence(ILicence licence)
     {
-      return licence != null && !licence.IsInvalid && licence.Supports(LicenceOption.ProjectEditor);
+      return licence != null && !licence.IsInvalid && licence.Supports(LicenceOption.EditorUsage);
     }
 
     static void ShowSplashScreenAsync(ILicence licence)
@@ -230,6 +230,9 @@ namespace DALLETRA.ProjectEditor
         };
         // Kept so the exception handler and licence advice can post work to this window's thread.
         s_dispatcherObject = w;
+
+        // The view models' message boxes are shown over this window.
+        Services.MessageBoxMediatorMessageHandler.Register(w);
 
         // Show the window
         s_mainWindow = (IMainWindow)w.DataContext;

@@ -1,9 +1,7 @@
-using DALLETRA.ProjectEditor.Model;
 using DALLETRA.Serialization;
 using System.Xml.Serialization;
 using System.Windows.Controls;
 using System.Windows;
-using DALLETRA.ProjectEditor.ViewModels;
 namespace DALLETRA.ProjectEditor
 {
     /// <summary>

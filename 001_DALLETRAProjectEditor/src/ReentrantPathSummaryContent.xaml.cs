@@ -1,12 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using Expression = DALLETRA.Framework.Expression;
 using MEFedMVVM.ViewModelLocator;
-using DALLETRA.CommandsCore;
 using DALLETRA.Common;
-using DALLETRA.Plugin;
-using Flows = DALLETRA.Framework.Flows;
-using Xceed.Wpf.AvalonDock.Layout;
 
 namespace DALLETRA.ProjectEditor
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DALLETRA.ProjectEditor.ViewModels;
 using DALLETRA.ViewModel;
 
 namespace DALLETRA.ProjectEditor

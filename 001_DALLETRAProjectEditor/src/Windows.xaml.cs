@@ -9,7 +9,7 @@ namespace DALLETRA.ProjectEditor
     /// Interaction logic for CancellableOperationDialogue.xaml
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
-    [ExportViewFor(typeof(CancellableOperationDialogueViewModel))]
+    [ExportViewFor(typeof(Services.CancellableOperationInstance))]
     [ExportAsWindow(WorkspaceWindowViews.OperationDialogueView)]
     public partial class CancellableOperationDialogue : Window
     {

@@ -1,5 +1,3 @@
-using DALLETRA.Plugins;
-using DALLETRA.ProjectEditor.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 

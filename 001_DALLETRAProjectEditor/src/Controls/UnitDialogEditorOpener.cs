@@ -1,4 +1,3 @@
-using DALLETRA.ProjectEditor.Properties;
 using DALLETRA.Units;
 using DALLETRA.ViewModel.Services.Contracts;
 using System;

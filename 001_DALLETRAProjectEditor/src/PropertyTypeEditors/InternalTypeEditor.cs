@@ -4,7 +4,6 @@ using System.Windows.Markup;
 
 using PropertyTools.Wpf;
 
-using MEFedMVVM.Common;
 
 using DALLETRA.TransformFramework.Features.DataManipulation;
 using DALLETRA.Filters;

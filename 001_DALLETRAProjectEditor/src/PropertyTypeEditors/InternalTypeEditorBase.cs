@@ -8,7 +8,7 @@ namespace DALLETRA.ProjectEditor.PropertyTypeEditors
     /// Provides an internal base class for providing a dialog editor for a property
     /// value.
     /// </summary>
-    internal class InternalTypeEditorBase : TypeEditor
+    internal class InternalTypeEditorBase : DALLETRA.TypeEditor.Wpf.TypeEditor
     {
         private static readonly ResourceDictionary s_resources;
 
@@ -20,7 +20,7 @@ namespace DALLETRA.ProjectEditor.PropertyTypeEditors
             s_resources = new ResourceDictionary();
             // A pack URI into this assembly; renaming the assembly or moving the file breaks every
             // editor.
-            s_resources.Source = new Uri("pack://application:,,,/AbsyntaxEditor;component/Resources/PropertyEditorTemplates.xaml");
+            s_resources.Source = new Uri("pack://application:,,,/DALLETRA.ProjectEditor;component/Resources/PropertyEditorTemplates.xaml");
         }
 
         /// <summary>

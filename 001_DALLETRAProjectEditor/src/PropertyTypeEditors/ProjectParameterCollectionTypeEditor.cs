@@ -1,4 +1,3 @@
-using DALLETRA.ProjectEditor.Properties;
 using DALLETRA.TransformFramework.Features.DataManipulation;
 using System.ComponentModel.Composition;
 using System.Windows;

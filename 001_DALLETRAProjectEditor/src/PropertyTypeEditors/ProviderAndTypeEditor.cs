@@ -1,4 +1,3 @@
-using DALLETRA.ProjectEditor.Properties;
 using DALLETRA.ResourceProvision;
 using System.ComponentModel.Composition;
 using System.Windows;

@@ -5,7 +5,6 @@ using MEFedMVVM.ViewModelLocator;
 
 using DALLETRA.ViewModel;
 using DALLETRA.Extensions;
-using DALLETRA.MvvmCore.Messenger;
 using DALLETRA.ViewModel.Services.Contracts;
 using DALLETRA.ViewModel.Reference;
 

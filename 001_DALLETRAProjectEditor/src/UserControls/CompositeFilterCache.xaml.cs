@@ -9,7 +9,7 @@ namespace DALLETRA.ProjectEditor.UserControls
     /// <summary>
     /// Interaction logic for CompositeFilterCache.xaml
     /// </summary>
-    [ExportViewFor(typeof(CompositeFilterCacheControlViewModel))]
+    [ExportViewFor(typeof(CompositeFilterCacheViewModel))]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class CompositeFilterCache : UserControl
     {

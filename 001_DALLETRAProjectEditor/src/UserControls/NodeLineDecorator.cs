@@ -26,7 +26,7 @@ namespace DALLETRA.ProjectEditor.UserControls
             // Loaded once, when the type is first used; a missing key, or a thickness that is not
             // a double, makes the type initializer fail.
             var rd = new ResourceDictionary();
-            rd.Source = new Uri("pack://application:,,,/AbsyntaxEditor;component/Resources/NodeLineDecorator.xaml");
+            rd.Source = new Uri("pack://application:,,,/DALLETRA.ProjectEditor;component/Resources/NodeLineDecorator.xaml");
 
             s_linePen = GetNodeLinePen(rd);
         }
