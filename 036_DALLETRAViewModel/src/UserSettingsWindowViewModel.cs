@@ -1,21 +1,17 @@
-using System;
-using System.ComponentModel;
 using System.ComponentModel.Composition;
 using MEFedMVVM.ViewModelLocator;
 using Cinch;
 using DALLETRA.Common;
-using DALLETRA.Common.Attributes;
 using DALLETRA.MvvmCore.Contracts;
-using DALLETRA.Resources;
 using DALLETRA.ViewModel.Reference;
 using DALLETRA.ViewModel.Services.Contracts;
 
 namespace DALLETRA.ViewModel
 {
     /// <summary>
-    /// The Tools, Options dialog: the user settings that the editor reads, shown by category in a
-    /// property editor. The values are read from the settings store when the dialog opens and
-    /// written back only when the user proceeds; the store then tells its readers.
+    /// The Tools, Options dialog: the user settings that the editor reads. The values are read
+    /// from the settings store when the dialog opens and written back only when the user proceeds;
+    /// the store then tells its readers.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [ExportViewModel("DALLETRA.ViewModel.UserSettingsWindowViewModel")]
@@ -66,40 +62,30 @@ namespace DALLETRA.ViewModel
 
         #region General
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_General")]
-        [LocalizedDisplayName("UserSetting_NumberOfUndoableActions")]
         public int NumberOfUndoableActions
         {
             get { return m_numberOfUndoableActions; }
             set { SetProperty(ref m_numberOfUndoableActions, value, () => NumberOfUndoableActions); }
         }
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_General")]
-        [LocalizedDisplayName("UserSetting_NumberOfRecentlyAccessedProjects")]
         public int NumberOfRecentlyAccessedProjects
         {
             get { return m_numberOfRecentlyAccessedProjects; }
             set { SetProperty(ref m_numberOfRecentlyAccessedProjects, value, () => NumberOfRecentlyAccessedProjects); }
         }
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_General")]
-        [LocalizedDisplayName("UserSetting_AllowNonGuaranteedTransmissionConnections")]
         public bool AllowNonGuaranteedTransmissionConnections
         {
             get { return m_allowNonGuaranteedTransmissionConnections; }
             set { SetProperty(ref m_allowNonGuaranteedTransmissionConnections, value, () => AllowNonGuaranteedTransmissionConnections); }
         }
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_General")]
-        [LocalizedDisplayName("UserSetting_AutomaticallyRerouteOccludedConnections")]
         public bool AutomaticallyRerouteOccludedConnections
         {
             get { return m_automaticallyRerouteOccludedConnections; }
             set { SetProperty(ref m_automaticallyRerouteOccludedConnections, value, () => AutomaticallyRerouteOccludedConnections); }
         }
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_General")]
-        [LocalizedDisplayName("UserSetting_CreateMultithreadedSocketsByDefault")]
         public bool CreateMultithreadedSocketsByDefault
         {
             get { return m_createMultithreadedSocketsByDefault; }
@@ -110,32 +96,24 @@ namespace DALLETRA.ViewModel
 
         #region Grid
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_Grid")]
-        [LocalizedDisplayName("UserSetting_ShowGrid")]
         public bool ShowGrid
         {
             get { return m_showGrid; }
             set { SetProperty(ref m_showGrid, value, () => ShowGrid); }
         }
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_Grid")]
-        [LocalizedDisplayName("UserSetting_MaximumGridCellSize")]
         public double MaximumGridCellSize
         {
             get { return m_maximumGridCellSize; }
             set { SetProperty(ref m_maximumGridCellSize, value, () => MaximumGridCellSize); }
         }
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_Grid")]
-        [LocalizedDisplayName("UserSetting_GridLineWeight")]
         public double GridLineWeight
         {
             get { return m_gridLineWeight; }
             set { SetProperty(ref m_gridLineWeight, value, () => GridLineWeight); }
         }
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_Grid")]
-        [LocalizedDisplayName("UserSetting_GridLineColour")]
         public string GridLineColour
         {
             get { return m_gridLineColour; }
@@ -146,24 +124,18 @@ namespace DALLETRA.ViewModel
 
         #region View
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_View")]
-        [LocalizedDisplayName("UserSetting_FeatureGroupContentVisualRank")]
         public VisualRank FeatureGroupContentVisualRank
         {
             get { return m_featureGroupContentVisualRank; }
             set { SetProperty(ref m_featureGroupContentVisualRank, value, () => FeatureGroupContentVisualRank); }
         }
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_View")]
-        [LocalizedDisplayName("UserSetting_ShowScrollBars")]
         public bool ShowScrollBars
         {
             get { return m_showScrollBars; }
             set { SetProperty(ref m_showScrollBars, value, () => ShowScrollBars); }
         }
 
-        [LocalizedCategory(typeof(TextResources), "UserSetting_Category_View")]
-        [LocalizedDisplayName("UserSetting_GlidePanAndZoomOperations")]
         public bool GlidePanAndZoomOperations
         {
             get { return m_glidePanAndZoomOperations; }
@@ -193,22 +165,6 @@ namespace DALLETRA.ViewModel
             store.SetValue(UserSettingKeys.ShowScrollBars, ShowScrollBars);
             store.SetValue(UserSettingKeys.GlidePanAndZoomOperations, GlidePanAndZoomOperations);
             base.Proceed(param);
-        }
-
-        #endregion
-
-        #region LocalizedDisplayNameAttribute
-
-        /// <summary>
-        /// A display name read from <see cref="TextResources"/> by key.
-        /// </summary>
-        [AttributeUsage(AttributeTargets.Property)]
-        private sealed class LocalizedDisplayNameAttribute : DisplayNameAttribute
-        {
-            public LocalizedDisplayNameAttribute(string resourceKey)
-                : base(TextResources.ResourceManager.GetString(resourceKey))
-            {
-            }
         }
 
         #endregion

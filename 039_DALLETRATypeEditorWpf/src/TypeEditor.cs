@@ -5,8 +5,7 @@ namespace DALLETRA.TypeEditor.Wpf
 {
     /// <summary>
     /// A type editor whose template is a resource: the <see cref="DataTemplate"/> stored under
-    /// the template key in the editor's resource dictionary, or, without one, in the application's
-    /// resources.
+    /// the template key in the editor's resource dictionary.
     /// </summary>
     public class TypeEditor : ITypeEditor
     {
@@ -39,8 +38,6 @@ namespace DALLETRA.TypeEditor.Wpf
                     ResourceDictionary resources = GetResourceDictionary();
                     if (resources != null)
                         m_editorTemplate = resources[m_templateKey] as DataTemplate;
-                    else if (Application.Current != null)
-                        m_editorTemplate = Application.Current.TryFindResource(m_templateKey) as DataTemplate;
                 }
                 return m_editorTemplate;
             }

@@ -3,11 +3,7 @@ namespace AvalonDock
 {
     public enum DockableContentState
     {
-        None,
         Docked,
-        AutoHide,
-        DockableWindow,
-        FloatingWindow,
         Document,
         Hidden
     }

@@ -23,8 +23,6 @@ namespace AvalonDock
 
         public event EventHandler ActiveContentChanged;
 
-        public event EventHandler ActiveDocumentChanged;
-
         public ManagedContent ActiveContent
         {
             get { return (ManagedContent)GetValue(ActiveContentProperty); }
@@ -151,16 +149,12 @@ namespace AvalonDock
 
         private static void OnActiveDocumentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var manager = (DockingManager)d;
             var oldDocument = e.OldValue as ManagedContent;
             var newDocument = e.NewValue as ManagedContent;
             if (oldDocument != null)
                 oldDocument.IsActiveDocument = false;
             if (newDocument != null)
                 newDocument.IsActiveDocument = true;
-            EventHandler handler = manager.ActiveDocumentChanged;
-            if (handler != null)
-                handler(manager, EventArgs.Empty);
         }
     }
 }

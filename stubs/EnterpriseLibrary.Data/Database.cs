@@ -23,16 +23,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             m_dbProviderFactory = dbProviderFactory;
         }
 
-        public string ConnectionString
-        {
-            get { return m_connectionString; }
-        }
-
-        public DbProviderFactory DbProviderFactory
-        {
-            get { return m_dbProviderFactory; }
-        }
-
         #region connections and commands
 
         public virtual DbConnection CreateConnection()
@@ -174,22 +164,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
         {
             using (DbConnection connection = OpenConnection())
             {
-                if (updateBehavior == UpdateBehavior.Transactional)
-                {
-                    DbTransaction transaction = connection.BeginTransaction();
-                    try
-                    {
-                        int rows = UpdateDataSet(dataSet, tableName, insertCommand, updateCommand, deleteCommand, transaction, updateBatchSize);
-                        transaction.Commit();
-                        return rows;
-                    }
-                    catch
-                    {
-                        transaction.Rollback();
-                        throw;
-                    }
-                }
-
                 SetConnection(connection, null, insertCommand, updateCommand, deleteCommand);
                 return DoUpdateDataSet(updateBehavior, dataSet, tableName, insertCommand, updateCommand, deleteCommand, updateBatchSize);
             }

@@ -4,13 +4,10 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
 {
     public enum UpdateBehavior
     {
-        /// <summary>The first failing row stops the update with its exception.</summary>
-        Standard,
-
         /// <summary>Failing rows get their RowError set and the update goes on with the next row.</summary>
         Continue,
 
-        /// <summary>All rows are written in one transaction, rolled back when any row fails.</summary>
+        /// <summary>Rows are written within the caller's transaction; the first failing row stops the update.</summary>
         Transactional
     }
 }

@@ -2,7 +2,6 @@
 // assemblies, from which the locator composes view models and their services.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
@@ -10,7 +9,6 @@ using System.ComponentModel.Composition.ReflectionModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Windows;
 
 namespace MEFedMVVM.ViewModelLocator
 {
@@ -21,7 +19,7 @@ namespace MEFedMVVM.ViewModelLocator
 
         private ViewModelRepository()
         {
-            Resolver = new MEFedMVVMResolver(LoadProgramCatalog(), IsInDesignMode());
+            Resolver = new MEFedMVVMResolver(LoadProgramCatalog());
         }
 
         public static ViewModelRepository Instance
@@ -30,12 +28,6 @@ namespace MEFedMVVM.ViewModelLocator
         }
 
         public MEFedMVVMResolver Resolver { get; private set; }
-
-        private static bool IsInDesignMode()
-        {
-            return (bool)DesignerProperties.IsInDesignModeProperty
-                .GetMetadata(typeof(DependencyObject)).DefaultValue;
-        }
 
         // Every assembly of the program: those already loaded from its folder and every .dll/.exe
         // lying in it. Types that cannot be loaded are skipped.
@@ -86,24 +78,14 @@ namespace MEFedMVVM.ViewModelLocator
         private readonly Dictionary<ComposablePartDefinition, object> m_sharedViewModels =
             new Dictionary<ComposablePartDefinition, object>();
 
-        public MEFedMVVMResolver(ComposablePartCatalog programCatalog, bool isInDesignMode)
+        public MEFedMVVMResolver(ComposablePartCatalog programCatalog)
         {
-            ServiceType excluded = isInDesignMode ? ServiceType.Runtime : ServiceType.DesignTime;
-            ComposablePartCatalog available = new FilteredCatalog(programCatalog,
-                part => !part.ExportDefinitions.Any() || part.ExportDefinitions.Any(e => !Excludes(e, excluded)));
             // Context-aware services are made per view model, so the shared container never holds them.
-            m_contextAwareParts = available.Parts.Where(IsContextAware).ToArray();
-            Container = new CompositionContainer(new FilteredCatalog(available, part => !IsContextAware(part)), true);
+            m_contextAwareParts = programCatalog.Parts.Where(IsContextAware).ToArray();
+            Container = new CompositionContainer(new FilteredCatalog(programCatalog, part => !IsContextAware(part)), true);
         }
 
         public CompositionContainer Container { get; private set; }
-
-        private static bool Excludes(ExportDefinition export, ServiceType excluded)
-        {
-            object serviceType;
-            return export.Metadata.TryGetValue("ServiceType", out serviceType) && serviceType is ServiceType
-                && (ServiceType)serviceType == excluded;
-        }
 
         private static bool IsContextAware(ComposablePartDefinition part)
         {

@@ -1,5 +1,5 @@
 // Stand-in for PropertyTools.Wpf (old API), written from DALLETRA's callers: a plain property grid
-// listing the browsable properties shared by SelectedObject / SelectedObjects. A property whose type
+// listing the browsable properties shared by the SelectedObjects. A property whose type
 // has a TypeEditor in Editors is shown with that editor's template, any other with a text box.
 // Each edit raises PropertyChanging (cancellable), then writes the value to every selected object
 // and raises PropertyChanged, or raises PropertyChangeAborted when cancelled.
@@ -17,10 +17,6 @@ namespace PropertyTools.Wpf
 {
     public class PropertyEditor : ItemsControl
     {
-        public static readonly DependencyProperty SelectedObjectProperty =
-            DependencyProperty.Register("SelectedObject", typeof(object), typeof(PropertyEditor),
-                new PropertyMetadata(null, (d, e) => ((PropertyEditor)d).UpdateItems()));
-
         public static readonly DependencyProperty SelectedObjectsProperty =
             DependencyProperty.Register("SelectedObjects", typeof(IEnumerable), typeof(PropertyEditor),
                 new PropertyMetadata(null, (d, e) => ((PropertyEditor)d).UpdateItems()));
@@ -32,12 +28,6 @@ namespace PropertyTools.Wpf
         public event EventHandler PropertyChanged;
 
         public event EventHandler PropertyChangeAborted;
-
-        public object SelectedObject
-        {
-            get { return GetValue(SelectedObjectProperty); }
-            set { SetValue(SelectedObjectProperty, value); }
-        }
 
         public IEnumerable SelectedObjects
         {
@@ -81,7 +71,7 @@ namespace PropertyTools.Wpf
         {
             object[] targets = SelectedObjects != null
                 ? SelectedObjects.Cast<object>().Where(o => o != null).ToArray()
-                : SelectedObject != null ? new[] { SelectedObject } : new object[0];
+                : new object[0];
             if (targets.Length == 0)
             {
                 ItemsSource = null;

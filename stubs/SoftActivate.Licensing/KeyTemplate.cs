@@ -1,5 +1,5 @@
 // Stand-in for SoftActivate.Licensing, written from DALLETRA's caller: the layout of a licence key
-// (character groups, encoding, data and validation fields). It only records the layout it is given.
+// (character groups, encoding, data and validation fields). It keeps the names of the fields it is given.
 using System;
 using System.Collections.Generic;
 
@@ -18,8 +18,8 @@ namespace SoftActivate.Licensing
 
     public class KeyTemplate
     {
-        private readonly Dictionary<string, KeyField> m_dataFields = new Dictionary<string, KeyField>();
-        private readonly Dictionary<string, KeyField> m_validationFields = new Dictionary<string, KeyField>();
+        private readonly HashSet<string> m_dataFields = new HashSet<string>();
+        private readonly HashSet<string> m_validationFields = new HashSet<string>();
 
         public int CharactersPerGroup { get; set; }
 
@@ -42,38 +42,22 @@ namespace SoftActivate.Licensing
 
         public void AddDataField(string name, LicenseKeyFieldType type, int sizeInBits, int offsetInBits)
         {
-            m_dataFields[name ?? string.Empty] = new KeyField(type, sizeInBits, offsetInBits);
+            m_dataFields.Add(name ?? string.Empty);
         }
 
         public void AddValidationField(string name, LicenseKeyFieldType type, int sizeInBits, int offsetInBits)
         {
-            m_validationFields[name ?? string.Empty] = new KeyField(type, sizeInBits, offsetInBits);
+            m_validationFields.Add(name ?? string.Empty);
         }
 
         internal bool HasDataField(string name)
         {
-            return m_dataFields.ContainsKey(name ?? string.Empty);
+            return m_dataFields.Contains(name ?? string.Empty);
         }
 
         internal bool HasValidationField(string name)
         {
-            return m_validationFields.ContainsKey(name ?? string.Empty);
-        }
-
-        private sealed class KeyField
-        {
-            public KeyField(LicenseKeyFieldType type, int sizeInBits, int offsetInBits)
-            {
-                Type = type;
-                SizeInBits = sizeInBits;
-                OffsetInBits = offsetInBits;
-            }
-
-            public LicenseKeyFieldType Type { get; private set; }
-
-            public int SizeInBits { get; private set; }
-
-            public int OffsetInBits { get; private set; }
+            return m_validationFields.Contains(name ?? string.Empty);
         }
     }
 }

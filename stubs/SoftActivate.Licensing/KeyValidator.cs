@@ -2,29 +2,24 @@
 // template. The stand-in holds no signature verifier, so it refuses every key, and a key that has not
 // validated yields no data.
 using System;
-using System.Collections.Generic;
 
 namespace SoftActivate.Licensing
 {
     public class KeyValidator
     {
         private readonly KeyTemplate m_template;
-        private readonly string m_key;
-        private readonly Dictionary<string, string> m_validationData = new Dictionary<string, string>();
 
         public KeyValidator(KeyTemplate template, string key)
         {
             if (template == null)
                 throw new ArgumentNullException("template");
             m_template = template;
-            m_key = key;
         }
 
         public void SetValidationData(string fieldName, string value)
         {
             if (!m_template.HasValidationField(fieldName))
                 throw new ArgumentException("The key template has no validation field of that name.", "fieldName");
-            m_validationData[fieldName] = value;
         }
 
         /// <summary>

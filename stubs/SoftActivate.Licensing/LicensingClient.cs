@@ -15,11 +15,6 @@ namespace SoftActivate.Licensing
 
     public class LicensingClient
     {
-        private readonly KeyTemplate m_template;
-        private readonly string m_key;
-        private readonly byte[] m_validationData;
-        private readonly string m_activationServerUrl;
-        private readonly int m_productId;
         private LICENSE_STATUS m_status = LICENSE_STATUS.INVALID_LICENSE;
 
         /// <summary>
@@ -27,9 +22,6 @@ namespace SoftActivate.Licensing
         /// </summary>
         public LicensingClient(KeyTemplate template, string key, byte[] validationData, string hardwareId, string activationKey)
         {
-            m_template = template;
-            m_key = key;
-            m_validationData = validationData;
             HardwareId = hardwareId;
             ActivationKey = activationKey;
         }
@@ -39,11 +31,6 @@ namespace SoftActivate.Licensing
         /// </summary>
         public LicensingClient(string activationServerUrl, KeyTemplate template, string key, byte[] validationData, int productId)
         {
-            m_activationServerUrl = activationServerUrl;
-            m_template = template;
-            m_key = key;
-            m_validationData = validationData;
-            m_productId = productId;
         }
 
         public string HardwareId { get; private set; }

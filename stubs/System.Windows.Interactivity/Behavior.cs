@@ -14,11 +14,6 @@ namespace System.Windows.Interactivity
             m_associatedType = associatedType;
         }
 
-        protected Type AssociatedType
-        {
-            get { return m_associatedType; }
-        }
-
         protected DependencyObject AssociatedObject
         {
             get { return m_associatedObject; }

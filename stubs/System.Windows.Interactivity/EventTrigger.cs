@@ -21,11 +21,6 @@ namespace System.Windows.Interactivity
         {
         }
 
-        public EventTrigger(string eventName)
-        {
-            EventName = eventName;
-        }
-
         public string EventName
         {
             get { return (string)GetValue(EventNameProperty); }

@@ -7,16 +7,7 @@ namespace System.Windows.Interactivity
 {
     public abstract class TriggerAction : Animatable, IAttachedObject
     {
-        public static readonly DependencyProperty IsEnabledProperty =
-            DependencyProperty.Register("IsEnabled", typeof(bool), typeof(TriggerAction), new PropertyMetadata(true));
-
         private DependencyObject m_associatedObject;
-
-        public bool IsEnabled
-        {
-            get { return (bool)GetValue(IsEnabledProperty); }
-            set { SetValue(IsEnabledProperty, value); }
-        }
 
         protected DependencyObject AssociatedObject
         {
@@ -30,8 +21,7 @@ namespace System.Windows.Interactivity
 
         internal void CallInvoke(object parameter)
         {
-            if (IsEnabled)
-                Invoke(parameter);
+            Invoke(parameter);
         }
 
         protected abstract void Invoke(object parameter);

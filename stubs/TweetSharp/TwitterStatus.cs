@@ -2,7 +2,6 @@
 // and the trends of a place, read from the JSON of the Twitter REST v1.1 answers.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using Newtonsoft.Json;
 
 namespace TweetSharp
@@ -15,38 +14,6 @@ namespace TweetSharp
 
         [JsonProperty("text")]
         public string Text { get; set; }
-
-        [JsonProperty("user")]
-        public TwitterUser User { get; set; }
-
-        public DateTime CreatedDate { get; set; }
-
-        /// <summary>
-        /// Twitter writes dates as "Wed Aug 27 13:08:45 +0000 2008".
-        /// </summary>
-        [JsonProperty("created_at")]
-        private string CreatedAt
-        {
-            set { CreatedDate = DateTimeOffset.ParseExact(value, "ddd MMM dd HH:mm:ss zzz yyyy", CultureInfo.InvariantCulture).UtcDateTime; }
-        }
-
-        public override string ToString()
-        {
-            return User == null ? Text : "@" + User.ScreenName + ": " + Text;
-        }
-    }
-
-    [Serializable]
-    public class TwitterUser
-    {
-        [JsonProperty("id")]
-        public long Id { get; set; }
-
-        [JsonProperty("name")]
-        public string Name { get; set; }
-
-        [JsonProperty("screen_name")]
-        public string ScreenName { get; set; }
     }
 
     public class TwitterSearchResult
@@ -60,17 +27,6 @@ namespace TweetSharp
     {
         [JsonProperty("name")]
         public string Name { get; set; }
-
-        [JsonProperty("query")]
-        public string Query { get; set; }
-
-        [JsonProperty("url")]
-        public string Url { get; set; }
-
-        public override string ToString()
-        {
-            return Name;
-        }
     }
 
     public class TwitterLocalTrends

@@ -35,7 +35,7 @@ namespace DALLETRA.ViewModel.Tests
         [Fact]
         public void SavedProjectLoadsBackWithItsFeaturesWorkspaceAndFile()
         {
-            string file = Path.Combine(m_directory, "Sample.mi2proj");
+            string file = Path.Combine(m_directory, "Sample." + DALLETRA.TransformFramework.Features.Utilities.ProjectExtensions.ProjectFileExtension);
             var project = new Project("Sample");
             project.Add(new Inverter());
             IProject saved = null;
@@ -58,7 +58,7 @@ namespace DALLETRA.ViewModel.Tests
         [Fact]
         public void FileThatIsNoProjectLoadsAsNoProject()
         {
-            string file = Path.Combine(m_directory, "NotAProject.mi2proj");
+            string file = Path.Combine(m_directory, "NotAProject." + DALLETRA.TransformFramework.Features.Utilities.ProjectExtensions.ProjectFileExtension);
             File.WriteAllText(file, "not a project");
 
             var info = CreateStore(null).Load(file, true);

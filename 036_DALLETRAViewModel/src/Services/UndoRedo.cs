@@ -236,10 +236,6 @@ namespace DALLETRA.ViewModel.Services
         private void TrimUndoStack()
         {
             ICollection<IUndoableAction> stack = UndoStack;
-            if (stack.IsReadOnly)
-            {
-                return;
-            }
             int limit = m_store.GetValue<int>(UserSettingKeys.NumberOfUndoableActions);
             while (limit >= 0 && stack.Count > limit)
             {

@@ -34,7 +34,7 @@ namespace DALLETRA.ViewModel.Services
             double cellSize = m_store.GetValue<double>(UserSettingKeys.MaximumGridCellSize);
             int subdivisions = m_store.GetValue<int>(UserSettingKeys.CellSubdivisionCount);
             double step = subdivisions > 0 ? cellSize / subdivisions : cellSize;
-            if (step <= 0 || double.IsNaN(step) || double.IsInfinity(step))
+            if (step <= 0)
             {
                 return new Point(x, y);
             }
