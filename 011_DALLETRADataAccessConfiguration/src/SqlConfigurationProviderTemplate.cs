@@ -19,7 +19,7 @@ namespace DALLETRA.DataAccessConfiguration
         #region IConfigurationProviderTemplate Members
         public string Name
         {
-            get { return TextResources.ResourceManager.GetString("ProviderName_SqlConfigurationProvider", TextResources.Culture); }
+            get { return TextResources.ProviderName_SqlConfigurationProvider; }
         }
 
         public string Description

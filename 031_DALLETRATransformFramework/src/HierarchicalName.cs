@@ -143,7 +143,7 @@ namespace DALLETRA.TransformFramework
                 names = m_names.ToArray();
             }
 
-            if (Order == ElementOrder.Reversed)
+            if (Order == ElementOrder.LeafToRoot)
             {
                 Array.Reverse(names);
             }

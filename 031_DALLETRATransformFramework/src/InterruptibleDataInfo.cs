@@ -132,7 +132,7 @@ namespace DALLETRA.TransformFramework
 			m_declaringInstance = declaringInstance;
 
 			// Call the general initialise method
-			Initialise(dataType, name, getKey, false, false, true, DataMemberCategory.Attached);
+			Initialise(dataType, name, getKey, false, false, true, DataMemberCategory.AttachedProperty);
 
 			// Get the actual member
 			GetDataViaAttachedProperty();

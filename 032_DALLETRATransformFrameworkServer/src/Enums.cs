@@ -10,9 +10,7 @@ namespace DALLETRA.TransformFramework.Server
 
         // Names the callers use for the values above.
         Normal = RootToLeaf,
-        FirstToLast = RootToLeaf,
-        Reversed = LeafToRoot,
-        FromSelfToRoot = LeafToRoot
+        FirstToLast = RootToLeaf
     }
 
 
@@ -42,9 +40,7 @@ namespace DALLETRA.TransformFramework.Server
         FeatureUpdated = ApiChanged,
         ConnectionStateChanged = ApiChanged,
         StateChanging = ParentChanging,
-        Removing = ParentChanging,
         StateChanged = ParentChanged,
-        Added = ParentChanged,
         ConnectorNameChanged = ConnectorUserNameChanged,
         ConnectionGraphicChanged = ConnectorUserNameChanged,
         SettingChanged = EnabledChanged,
@@ -134,13 +130,8 @@ namespace DALLETRA.TransformFramework.Server
         Reset,
 
         // Names the callers use for the values above.
-        AddMissing = Preserve,
-        Soft = Preserve,
         ClearActiveWarningsAndErrors = Preserve,
         RebuildFromGraphOnly = Preserve,
-        Hard = Reset,
-        Interrupt = Reset,
-        ImmediateRefresh = Reset,
         GraphAndGeometry = Reset
     }
 

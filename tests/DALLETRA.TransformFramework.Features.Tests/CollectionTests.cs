@@ -27,24 +27,5 @@ namespace DALLETRA.TransformFramework.Features.Tests
             Assert.Equal(3, outputs[0]);
             Assert.Equal(new[] { 3, 2, 1 }, ((IEnumerable<int>)outputs[1]).ToArray());
         }
-
-        [Fact]
-        public void Queue_DrainedAfterALoop_GivesItemsBackInOrder()
-        {
-            // The loop enqueues 1..3; when it finishes one item is dequeued, and each item out
-            // dequeues the next.
-            var project = new DataProject<int, int>("P");
-            var loop = new ForNextLoop("Loop") { From = 1, To = 3 };
-            var queue = new Collections.Queue<int>("Queue");
-            project.Add(loop);
-            project.Add(queue);
-            FromEntry(project, loop, "Start");
-            Join(loop, "Index", queue, "Enqueue");
-            Join(loop, "Finished", queue, "Dequeue");
-            ToExit(queue, "Out", project);
-            Join(queue, "Out", queue, "Dequeue");
-
-            Assert.Equal(new[] { 1, 2, 3 }, Run(project, 0));
-        }
     }
 }

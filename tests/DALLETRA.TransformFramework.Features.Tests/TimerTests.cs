@@ -27,8 +27,14 @@ namespace DALLETRA.TransformFramework.Features.Tests
                 Assert.True(session.WaitFor(3).Length >= 3);
 
                 session.Send(false);
-                Thread.Sleep(100);
-                int stopped = session.WaitFor(0).Length;
+                // Ticks that elapsed before the disable may still arrive on their own threads:
+                // wait (bounded) until the count holds for 100 ms.
+                int stopped = -1;
+                for (int i = 0; i < 30 && stopped != session.WaitFor(0).Length; i++)
+                {
+                    stopped = session.WaitFor(0).Length;
+                    Thread.Sleep(100);
+                }
                 Thread.Sleep(200);
                 Assert.Equal(stopped, session.WaitFor(0).Length);
 

@@ -199,7 +199,7 @@ namespace DALLETRA.TransformFramework.Features.DataAccess
                 }
 
                 // refresh
-                Refresh(RefreshStrategy.Interrupt);
+                Refresh(RefreshStrategy.Reset);
 
                 // try to restore previous operation
                 if (value != null && m_lastProviderOperations.TryGetValue(value, out lastSelectedOperationForTargetValue))

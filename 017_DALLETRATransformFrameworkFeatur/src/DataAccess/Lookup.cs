@@ -148,10 +148,10 @@ namespace DALLETRA.TransformFramework.Features.DataAccess
 		{
 			switch (strategy)
 			{
-				case RefreshStrategy.Soft:
+				case RefreshStrategy.Preserve:
 					break;
 
-				case RefreshStrategy.Hard:
+				case RefreshStrategy.Reset:
 					// We discard any previously loaded lookup table: this will
 					// make sure we re-invoke the underlying provider.
 					m_lookupTable = null;

@@ -157,7 +157,7 @@ namespace DALLETRA.TransformFramework.Features.DataManipulation
 			base.Instantiate();
 			// Refresh runs at once so the list of constructor operations is available as soon as
 			// the instance exists.
-			Refresh( RefreshStrategy.ImmediateRefresh );
+			Refresh( RefreshStrategy.Reset );
 		}
 
 

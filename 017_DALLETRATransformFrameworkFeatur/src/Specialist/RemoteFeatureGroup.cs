@@ -1301,16 +1301,16 @@ namespace DALLETRA.TransformFramework.Features.Specialist
             string causalText;
             switch (reason)
             {
-                case SessionEndReason.Timeout:
+                case SessionEndReason.TimedOut:
                     causalText = "because it timed out";
                     break;
-                case SessionEndReason.AbortProcessing:
+                case SessionEndReason.Aborted:
                     causalText = "because the remote feature group was aborted";
                     break;
-                case SessionEndReason.OutOfErrorBudget:
+                case SessionEndReason.ErrorIterationsExceeded:
                     causalText = "because the number of errors has exceeded the number permitted by session privileges";
                     break;
-                case SessionEndReason.UnloadComplete:
+                case SessionEndReason.RemoteGroupUnloaded:
                     causalText = "because an Unload instruction was received";
                     break;
                 default:

@@ -191,7 +191,7 @@ namespace DALLETRA.TransformFramework.Features.Transforms
 
 			public ClientMode ClientMode
 			{
-				get { return ClientMode.SingleCallback; }
+				get { return ClientMode.Batch; }
 			}
 
 	// interrupt service

@@ -57,8 +57,8 @@ namespace DALLETRA.TransformFramework.Features
 			// These subscriptions drive the overridden handlers, such as NameChanged, which keeps
 			// the adapter name in step with the parent.
 			feature.Subscribe(FeatureEvent.NameChanged, this);
-			feature.Subscribe(FeatureEvent.Added, this);
-			feature.Subscribe(FeatureEvent.Removing, this);
+			feature.Subscribe(FeatureEvent.ParentChanged, this);
+			feature.Subscribe(FeatureEvent.ParentChanging, this);
 		}
 
 		/// <summary>

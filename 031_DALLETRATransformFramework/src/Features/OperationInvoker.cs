@@ -153,7 +153,7 @@ namespace DALLETRA.TransformFramework.Features
       if (cancel != null && cancel())
         return;
 
-      if (strategy == RefreshStrategy.AddMissing)
+      if (strategy == RefreshStrategy.Preserve)
       {
         if (latestOperations != null)
         {

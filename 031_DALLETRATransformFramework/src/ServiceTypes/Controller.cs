@@ -318,7 +318,7 @@ namespace DALLETRA.TransformFramework.ServiceTypes
         protected void InitialiseInterrupts(IFeatureGroup group)
         {
             InterruptManager.Clear();
-            if (ClientMode == ClientMode.DevelopmentSession)
+            if (ClientMode == ClientMode.Interactive)
             {
                 InterruptManager.InterruptBlocked += InterruptManager_InterruptBlocked;
                 InterruptManager.InterruptReleased += InterruptManager_InterruptReleased;
@@ -428,7 +428,7 @@ namespace DALLETRA.TransformFramework.ServiceTypes
 
                 case PrivilegeRequestResult.DenyAndTerminate:
                 {
-                    CloseService(SessionEndReason.Forcibly);
+                    CloseService(SessionEndReason.ErrorIterationsExceeded);
                     break;
                 }
             }
@@ -570,7 +570,7 @@ namespace DALLETRA.TransformFramework.ServiceTypes
 
         private static void WriteErrorReceivedMessage(Error error)
         {
-            string identifiableSource = new HierarchicalName(error.SourceName, ElementOrder.FromSelfToRoot).ToString();
+            string identifiableSource = new HierarchicalName(error.SourceName, ElementOrder.LeafToRoot).ToString();
             LabHelper.Write(
                 string.Format("An error has been received from the ThreadCoordinator.  Source: {0}.  Description: {1}",
                 identifiableSource,

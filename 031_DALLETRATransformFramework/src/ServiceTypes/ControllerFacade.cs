@@ -1161,14 +1161,14 @@ namespace DALLETRA.TransformFramework.ServiceTypes
         {
             if (IsRemoteFeatureGroupServiceCall())
             {
-                SessionEndReason = SessionEndReason.EndRequest;
+                SessionEndReason = SessionEndReason.RemoteGroupUnloaded;
             }
             else
             {
                 // The reason says whether the project was still running when the unload was
                 // requested.
                 SessionEndReason = (m_controller as ProjectController).ProjectIsRunning ?
-                    SessionEndReason.Stopped : SessionEndReason.ProjectAlreadyComplete;
+                    SessionEndReason.Stopped : SessionEndReason.ProjectEnded;
             }
 
             EndSession();

@@ -83,7 +83,7 @@ public class ProjectController : Controller
         bool result = !m_oneTimeExecution;
         if (!result) {
             WriteCannotInvokeStartedProject();
-            CloseService(SessionEndReason.Conflict);
+            CloseService(SessionEndReason.ProjectInvokedAfterStart);
         }
         return result;
     }

@@ -33,22 +33,22 @@ namespace DALLETRA.TransformFramework.ServiceTypes
 					result = TextResources.Runtime_ProjectTimedOut;
 					break;
 
-				case SessionEndReason.SessionAborted:
+				case SessionEndReason.Aborted:
 
 					result = TextResources.Runtime_ProjectAborted;
 					break;
 
-				case SessionEndReason.ErrorCountExceeded:
+				case SessionEndReason.ErrorIterationsExceeded:
 
 					result = TextResources.Runtime_ErrorIterationsExceeded;
 					break;
 
-				case SessionEndReason.ProjectStartupDataMissing:
+				case SessionEndReason.StartupDataMissing:
 
 					result = TextResources.Runtime_StartupDataMissing;
 					break;
 
-				case SessionEndReason.FailProjectStartupDataConversion:
+				case SessionEndReason.StartupDataConversionProblem:
 
 					result = TextResources.Runtime_StartupDataConversionProblem;
 					break;

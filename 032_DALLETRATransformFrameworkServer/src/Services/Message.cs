@@ -326,8 +326,6 @@ namespace DALLETRA.TransformFramework.Server.Services
 
 		// Names the callers use for the values above.
 		ST = Batch,
-		SingleCallback = Batch,
-		DevelopmentSession = Interactive,
 		Operation = Interactive,
 		GraphicsClient = Interactive
 	}

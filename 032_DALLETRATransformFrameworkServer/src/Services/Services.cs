@@ -322,21 +322,9 @@ namespace DALLETRA.TransformFramework.Server.Services
         // Names the callers use for the values above.
         None = Unknown,
         Completed = ProjectEnded,
-        ProjectAlreadyComplete = ProjectEnded,
         ProjectTimedOut = TimedOut,
-        Timeout = TimedOut,
-        ErrorCountExceeded = ErrorIterationsExceeded,
-        OutOfErrorBudget = ErrorIterationsExceeded,
-        Forcibly = ErrorIterationsExceeded,
-        SessionAborted = Aborted,
-        AbortProcessing = Aborted,
         Stopped = Aborted,
-        ProjectStartupDataMissing = StartupDataMissing,
         InputError = StartupDataMissing,
-        FailProjectStartupDataConversion = StartupDataConversionProblem,
-        RuntimeError = StartupDataConversionProblem,
-        EndRequest = RemoteGroupUnloaded,
-        UnloadComplete = RemoteGroupUnloaded,
-        Conflict = ProjectInvokedAfterStart
+        RuntimeError = StartupDataConversionProblem
     }
 }

@@ -94,8 +94,7 @@ namespace DALLETRA.TransformFramework.Server.Services
         Stateless = RootValue,
         Dynamic = Property,
         EnumeratedMember = EnumeratedItem,
-        Stateful = EnumeratedItem,
-        Attached = AttachedProperty
+        Stateful = EnumeratedItem
     }
     #endregion
 }
