@@ -1,6 +1,7 @@
 using System;
 
 using DALLETRA.Common;
+using DALLETRA.Serialization;
 
 namespace DALLETRA.Lookup
 {
@@ -39,6 +40,7 @@ namespace DALLETRA.Lookup
             get { return m_table; }
         }
 
+        [StateSignature(true)]
         internal Operator<T> Operator
         {
             get;
