@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Permissions;
 using System.Threading;
 
@@ -24,8 +25,13 @@ namespace DALLETRA.AssemblyMonitor
       // Check first if we have the needed permissions
       if (GetDomainSecurityPermission())
       {
-        // Subscribe to assembly load event to track changes
-        AppDomain.CurrentDomain.AssemblyLoad += CurrentDomain_AssemblyLoad;
+        // Subscribe to assembly load event to track changes. Mono raises it under its loader lock when
+        // a type lookup (GetExportedTypes) loads an assembly. Its EventArgs base is set up here, as the
+        // advising threads would otherwise run that class constructor meanwhile, which needs the lock;
+        // and it is handled on a pool thread, as the subscriber locks taken there would deadlock with
+        // Register holding them and needing that lock.
+        RuntimeHelpers.RunClassConstructor(typeof(EventArgs).TypeHandle);
+        AppDomain.CurrentDomain.AssemblyLoad += (s, e) => ThreadPool.QueueUserWorkItem(_ => CurrentDomain_AssemblyLoad(s, e));
       }
     }
 
