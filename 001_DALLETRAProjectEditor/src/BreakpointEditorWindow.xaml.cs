@@ -25,6 +25,8 @@ namespace DALLETRA.ProjectEditor
 		public BreakpointEditorWindow()
 		{
 			InitializeComponent();
+			// The dialog's grid takes the selections the editor publishes for its owner.
+			((PropertyGridViewModel)PropertyGrid.DataContext).Owner = WorkspaceOwners.BreakpointEditor;
 		}
 	}
 }

@@ -19,6 +19,8 @@ namespace DALLETRA.ProjectEditor
             // Builds the window from its XAML. Named elements are null until this returns, and the
             // base type comes from the XAML root.
             this.InitializeComponent();
+            // The builder publishes its selections for this window, which owns the dialog's grid.
+            ((PropertyGridViewModel)PropertyGrid.DataContext).Owner = ((CalculationBuilderWindowViewModel)DataContext).Owner = this;
         }
 
         #endregion

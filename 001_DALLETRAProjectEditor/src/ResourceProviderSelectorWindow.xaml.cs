@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using DALLETRA.ViewModel;
 
 namespace DALLETRA.ProjectEditor
 {
@@ -12,6 +13,8 @@ namespace DALLETRA.ProjectEditor
 		{
 			// Loads the window content from its XAML; named elements exist only after this call.
 			InitializeComponent();
+			// The dialog's grid takes the selections the selector publishes for its owner.
+			((PropertyGridViewModel)PropertyGrid.DataContext).Owner = WorkspaceOwners.ResourceProviderSelector;
 		}
 	}
 }

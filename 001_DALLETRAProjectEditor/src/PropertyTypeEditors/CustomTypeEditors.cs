@@ -1,7 +1,10 @@
 using System.ComponentModel.Composition;
+using System.Text.RegularExpressions;
 using DALLETRA.Common;
+using DALLETRA.MathExpressions;
 using DALLETRA.TransformFramework.Features.Collections;
 using DALLETRA.TypeEditor.Wpf;
+using DALLETRA.Units;
 
 namespace DALLETRA.ProjectEditor.PropertyTypeEditors {
     /// <summary>
@@ -16,5 +19,26 @@ namespace DALLETRA.ProjectEditor.PropertyTypeEditors {
     /// </summary>
     [Export(typeof(ITypeEditor))]
     internal sealed class FilePathTypeEditor : InternalTypeEditorBase<FilePath> {
+    }
+
+    /// <summary>
+    /// Specific editor for calculation (Operand) properties.
+    /// </summary>
+    [Export(typeof(ITypeEditor))]
+    internal sealed class OperandTypeEditor : InternalTypeEditorBase<Operand> {
+    }
+
+    /// <summary>
+    /// Specific editor for Regex properties.
+    /// </summary>
+    [Export(typeof(ITypeEditor))]
+    internal sealed class RegexTypeEditor : InternalTypeEditorBase<Regex> {
+    }
+
+    /// <summary>
+    /// Specific editor for unit properties.
+    /// </summary>
+    [Export(typeof(ITypeEditor))]
+    internal sealed class UnitTypeEditor : InternalTypeEditorBase<UnitBase> {
     }
 }
