@@ -19,7 +19,7 @@ namespace DALLETRA.AddIns.Tests
     /// Each job runs through a feature's plugs and sockets in a fresh AppDomain whose config file
     /// points the TwitterApiBaseAddress and GeoPlanetBaseAddress settings at a local server.
     /// </summary>
-    public class AddInsTests
+    public partial class AddInsTests
     {
         private const string c_consumerKey = "consumer";
         private const string c_appId = "app";
@@ -106,36 +106,24 @@ namespace DALLETRA.AddIns.Tests
         [Fact]
         public void FailedRequestReachesTheErrorSocket()
         {
-            using (var server = new LocalServer(request =>
-                request.Url.AbsolutePath.EndsWith(".json") ? AnswerTwitter(request) : AnswerGeoPlanet(request)))
+            using (var server = new LocalServer(AnswerGeoPlanet))
             {
                 var output = Run(server, FailureJob);
 
-                Assert.Equal(new[]
-                {
-                    Properties.Resources.ErrMsg_GeoPlanetQueryFailed + " " + WebExceptionStatus.ProtocolError,
-                    Properties.Resources.ErrMsg_TwitterSearchFailed + " " + WebExceptionStatus.ProtocolError
-                }, output);
+                Assert.Equal(new[] { Properties.Resources.ErrMsg_GeoPlanetQueryFailed + " " + WebExceptionStatus.ProtocolError }, output);
             }
         }
 
         private static void FailureJob()
         {
-            // The server knows neither this application id nor this consumer key.
+            // The server does not know this application id.
             var geoPlanet = new GeoPlanet();
             geoPlanet.SetValue("ApplicationId", "unknown");
             geoPlanet.IncludeErrorSocket = true;
             var errors = Catch<IError>(geoPlanet, "Error");
             Assert.Throws<TransformException>(() => Send(geoPlanet, "Find", "London"));
 
-            var search = new TwitterSearch();
-            Configure(search, "unknown");
-            search.IncludeErrorSocket = true;
-            var searchErrors = Catch<IError>(search, "Error");
-            Send(search, "SearchText", "rain");
-            Assert.Throws<TransformException>(() => ((ISignalPlug)search.GetPlug("Search")).Receive());
-
-            Output(errors.Concat(searchErrors).Cast<TransformException>()
+            Output(errors.Cast<TransformException>()
                 .Select(e => e.Description + " " + ((WebException)e.InnerException).Status));
         }
 

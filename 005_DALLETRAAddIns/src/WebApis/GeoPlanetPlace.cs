@@ -1,3 +1,4 @@
+using System;
 using System.Xml.Serialization;
 
 namespace DALLETRA.AddIns.WebApis
@@ -5,6 +6,7 @@ namespace DALLETRA.AddIns.WebApis
     /// <summary>
     /// Provides a flattened representation of the Yahoo place object.
     /// </summary>
+    [Serializable]
     public sealed class GeoPlanetPlace
     {
         /// <summary>

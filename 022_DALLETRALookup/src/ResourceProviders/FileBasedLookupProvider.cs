@@ -48,7 +48,7 @@ namespace DALLETRA.Lookup.ResourceProviders {
             var lt = LookupTableMetadataJsonConverter.Create(json);
 
             if (lt == null) {
-                result = new ResourceProviderResult<ILookupTable>(TextResources.ResourceProvider_CouldNotConvertLookupTableMetadata);
+                result = new ResourceProviderResult<ILookupTable>(string.Format(TextResources.ResourceProvider_CouldNotConvertLookupTableMetadata, json));
             }
             else {
                 result = new ResourceProviderResult<ILookupTable>(lt);

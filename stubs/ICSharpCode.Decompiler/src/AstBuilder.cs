@@ -1,6 +1,6 @@
 // Stand-in for ICSharpCode.Decompiler 2.x AstBuilder: collects Cecil type definitions and hands their
 // decompiling to the served ICSharpCode.Decompiler 11.x (CSharpDecompiler), which reads the module's
-// file itself; types are matched by metadata token.
+// file itself; types are matched by metadata token in their own module.
 extern alias Decompiler11;
 
 using System.Collections.Generic;
@@ -28,9 +28,21 @@ namespace ICSharpCode.Decompiler.Ast
             m_types.Add(typeDef);
         }
 
+        /// <summary>
+        /// Each type is decompiled from its own module, the modules in the order their first type
+        /// was added.
+        /// </summary>
         public void GenerateCode(ITextOutput output)
         {
-            ModuleDefinition module = m_context.CurrentModule;
+            foreach (var types in m_types.GroupBy(t => t.Module))
+            {
+                var handles = types.Select(t => MetadataTokens.TypeDefinitionHandle((int)t.MetadataToken.RID));
+                output.Write(CreateDecompiler(types.Key).DecompileTypesAsString(handles));
+            }
+        }
+
+        private static CSharpDecompiler CreateDecompiler(ModuleDefinition module)
+        {
             string fileName = module.FullyQualifiedName;
 
             var file = new PEFile(fileName);
@@ -46,10 +58,7 @@ namespace ICSharpCode.Decompiler.Ast
                 }
             }
 
-            var decompiler = new CSharpDecompiler(file, resolver, new DecompilerSettings());
-            var handles = m_types.Select(t => MetadataTokens.TypeDefinitionHandle((int)t.MetadataToken.RID));
-
-            output.Write(decompiler.DecompileTypesAsString(handles));
+            return new CSharpDecompiler(file, resolver, new DecompilerSettings());
         }
     }
 }
