@@ -789,6 +789,12 @@ namespace DALLETRA.Resources {
             }
         }
         
+        public static string Description_AndOperator {
+            get {
+                return ResourceManager.GetString("Description_AndOperator", resourceCulture);
+            }
+        }
+        
         /// <summary>
         ///   Looks up a localized string similar to Clears the attached property named by PropertyName on Target whenever either one is set..
         /// </summary>

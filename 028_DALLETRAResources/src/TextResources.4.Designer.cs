@@ -773,6 +773,18 @@ namespace DALLETRA.Resources {
             }
         }
         
+        public static string Name_NandOperator {
+            get {
+                return ResourceManager.GetString("Name_NandOperator", resourceCulture);
+            }
+        }
+        
+        public static string Name_NorOperator {
+            get {
+                return ResourceManager.GetString("Name_NorOperator", resourceCulture);
+            }
+        }
+        
         public static string Name_NotEqual {
             get {
                 return ResourceManager.GetString("Name_NotEqual", resourceCulture);

@@ -22,6 +22,8 @@ namespace DALLETRA.ViewModel.Services
         private readonly object m_lockObj = new object();
         private ICollection<T> m_source;
         private volatile bool m_registeredWithAssemblyMonitor;
+        // The monitor holds its callbacks weakly; this keeps the registered one alive with the source.
+        private GenericEventHandler<object, EventArgs<Type>> m_typeLoaded;
 
         protected TypeSource(IAssemblySource assemblySource)
         {
@@ -123,7 +125,7 @@ namespace DALLETRA.ViewModel.Services
                         // attempted again.
                         m_registeredWithAssemblyMonitor = true;
                         this.AssemblySource.Load();
-                        DALLETRA.AssemblyMonitor.Monitor.Register(AssemblyMonitor_TypeLoaded);
+                        DALLETRA.AssemblyMonitor.Monitor.Register(m_typeLoaded = AssemblyMonitor_TypeLoaded);
                     }
                 }
                 finally
