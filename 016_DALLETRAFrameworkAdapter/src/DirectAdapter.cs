@@ -304,11 +304,7 @@ namespace DALLETRA.FrameworkAdapter
 			}
 			try
 			{
-				m_project = projectAcquirer();
-				m_project.CallbackRelayer = new CallbackRelayer(this);
-				m_adapter = new ProjectAdapter(m_project);
-				m_loadState = ProjectLoadState.Loaded;
-				IncrementLoadedProjectCount();
+				Attach(projectAcquirer());
 			}
 			catch
 			{
@@ -318,6 +314,18 @@ namespace DALLETRA.FrameworkAdapter
 				m_loadState = ProjectLoadState.NotLoaded;
 				throw;
 			}
+		}
+
+		/// <summary>Readies the project for execution as the service's controller does, then adapts it.</summary>
+		private void Attach(IProject project)
+		{
+			m_project = project;
+			m_project.PrepareForExecution();
+			m_project.Enabled = true;
+			m_project.CallbackRelayer = new CallbackRelayer(this);
+			m_adapter = new ProjectAdapter(m_project);
+			m_loadState = ProjectLoadState.Loaded;
+			IncrementLoadedProjectCount();
 		}
 
 		private void CheckForNonNotLoadedProject()

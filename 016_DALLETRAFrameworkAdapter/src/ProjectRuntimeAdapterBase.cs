@@ -78,7 +78,8 @@ namespace DALLETRA.FrameworkAdapter
 
         protected virtual Binding CreateDefaultBinding()
         {
-            return BindingHelper.CreateDefaultBinding();
+            // The same configured binding that the default endpoint address is made for.
+            return BindingHelper.CreateBinding(ServiceHostProcessManager.BindingConfigurationName);
         }
 
         protected void PerformServiceAction(Action<T> action)
@@ -86,17 +87,44 @@ namespace DALLETRA.FrameworkAdapter
             CheckDisposed();
             CheckLicence();
 
+            CallService(action);
+        }
+
+        /// <summary>
+        /// Runs the action on the channel. A session that ends while a call waits for its reply
+        /// closes the channel only once the last such call has returned, so no reply is lost.
+        /// </summary>
+        private void CallService(Action<T> action)
+        {
             LastOperationStatus = OperationStatus.Ok;
             ErrorsEncountered = false;
 
             var proxy = GetServiceProxy();
+            lock (m_lockObj)
+                m_callsInProgress++;
 
             try
             {
                 action(proxy);
             }
             catch (ChannelTerminatedException) { }
+            finally
+            {
+                ICommunicationObject channel = null;
+                lock (m_lockObj)
+                {
+                    if (--m_callsInProgress == 0)
+                    {
+                        channel = m_channelToClose;
+                        m_channelToClose = null;
+                    }
+                }
+                Close(channel);
+            }
         }
+
+        private int m_callsInProgress;
+        private ICommunicationObject m_channelToClose;
 
         public bool ErrorsEncountered { get; private set; }
 
@@ -317,12 +345,25 @@ namespace DALLETRA.FrameworkAdapter
 
         /// <summary>
         /// Gives up the channel and its monitor; the channel closes in the background, because this
-        /// may run inside one of its own callbacks.
+        /// may run inside one of its own callbacks, and not before the calls in progress return.
         /// </summary>
         private void StopService()
         {
             var channel = m_serviceProxy as ICommunicationObject;
             RelinquishServiceProxy(channel);
+            lock (m_lockObj)
+            {
+                if (m_callsInProgress > 0)
+                {
+                    m_channelToClose = channel ?? m_channelToClose;
+                    return;
+                }
+            }
+            Close(channel);
+        }
+
+        private static void Close(ICommunicationObject channel)
+        {
             if (channel != null)
             {
                 try

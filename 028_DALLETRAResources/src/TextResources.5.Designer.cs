@@ -192,7 +192,7 @@ namespace DALLETRA.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to A runtime exception was raised while trying to run a project..
+        ///   Looks up a localized string similar to Description.
         /// </summary>
         public static string Runtime_Description {
             get {
@@ -282,9 +282,7 @@ namespace DALLETRA.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The stack trace was:
-        ///
-        ///{0}.
+        ///   Looks up a localized string similar to Source.
         /// </summary>
         public static string Runtime_Source {
             get {
@@ -311,9 +309,7 @@ namespace DALLETRA.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The error took the form:
-        ///
-        ///{0}.
+        ///   Looks up a localized string similar to Type.
         /// </summary>
         public static string Runtime_Type {
             get {

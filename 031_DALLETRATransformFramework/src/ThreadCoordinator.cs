@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Threading;
 
 namespace DALLETRA.TransformFramework
@@ -102,6 +103,12 @@ namespace DALLETRA.TransformFramework
             catch (TransformException ex)
             {
                 OnErrorThrown(new ErrorEventArgs(ex));
+            }
+            catch (TargetInvocationException ex) when (ex.InnerException != null)
+            {
+                // Work that sends its input by reflection gets the feature's exception wrapped.
+                Exception inner = ex.InnerException;
+                OnErrorThrown(new ErrorEventArgs(inner as TransformException ?? new TransformException(inner.Message, inner)));
             }
             catch (Exception ex) when (!(ex is ThreadAbortException))
             {

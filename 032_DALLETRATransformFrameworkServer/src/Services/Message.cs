@@ -289,6 +289,7 @@ namespace DALLETRA.TransformFramework.Server.Services
 	/// Callbacks the server pushes to the client. They include IPingService, so the server can ping
 	/// the client too.
 	/// </summary>
+	[ServiceContract]
 	public interface IBasicProjectServiceCallback : IErrorServiceCallback, IOutputServiceCallback, ISessionEndServiceCallback, IPingService
 	{
 		/// <summary>

@@ -269,6 +269,7 @@ namespace DALLETRA.TransformFramework.Server.Services
     }
 
     /// <summary>Callbacks of the <see cref="IFullProjectService"/>.</summary>
+    [ServiceContract]
     public interface IFullProjectServiceCallback : IBasicProjectServiceCallback, IInterruptServiceCallback
     {
     }
@@ -281,6 +282,7 @@ namespace DALLETRA.TransformFramework.Server.Services
     }
 
     /// <summary>Callbacks of the <see cref="IFullProjectStatusService"/>.</summary>
+    [ServiceContract]
     public interface IFullProjectStatusServiceCallback : IFullProjectServiceCallback, IStatusServiceCallback
     {
     }
