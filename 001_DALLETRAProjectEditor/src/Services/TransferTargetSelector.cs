@@ -38,7 +38,7 @@ namespace DALLETRA.ProjectEditor.Services
           vm.Candidates = candidates;
           /*
            * 1) : Each FeatureGroupListItemViewModel of the candidates array must hold a valid value in the
-           * CategoryName and the FeatureGroupName property. They must not be null or an empty string
+           * Name property (the list shows it). It must not be null or an empty string
            * 
            * 2) : The Candidates property must be set before the SelectFeatureGroupWindow has yet been shown.
            * If this is not the case the template containing the filter may not be applied successfully to the collection
