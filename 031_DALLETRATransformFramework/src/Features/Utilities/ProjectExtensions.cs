@@ -20,15 +20,20 @@ namespace DALLETRA.TransformFramework.Features.Utilities
         public static readonly string ProjectFileExtension = "mi2proj";
 
         /// <summary>
-        /// Loads a project from the specified file. Files written by the normalising formatter are
-        /// read first; older files written by the plain binary formatter are read otherwise.
+        /// Loads a project from the specified file. Files written by the normalising formatter with
+        /// the cross-platform surrogates, as the editor saves them, are read first; older files
+        /// written by the plain binary formatter are read otherwise.
         /// </summary>
         public static IProject Load(string path)
         {
             var context = new StreamingContext(StreamingContextStates.File);
             try
             {
-                return FileSaver.Load<IProject>(path, new GenericNormalisingBinaryFormatter() { Context = context });
+                return FileSaver.Load<IProject>(path, new GenericNormalisingBinaryFormatter()
+                {
+                    Context = context,
+                    SurrogateSelector = new CrossPlatformSurrogateSelector()
+                });
             }
             catch (Exception)
             {
