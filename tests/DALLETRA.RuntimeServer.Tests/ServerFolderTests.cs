@@ -11,9 +11,11 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using DALLETRA.FrameworkAdapter;
 using DALLETRA.Serialization;
+using DALLETRA.TransformFramework.Connections;
 using DALLETRA.TransformFramework.Features;
 using DALLETRA.TransformFramework.Features.Counters;
 using DALLETRA.TransformFramework.Features.Projects;
+using DALLETRA.TransformFramework.Features.Specialist;
 using DALLETRA.TransformFramework.Server;
 using DALLETRA.TransformFramework.Server.Services;
 using Xunit;
@@ -199,6 +201,23 @@ namespace DALLETRA.RuntimeServer.Tests
             {
                 factory.Abort();
             }
+        }
+
+        /// <summary>A remote feature group reaches the server's endpoint over the binding it names.</summary>
+        [Fact]
+        public void ARemoteFeatureGroupLoadsOnTheServer()
+        {
+            var project = new DataProject<string, string>("P");
+            var group = new RemoteFeatureGroup("Remote") { Uri = m_server.GetAddress("IRemoteFeatureGroupService") };
+            project.Add(group);
+            var loaded = new ManualResetEvent(false);
+            Assert.True(group.GetSocket("Loaded").Connect(new SignalPlug("Catch", () => loaded.Set())));
+            project.PrepareForExecution();
+            project.Enabled = true;
+
+            ((ISignalPlug)group.GetPlug("Load")).Receive();
+
+            Assert.True(loaded.WaitOne(30000), "loaded");
         }
     }
 }
