@@ -9,6 +9,7 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Text.RegularExpressions;
 using System.Threading;
+using DALLETRA.AddIns.Tests;
 using DALLETRA.FrameworkAdapter;
 using DALLETRA.Serialization;
 using DALLETRA.TransformFramework.Connections;
@@ -66,27 +67,41 @@ namespace DALLETRA.RuntimeServer.Tests
         }
 
         /// <summary>
-        /// The server's domain, with the server's own configuration, each port it names moved to a
-        /// free one. The domain stays to the end of the process: Mono crashes unloading it.
+        /// The server's domain, based at a copy of the server's folder, with the server's own
+        /// configuration, each port it names moved to a free one and GeoPlanet answered here. The
+        /// domain stays to the end of the process: Mono crashes unloading it.
         /// </summary>
         public sealed class Server : IDisposable
         {
             public readonly string Folder = Path.Combine(Path.GetTempPath(), "DALLETRA.ServerFolderTests." + Guid.NewGuid().ToString("N"));
             public readonly string[] Endpoints;
             private readonly ConfiguredHost m_host;
+            private readonly LocalServer m_geoPlanet = new LocalServer(request => Tuple.Create(200,
+                "<places xmlns=\"http://where.yahooapis.com/v1/schema.rng\"><place><woeid>44418</woeid><placeTypeName code=\"7\">Town</placeTypeName>" +
+                "<name>London</name><country code=\"GB\">United Kingdom</country><locality1 type=\"Town\">London</locality1>" +
+                "<centroid><latitude>51.5</latitude><longitude>-0.12</longitude></centroid></place></places>"));
 
             public Server()
             {
-                Directory.CreateDirectory(Folder);
-                var ports = new Dictionary<string, int>();
-                string config = Path.Combine(Folder, "server.config");
-                File.WriteAllText(config, Regex.Replace(File.ReadAllText(Path.Combine(s_serverFolder, "DALLETRA.RuntimeServer.exe.config")),
-                    @"(?<=localhost:)\d+", m => (ports.ContainsKey(m.Value) ? ports[m.Value] : ports[m.Value] = GetFreePort()).ToString()));
+                string server = Path.Combine(Folder, "Server");
+                foreach (string file in Directory.GetFiles(s_serverFolder, "*", SearchOption.AllDirectories))
+                {
+                    string copy = Path.Combine(server, file.Substring(s_serverFolder.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                    File.Copy(file, copy);
+                }
                 // This assembly alone in a folder, so that its references bind to the server's files.
                 string helper = Path.Combine(Folder, Path.GetFileName(typeof(ConfiguredHost).Assembly.Location));
                 File.Copy(typeof(ConfiguredHost).Assembly.Location, helper);
 
-                AppDomain domain = AppDomain.CreateDomain("Server", null, new AppDomainSetup { ApplicationBase = s_serverFolder, ConfigurationFile = config });
+                // Its configuration goes where the domain, and under Mono each transform domain, reads
+                // it: the file named after the process's program (DALLETRA.RuntimeServer.exe.config
+                // when the server runs as itself).
+                AppDomain domain = AppDomain.CreateDomain("Server", null, new AppDomainSetup { ApplicationBase = server });
+                var ports = new Dictionary<string, int>();
+                File.WriteAllText(domain.SetupInformation.ConfigurationFile, Regex.Replace(File.ReadAllText(Path.Combine(server, "DALLETRA.RuntimeServer.exe.config")),
+                    @"(?<=localhost:)\d+", m => (ports.ContainsKey(m.Value) ? ports[m.Value] : ports[m.Value] = GetFreePort()).ToString())
+                    .Replace("</configuration>", "<appSettings><add key=\"GeoPlanetBaseAddress\" value=\"" + m_geoPlanet.BaseAddress + "\" /></appSettings></configuration>"));
                 m_host = (ConfiguredHost)domain.CreateInstanceFromAndUnwrap(helper, typeof(ConfiguredHost).FullName);
                 Endpoints = m_host.Open();
             }
@@ -99,6 +114,7 @@ namespace DALLETRA.RuntimeServer.Tests
             public void Dispose()
             {
                 m_host.Close();
+                m_geoPlanet.Dispose();
                 Directory.Delete(Folder, true);
             }
         }
@@ -127,35 +143,45 @@ namespace DALLETRA.RuntimeServer.Tests
         }
 
         /// <summary>
-        /// A palette feature counts the input; an add-in, not configured, sends its own error and
-        /// calls no web API.
+        /// A palette feature counts the input, in the project or in a remote group; an add-in looks
+        /// the input up on GeoPlanet and sends the place it finds.
         /// </summary>
         private IProject CreateProject(string kind, out string expected)
         {
-            if (kind == "feature")
+            if (kind != "add-in")
             {
                 var counter = new DataProject<string, int>("P");
-                var feature = new Counter("Counter");
+                IFeature feature = new Counter("Counter");
+                IPlug input = feature.GetPlug("Increment");
+                ISocket output = feature.GetSocket("Count");
+                if (kind == "remote group")
+                {
+                    // The transform domain sends the count on to the server's own remote group endpoint.
+                    var group = new RemoteFeatureGroup("Remote") { Uri = m_server.GetAddress("IRemoteFeatureGroupService") };
+                    group.Add(feature);
+                    Assert.True(group.AddGatewayPlug<string>("In") && group.AddGatewaySocket<int>("Out"));
+                    Assert.True(group.InnerSockets.Single().Connect(input) && output.Connect(group.InnerPlugs.Single()));
+                    feature = group;
+                    input = group.GetPlug("In");
+                    output = group.GetSocket("Out");
+                }
                 counter.Add(feature);
-                Assert.True(counter.Input.Connect(feature.GetPlug("Increment")));
-                Assert.True(feature.GetSocket("Count").Connect(counter.Output));
+                Assert.True(counter.Input.Connect(input));
+                Assert.True(output.Connect(counter.Output));
                 expected = "1";
                 return counter;
             }
 
-            // As the editor does, from the files of an AddIns folder: a copy of the server's, since
-            // Mono binds the references of one file alike in every domain of the process.
-            string addIns = Directory.CreateDirectory(Path.Combine(m_server.Folder, "AddIns")).FullName;
-            foreach (string file in Directory.GetFiles(Path.Combine(s_serverFolder, "AddIns")))
-                File.Copy(file, Path.Combine(addIns, Path.GetFileName(file)), true);
-            Assembly assembly = Assembly.LoadFrom(Path.Combine(addIns, "DALLETRA.AddIns.dll"));
+            // As the editor does, from the files of an AddIns folder: 003's own, as the server runs
+            // from a copy, since Mono binds the references of one file alike in every domain of the process.
+            Assembly assembly = Assembly.LoadFrom(Path.Combine(s_serverFolder, "AddIns", "DALLETRA.AddIns.dll"));
             var geoPlanet = (ConnectorHost)Activator.CreateInstance(assembly.GetType("DALLETRA.AddIns.WebApis.GeoPlanet"));
-            geoPlanet.IncludeErrorSocket = true;
-            var project = new DataProject<string, IError>("P");
+            geoPlanet.GetType().GetMethod("SetValue").Invoke(geoPlanet, new object[] { "ApplicationId", "app" });
+            var project = new DataProject<string, object>("P");
             project.Add(geoPlanet);
             Assert.True(project.Input.Connect(geoPlanet.GetPlug("Find")));
-            Assert.True(geoPlanet.GetSocket("Error").Connect(project.Output));
-            expected = (string)assembly.GetType("DALLETRA.AddIns.Properties.Resources").GetProperty("ErrMsg_NoApplicationSettings").GetValue(null);
+            Assert.True(geoPlanet.GetSocket("Result").Connect(project.Output));
+            expected = "44418 London";
             return project;
         }
 
@@ -170,7 +196,8 @@ namespace DALLETRA.RuntimeServer.Tests
         [Theory]
         [InlineData("feature")]
         [InlineData("add-in")]
-        public void TheConfiguredHostRunsASavedProjectOfFeaturesOrAddIns(string kind)
+        [InlineData("remote group")]
+        public void TheConfiguredHostRunsASavedProjectOfFeaturesAddInsOrARemoteGroup(string kind)
         {
             var fileFormatter = new GenericNormalisingBinaryFormatter
             {
@@ -195,29 +222,14 @@ namespace DALLETRA.RuntimeServer.Tests
                 factory.CreateChannel().Start(ClientMode.Batch, projectBytes, SerializationUtil.SerializeToBytes("London", remotingFormatter));
 
                 Assert.True(callback.Ended.WaitOne(30000), "session end");
-                Assert.Equal(expected, SerializationUtil.DeserializeFromBytes<object>(callback.Output.Single(), remotingFormatter).ToString());
+                object output = SerializationUtil.DeserializeFromBytes<object>(callback.Output.Single(), remotingFormatter);
+                PropertyInfo woeId = output.GetType().GetProperty("WoeId");
+                Assert.Equal(expected, woeId == null ? output.ToString() : woeId.GetValue(output) + " " + output.GetType().GetProperty("PlaceName").GetValue(output));
             }
             finally
             {
                 factory.Abort();
             }
-        }
-
-        /// <summary>A remote feature group reaches the server's endpoint over the binding it names.</summary>
-        [Fact]
-        public void ARemoteFeatureGroupLoadsOnTheServer()
-        {
-            var project = new DataProject<string, string>("P");
-            var group = new RemoteFeatureGroup("Remote") { Uri = m_server.GetAddress("IRemoteFeatureGroupService") };
-            project.Add(group);
-            var loaded = new ManualResetEvent(false);
-            Assert.True(group.GetSocket("Loaded").Connect(new SignalPlug("Catch", () => loaded.Set())));
-            project.PrepareForExecution();
-            project.Enabled = true;
-
-            ((ISignalPlug)group.GetPlug("Load")).Receive();
-
-            Assert.True(loaded.WaitOne(30000), "loaded");
         }
     }
 }

@@ -59,6 +59,14 @@ namespace DALLETRA.TransformFramework.ServiceTypes
             // use. Domains that could not be unloaded are shared by all facades.
             s_domainUnloadingTimer = new Timer(TryUnloadingFailedAppDomains, null,
                 TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1));
+
+            // The data of add-in features comes back to this domain from the transform domains,
+            // which probe the add-in folder; this domain looks for their assemblies there too.
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
+            {
+                string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AddInSubFolderName, new AssemblyName(args.Name).Name + ".dll");
+                return File.Exists(path) ? Assembly.LoadFrom(path) : null;
+            };
         }
 
         protected ControllerFacade()
