@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.ServiceModel;
@@ -50,17 +48,8 @@ namespace DALLETRA.RuntimeServer.Tests
         /// <summary>Opens the server's host for the contract and hands a client channel to the action.</summary>
         private static void WithHost(Type contract, Callback callback, Action<IBasicProjectService> action)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            string address = string.Format("net.tcp://127.0.0.1:{0}/Controller/{1}", port, Guid.NewGuid());
-
-            Type program = Assembly.Load("DALLETRA.RuntimeServer").GetType("DALLETRA.RuntimeServer.Program");
-            const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
-            object[] parameters = { new[] { address, "TcpBinding", contract.FullName }, null };
-            Assert.True((bool)program.GetMethod("ExtractArguments", flags).Invoke(null, parameters));
-            using (var host = (ServiceHost)program.GetMethod("GetSelfDescribingServiceHost", flags).Invoke(null, new[] { parameters[1] }))
+            string address = string.Format("net.tcp://127.0.0.1:{0}/Controller/{1}", HostTests.GetFreePort(), Guid.NewGuid());
+            using (ServiceHost host = HostTests.BuildHost(address, "TcpBinding", contract.FullName))
             {
                 host.Open();
                 var factory = (ChannelFactory)Activator.CreateInstance(typeof(DuplexChannelFactory<>).MakeGenericType(contract),

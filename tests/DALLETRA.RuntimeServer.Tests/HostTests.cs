@@ -33,7 +33,7 @@ namespace DALLETRA.RuntimeServer.Tests
             public void Ping() { }
         }
 
-        private static int GetFreePort()
+        internal static int GetFreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -42,7 +42,7 @@ namespace DALLETRA.RuntimeServer.Tests
             return port;
         }
 
-        private static ServiceHost BuildHost(params string[] args)
+        internal static ServiceHost BuildHost(params string[] args)
         {
             Type program = Assembly.Load("DALLETRA.RuntimeServer").GetType("DALLETRA.RuntimeServer.Program");
             const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;

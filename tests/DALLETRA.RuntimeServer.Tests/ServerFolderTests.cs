@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.ServiceModel;
@@ -100,7 +98,7 @@ namespace DALLETRA.RuntimeServer.Tests
                 AppDomain domain = AppDomain.CreateDomain("Server", null, new AppDomainSetup { ApplicationBase = server });
                 var ports = new Dictionary<string, int>();
                 File.WriteAllText(domain.SetupInformation.ConfigurationFile, Regex.Replace(File.ReadAllText(Path.Combine(server, "DALLETRA.RuntimeServer.exe.config")),
-                    @"(?<=localhost:)\d+", m => (ports.ContainsKey(m.Value) ? ports[m.Value] : ports[m.Value] = GetFreePort()).ToString())
+                    @"(?<=localhost:)\d+", m => (ports.ContainsKey(m.Value) ? ports[m.Value] : ports[m.Value] = HostTests.GetFreePort()).ToString())
                     .Replace("</configuration>", "<appSettings><add key=\"GeoPlanetBaseAddress\" value=\"" + m_geoPlanet.BaseAddress + "\" /></appSettings></configuration>"));
                 m_host = (ConfiguredHost)domain.CreateInstanceFromAndUnwrap(helper, typeof(ConfiguredHost).FullName);
                 Endpoints = m_host.Open();
@@ -131,15 +129,6 @@ namespace DALLETRA.RuntimeServer.Tests
             public void OnWrite(string value) { }
             public void OnSessionEnded(SessionEndReason reason) { Ended.Set(); }
             public void Ping() { }
-        }
-
-        private static int GetFreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>
