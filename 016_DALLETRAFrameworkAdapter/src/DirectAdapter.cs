@@ -53,6 +53,13 @@ namespace DALLETRA.FrameworkAdapter
 
 			public void OnWrite(String value) { m_adapter.OnWrite(value); }
 
+			/// <summary>Relays an error of a worker thread as the service's controller does.</summary>
+			public void Coordinator_ErrorThrown(Object sender, ErrorEventArgs e)
+			{
+				TransformException te = e.Exception;
+				OnError(new Error { TypeName = te.TypeName, SourceName = te.SourceName, Description = te.Description });
+			}
+
 			private DirectAdapter m_adapter;
 		}
 
@@ -322,7 +329,8 @@ namespace DALLETRA.FrameworkAdapter
 			m_project = project;
 			m_project.PrepareForExecution();
 			m_project.Enabled = true;
-			m_project.CallbackRelayer = new CallbackRelayer(this);
+			m_project.CallbackRelayer = m_callbackRelayer = new CallbackRelayer(this);
+			ThreadCoordinator.GetCoordinator().ErrorThrown += m_callbackRelayer.Coordinator_ErrorThrown;
 			m_adapter = new ProjectAdapter(m_project);
 			m_loadState = ProjectLoadState.Loaded;
 			IncrementLoadedProjectCount();
@@ -616,7 +624,8 @@ namespace DALLETRA.FrameworkAdapter
 				{
 					//  Prior to aborting, stop the project engine.
 					project.IsRunning = false;
-					//  Sever its link to the relayer before aborting.
+					//  Sever its links to the relayer before aborting.
+					ThreadCoordinator.GetCoordinator().ErrorThrown -= m_callbackRelayer.Coordinator_ErrorThrown;
 					project.CallbackRelayer = null;
 					Abort(project);
 					project.Dispose();
@@ -713,6 +722,7 @@ namespace DALLETRA.FrameworkAdapter
 		private Action<Assembly, String> m_loadResourceAction = null;
 		private ProjectLoadState m_loadState = ProjectLoadState.NotLoaded;
 		private ProjectAdapter m_adapter = null;
+		private CallbackRelayer m_callbackRelayer = null;
 		private Boolean m_invocationInProgress = false;
 		private volatile Boolean m_disposed = false;
 		private Object m_lockObj = new Object();

@@ -1,10 +1,13 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
+using DALLETRA.Resources;
 using DALLETRA.Serialization;
+using DALLETRA.TransformFramework.Features.Math;
 using DALLETRA.TransformFramework.Features.Projects;
 using DALLETRA.TransformFramework.Features.Security;
 using DALLETRA.TransformFramework.Features.Utilities;
@@ -74,6 +77,28 @@ namespace DALLETRA.FrameworkAdapter.Tests
 
                 Assert.Equal(project.GetSignature(), adapter.Invoke<int, string>(0));
             }
+        }
+
+        [Fact]
+        public void TheDirectAdapterWritesTheErrorOfAFeatureOnAWorkerThread()
+        {
+            var project = new Project("P");
+            var calculator = new Calculator("C") { A = 2.5, Operator = MathOperator.Factorial };
+            project.Add(calculator);
+            Assert.True(project.Input.Connect(calculator.GetPlug("Calculate")));
+            var log = new StringWriter();
+
+            using (var adapter = new DirectAdapter { Log = log, OperationTimeout = 2000 })
+            {
+                typeof(DirectAdapter).GetMethod("Attach", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(adapter, new object[] { project });
+
+                // The failed calculation never reaches the exit point.
+                Assert.Throws<TimeoutException>(() => adapter.Invoke());
+            }
+
+            Assert.Contains("Source: P.C.", log.ToString());
+            Assert.Contains(string.Format(TextResources.ErrMsg_MathOperationFailed, MathOperator.Factorial, 2.5, 0d), log.ToString());
         }
     }
 }
