@@ -9,6 +9,7 @@ using MEFedMVVM.ViewModelLocator;
 using DALLETRA.Common;
 using DALLETRA.MvvmCore.Contracts;
 using DALLETRA.TransformFramework.Features.DataManipulation;
+using DALLETRA.TypeConversion;
 using DALLETRA.TypeEditor.Wpf;
 
 namespace DALLETRA.ViewModel
@@ -135,10 +136,18 @@ namespace DALLETRA.ViewModel
         }
         set
         {
-          // The notification comes after the proxy write, so the view re-reads the value through
-          // the proxy.
-          this.m_proxy.ParameterValue = value;
+          // Typed text is converted to the parameter's type, as the other editors convert it;
+          // text that does not convert leaves the proxy as it was. Both values are raised after
+          // the write, so the view re-reads them through the proxy, which turns UseDefaultValue
+          // off when it stores a value.
+          bool failed;
+          var converted = ConverterFactory.Convert(value, this.ParameterType, out failed);
+          if (!failed)
+          {
+            this.m_proxy.ParameterValue = converted;
+          }
           this.OnPropertyChanged(() => ParameterValue);
+          this.OnPropertyChanged(() => UseDefaultValue);
         }
       }
 

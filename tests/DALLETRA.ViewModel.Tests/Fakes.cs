@@ -5,7 +5,7 @@ using DALLETRA.ViewModel.Services.Contracts;
 namespace DALLETRA.ViewModel.Tests
 {
     // Inputs the services under test are handed: the user's choice of file, the project refresh,
-    // the search dialog and the project's password provider.
+    // the search dialog, a dialog's view and the project's password provider.
     internal sealed class ChosenFileSelector : IFileSelector
     {
         public ChosenFileSelector(string chosen) { Chosen = chosen; }
@@ -30,6 +30,14 @@ namespace DALLETRA.ViewModel.Tests
         public string SearchText { get; set; }
         public void SetScopeOptions(SearchScope options) { }
         public void StoreState() { }
+    }
+
+    internal sealed class UnshownView : Cinch.IViewAwareStatus
+    {
+        public event System.Action ViewLoaded { add { } remove { } }
+        public event System.Action ViewUnloaded { add { } remove { } }
+        public event System.Action ViewActivated { add { } remove { } }
+        public event System.Action ViewDeactivated { add { } remove { } }
     }
 
     internal sealed class DecliningPasswordProvider : IPasswordProvider
