@@ -23,6 +23,10 @@ namespace DALLETRA.ProjectEditor
         public FilterManagerWindow()
         {
             InitializeComponent();
+            // The dialog's builder, tray and cache publish to, and follow, the dialog's own grid
+            // and builder rather than the main window's.
+            ((WorkspaceViewModelBase)PropertyGrid.DataContext).Owner = ((WorkspaceViewModelBase)Builder.DataContext).Owner =
+                ((WorkspaceViewModelBase)Tray.DataContext).Owner = ((WorkspaceViewModelBase)Cache.DataContext).Owner = WorkspaceOwners.FilterManager;
         }
     }
 }
