@@ -228,7 +228,9 @@ namespace DALLETRA.ViewModel
             // and can therefore be safely converted (since unmanageable conversions may cause exceptions)...
             if (!convertedOk)
             {
-                convertedValue = ConverterFactory.Convert(newValue, DataType, out convertedOk);
+                bool failed;
+                convertedValue = ConverterFactory.Convert(newValue, DataType, out failed);
+                convertedOk = !failed;
             }
             
             // ... otherwise display a warning.

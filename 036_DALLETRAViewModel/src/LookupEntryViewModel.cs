@@ -425,12 +425,12 @@ namespace DALLETRA.ViewModel
             }
             set
             {
-                Boolean isValid;
+                Boolean failed;
                 Object result = DALLETRA.TypeConversion.ConverterFactory.Convert(
-                                         value, m_selectedParameter.Type, out isValid);
+                                         value, m_selectedParameter.Type, out failed);
                 // An invalid entry is not stored; raising PropertyChanged makes the binding read
                 // back the previous valid threshold.
-                if(isValid)
+                if(!failed)
                 {
                     // The stored text is the converted value's ToString, so equivalent inputs
                     // normalise to one spelling and only a real change marks the table dirty.
@@ -545,10 +545,10 @@ namespace DALLETRA.ViewModel
             }
             set
             {
-                Boolean isValid;
+                Boolean failed;
                 Object result = DALLETRA.TypeConversion.ConverterFactory.Convert(
-                                         value, m_selectedParameter.Type, out isValid);
-                if(isValid)
+                                         value, m_selectedParameter.Type, out failed);
+                if(!failed)
                 {
                     // A valid conversion may still yield null, which is kept as null instead of
                     // calling ToString on it.
