@@ -37,6 +37,15 @@ namespace DALLETRA.ProjectEditor
         private static void OnDataContextChanged(DependencyObject d, DependencyPropertyChangedEventArgs args)
         {
             FeatureGroupContentPanel fgc = (FeatureGroupContentPanel)d;
+            FeatureGroupContentViewModel oldVm = args.OldValue as FeatureGroupContentViewModel;
+            if (oldVm != null)
+            {
+                INotifyCollectionChanged oldCollection = oldVm.VisualViewModels as INotifyCollectionChanged;
+                if (oldCollection != null)
+                {
+                    oldCollection.CollectionChanged -= fgc.VisualViewModels_CollectionChanged;
+                }
+            }
             fgc.AcquireViewModelState();
         }
         
@@ -121,6 +130,8 @@ namespace DALLETRA.ProjectEditor
             // become an undoable edit.
             vm.PerformActionWithoutUndo(() =>
             {
+                // Drop visuals of any previous view model before acquiring state:
+                this.RemoveComponents(ConnectionsLayer.GetViewModels().Concat(NonConnectionsLayer.GetViewModels()).ToList());
                 // Acquire state:
                 this.AddComponents(vm.VisualViewModels);
             });
