@@ -1,6 +1,7 @@
 using DALLETRA.MvvmCore;
 using System;
 using System.ComponentModel;
+using System.Runtime.ExceptionServices;
 using System.Windows;
 using System.Windows.Input;
 
@@ -15,6 +16,7 @@ namespace DALLETRA.ProjectEditor.Services
         private string m_title;
         private string m_description;
         private bool m_canCancel = true;
+        private ExceptionDispatchInfo m_opError;
 
         #endregion
 
@@ -54,6 +56,11 @@ namespace DALLETRA.ProjectEditor.Services
             // dialogue normally.
             this.StartOperation(operation);
             this.m_dialogue.ShowDialog();
+
+            if (this.m_opError != null)
+            {
+                this.m_opError.Throw();
+            }
         }
 
         #region Private Implementation
@@ -70,7 +77,14 @@ namespace DALLETRA.ProjectEditor.Services
             // NOTE  The async state is the operation that was invoked through
             //       BeginInvoke; it is needed to conclude the call.
             var act = (Action)result.AsyncState;
-            act.EndInvoke(result);
+            try
+            {
+                act.EndInvoke(result);
+            }
+            catch (Exception ex)
+            {
+                this.m_opError = ExceptionDispatchInfo.Capture(ex);
+            }
 
             var dispatcherAction = new Action(() =>
                 {
