@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 
 using DALLETRA.Events;
@@ -15,6 +16,12 @@ namespace DALLETRA.AssemblyMonitor
     // Weak link to callback method intended to prevent unintentional memory leaks
     WeakReference m_wr;
 
+    // Keeps each handler alive for as long as any of its targets lives
+    static readonly ConditionalWeakTable<object, List<Delegate>> s_handlersByTarget = new ConditionalWeakTable<object, List<Delegate>>();
+
+    // Handler whose methods are all static, held strongly as it has no target to follow
+    Delegate m_staticHandler;
+
     // Callback to "cull" this subscriber once it's target is freed
     Action<LoadedAssemblySubscriber> m_cullableCallback;
 
@@ -23,10 +30,31 @@ namespace DALLETRA.AssemblyMonitor
 
     public LoadedAssemblySubscriber(GenericEventHandler<object, EventArgs<Type>> handler, Action<LoadedAssemblySubscriber> cullableCallback)
     {
-      // Only the delegate is held weakly, so a lambda or delegate the caller does not keep
-      // referenced can be collected, and its notifications stop.
+      // The delegate is held weakly but kept alive for as long as its target lives.
       m_wr = new WeakReference(handler);
+      m_staticHandler = KeepAliveWithTargets(handler) ? null : handler;
       m_cullableCallback = cullableCallback;
+    }
+
+    static bool KeepAliveWithTargets(Delegate handler)
+    {
+      bool hasTarget = false;
+      if (handler != null)
+      {
+        foreach (Delegate part in handler.GetInvocationList())
+        {
+          if (part.Target != null)
+          {
+            List<Delegate> kept = s_handlersByTarget.GetOrCreateValue(part.Target);
+            lock (kept)
+            {
+              kept.Add(handler);
+            }
+            hasTarget = true;
+          }
+        }
+      }
+      return hasTarget;
     }
 
     public GenericEventHandler<object, EventArgs<Type>> Handler
