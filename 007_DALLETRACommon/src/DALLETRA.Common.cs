@@ -17,6 +17,7 @@ namespace DALLETRA.Common
         /// The lookup is chosen once and kept as a delegate. It is rebuilt only after the key or
         /// type changes.
         /// </summary>
+        [NonSerialized]
         private Func<string> m_cachedResult;
 
         #endregion
