@@ -52,11 +52,16 @@ namespace DALLETRA.Common
                 // wait to end.
                 input.WriteLine(ExitCommand);
 
-                // On timeout the result is null, not partial output; the process is then disposed
-                // without being killed.
+                // On timeout the result is null, not partial output; the process is then killed
+                // and disposed.
                 if (mre.WaitOne(timeout))
                 {
+                    startProcess.WaitForExit();
                     output = outputStringWriter.ToString();
+                }
+                else
+                {
+                    try { startProcess.Kill(); } catch (InvalidOperationException) { } catch (System.ComponentModel.Win32Exception) { }
                 }
 
                 return output;
@@ -82,6 +87,7 @@ namespace DALLETRA.Common
             // Must follow Start, since asynchronous reading can only begin on a running process
             // with redirected output.
             process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
 
             return process;
         }                        
