@@ -79,7 +79,7 @@ namespace DALLETRA.Configuration {
 
             lock (m_lockObj) {
                 using (IsolatedStorageFile store = GetStore())
-                using (IsolatedStorageFileStream ifs = store.OpenFile(s_fileName, FileMode.OpenOrCreate, FileAccess.Write)) {
+                using (IsolatedStorageFileStream ifs = store.OpenFile(s_fileName, FileMode.Create, FileAccess.Write)) {
                     gnbf.Serialize(ifs, cache);
                 }
             }
