@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
@@ -268,6 +269,7 @@ namespace DALLETRA.CustomControlLibrary
             d.CoerceValue(ValueProperty);
             d.CoerceValue(MinimumProperty);
             d.CoerceValue(MaximumProperty);
+            d.CoerceValue(IncrementProperty);
             UpdateRegularExpression(d);
         }
 
@@ -625,7 +627,7 @@ namespace DALLETRA.CustomControlLibrary
             var text = tb.Text;
             if (!string.IsNullOrEmpty(text) && !s_disallowed.IsMatch(text))
             {
-                this.Value = Convert.ToDouble(text);
+                this.Value = Convert.ToDouble(text, CultureInfo.InvariantCulture);
             }
 
             // Always refreshes the text. When the parsed number equals the current Value,
@@ -860,7 +862,7 @@ namespace DALLETRA.CustomControlLibrary
             {
                 // With IntegersOnly, the "0" format shows a rounded number. Example: 2.6 shows
                 // "3".
-                tb.Text = this.Value.ToString(IntegersOnly ? "0" : FormatString);
+                tb.Text = this.Value.ToString(IntegersOnly ? "0" : FormatString, CultureInfo.InvariantCulture);
             }
         }
 
