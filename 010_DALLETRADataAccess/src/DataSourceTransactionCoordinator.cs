@@ -99,13 +99,15 @@ namespace DALLETRA.DataAccess
     }
 
     /// <summary>
-    /// Each connection is disposed even if its commit or rollback throws, but an exception stops
-    /// the loop and skips the Clear below, leaving later entries undone.
+    /// Each connection is disposed even if its commit or rollback throws. Each entry leaves the
+    /// map before it is acted on, so an exception leaves only the later entries for Dispose.
     /// </summary>
     private void Complete( Action< DbTransaction > action )
     {
-      foreach ( var connectionTransaction in this.m_transactions.Values )
+      foreach ( var entry in new List< KeyValuePair< Database, ConnectionTransaction > >( this.m_transactions ) )
       {
+        var connectionTransaction = entry.Value;
+        this.m_transactions.Remove( entry.Key );
         try
         {
           action( connectionTransaction.Transaction );
