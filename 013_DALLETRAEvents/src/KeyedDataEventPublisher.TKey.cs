@@ -151,7 +151,7 @@ namespace DALLETRA.Events
 					
 					// Each subscriber gets its own KeyedEventArgs wrapping the same args instance,
 					// so changes a handler makes to args are seen by the others.
-					subscribers.ForEach(subscriber =>
+					subscribers.ToList().ForEach(subscriber =>
 					                    {
 					                    	// Binding through the private OnEvent<TData> delegate
 					                    	// makes the generic subscriber method a Delegate that
