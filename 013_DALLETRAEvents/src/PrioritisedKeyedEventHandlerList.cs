@@ -150,9 +150,10 @@ namespace DALLETRA.Events
 		/// <returns>True if the eventKey is found, otherwise false.</returns>
 		protected override bool TryGetHandler(TKey eventKey, out GenericEventHandler<object,KeyedEventArgs<TKey>> handler)
 		{
-			// No lock here, unlike every writer, so a read can overlap an add or remove on another
-			// thread.
-			return m_prioritisedHandlers.TryGetValue(eventKey, out handler);
+			// Takes the same lock as every writer, so a read cannot overlap an add or remove on
+			// another thread.
+			lock(m_handlers)
+				return m_prioritisedHandlers.TryGetValue(eventKey, out handler);
 		}
 		
 		/// <summary>
