@@ -644,7 +644,7 @@ namespace DALLETRA.Extensions
                 {
                     // The walk stops at the first non-generic base, so a generic ancestor above a
                     // non-generic one is never reached.
-                    baseTypeToFind = genericTypeDef.BaseType;
+                    baseTypeToFind = baseTypeToFind.BaseType;
                     if (baseTypeToFind != null && baseTypeToFind.IsGenericType)
                     {
                         genericTypeDef = baseTypeToFind.GetGenericTypeDefinition();
@@ -706,7 +706,7 @@ namespace DALLETRA.Extensions
                 var pair = pairs[i];
                 // A constrained type that is itself generic is replaced by the pairs resolved from
                 // its own definition.
-                if (pair.ConstrainedType.IsGenericType)
+                if (pair.GenericParameter.IsGenericType && pair.ConstrainedType.IsGenericType)
                 {
                     var found = pair.ConstrainedType.GetGenericTypeDefinition().GetGenericTypeDefinitionConstraints(pair.ConstrainedType);
                     pairs.RemoveAt(i);
