@@ -598,14 +598,16 @@ namespace DALLETRA.FrameworkAdapter
 		/// <summary>Unloads the project that is currently loaded.</summary>
 		public void Unload()
 		{
+			Boolean unloading = false;
 			lock(m_lockObj)
 			{
 				if(ProjectLoaded)
 				{
 					m_loadState = ProjectLoadState.Unloading;
+					unloading = true;
 				}
 			}
-			if(m_loadState == ProjectLoadState.Unloading)
+			if(unloading)
 			{
 				DiscardProject();
 				DecrementLoadedProjectCount();
