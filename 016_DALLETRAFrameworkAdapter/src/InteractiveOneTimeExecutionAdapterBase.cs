@@ -111,15 +111,20 @@ namespace DALLETRA.FrameworkAdapter
 		    
             IOperationResult operationResult;
 
-            if (executeProjectNoDataNoSigFunc != null)
-				operationResult = executeProjectNoDataNoSigFunc.EndInvoke(result);
-			else
-				operationResult = executeProjectWithDataNoSigFunc.EndInvoke(result);
-
-			// Cleared only after EndInvoke returns, so while the run is still going a second
-			// EndExecute also reaches EndInvoke.
-			m_executeProjectNoDataNoSigFunc = null;
-			m_executeProjectWithDataNoSigFunc = null;
+			try
+			{
+				if (executeProjectNoDataNoSigFunc != null)
+					operationResult = executeProjectNoDataNoSigFunc.EndInvoke(result);
+				else
+					operationResult = executeProjectWithDataNoSigFunc.EndInvoke(result);
+			}
+			finally
+			{
+				// Cleared only after EndInvoke completes, so while the run is still going a second
+				// EndExecute also reaches EndInvoke.
+				m_executeProjectNoDataNoSigFunc = null;
+				m_executeProjectWithDataNoSigFunc = null;
+			}
 
 	        return operationResult;
 		}
