@@ -52,6 +52,11 @@ namespace DALLETRA.FrameworkAdapter
         private ServiceHostProcessManager m_manager;
 
         /// <summary>
+        /// The handler attached to the manager's ProcessAvailabilityChanged event; it holds this instance only weakly.
+        /// </summary>
+        private EventHandler<EventArgs<bool>> m_availabilityHandler;
+
+        /// <summary>
         /// Whether the "local service" (i.e. an internal Basic Project Service; representing the status of the remote service hosting it)
         /// is known to be available.
         /// </summary>
@@ -76,7 +81,16 @@ namespace DALLETRA.FrameworkAdapter
             // attached only once the manager exists.
             m_id = GetNextAdapterId();
             m_manager = Register(m_id, hostAppPathOverride);
-            m_manager.ProcessAvailabilityChanged += Manager_ProcessAvailabilityChanged;
+            WeakReference weakThis = new WeakReference(this);
+            m_availabilityHandler = (s, e) =>
+            {
+                IsolatedRuntimeAdapter target = (IsolatedRuntimeAdapter)weakThis.Target;
+                if (target != null)
+                {
+                    target.Manager_ProcessAvailabilityChanged(s, e);
+                }
+            };
+            m_manager.ProcessAvailabilityChanged += m_availabilityHandler;
         }
         #endregion
 
@@ -211,97 +225,209 @@ namespace DALLETRA.FrameworkAdapter
         public IOperationResult Execute(string filePath)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            return adapter.Execute(filePath);
+            try
+            {
+                return adapter.Execute(filePath);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(string filePath, IStartupArgs args)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            return adapter.Execute(filePath);
+            try
+            {
+                return adapter.Execute(filePath);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(string filePath, object data)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            return adapter.Execute(filePath, data);
+            try
+            {
+                return adapter.Execute(filePath, data);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(string filePath, object data, IStartupArgs args)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            return adapter.Execute(filePath, data);
+            try
+            {
+                return adapter.Execute(filePath, data);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(string filePath, string signature)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            return adapter.Execute(filePath, signature);
+            try
+            {
+                return adapter.Execute(filePath, signature);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(string filePath, string signature, IStartupArgs args)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            return adapter.Execute(filePath, signature);
+            try
+            {
+                return adapter.Execute(filePath, signature);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(string filePath, object data, string signature)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            return adapter.Execute(filePath, data, signature);
+            try
+            {
+                return adapter.Execute(filePath, data, signature);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(string filePath, object data, string signature, IStartupArgs args)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            return adapter.Execute(filePath, data, signature);
+            try
+            {
+                return adapter.Execute(filePath, data, signature);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            return adapter.Execute(assembly, resourceName);
+            try
+            {
+                return adapter.Execute(assembly, resourceName);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, IStartupArgs args)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            return adapter.Execute(assembly, resourceName);
+            try
+            {
+                return adapter.Execute(assembly, resourceName);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, object data)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            return adapter.Execute(assembly, resourceName, data);
+            try
+            {
+                return adapter.Execute(assembly, resourceName, data);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, object data, IStartupArgs args)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            return adapter.Execute(assembly, resourceName, data);
+            try
+            {
+                return adapter.Execute(assembly, resourceName, data);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, string signature)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            return adapter.Execute(assembly, resourceName, signature);
+            try
+            {
+                return adapter.Execute(assembly, resourceName, signature);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, string signature, IStartupArgs args)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            return adapter.Execute(assembly, resourceName, signature);
+            try
+            {
+                return adapter.Execute(assembly, resourceName, signature);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, object data, string signature)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            return adapter.Execute(assembly, resourceName, data, signature);
+            try
+            {
+                return adapter.Execute(assembly, resourceName, data, signature);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, object data, string signature, IStartupArgs args)
         {
             OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            return adapter.Execute(assembly, resourceName, data, signature);
+            try
+            {
+                return adapter.Execute(assembly, resourceName, data, signature);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
         }
         #endregion
 
@@ -1213,7 +1339,7 @@ namespace DALLETRA.FrameworkAdapter
                 ServiceHostProcessManager manager = m_manager;
                 if (manager != null)
                 {
-                    manager.ProcessAvailabilityChanged -= this.Manager_ProcessAvailabilityChanged;
+                    manager.ProcessAvailabilityChanged -= m_availabilityHandler;
                     manager.Dispose();
                     m_manager = null;
                 }
