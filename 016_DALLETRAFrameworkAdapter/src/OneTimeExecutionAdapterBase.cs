@@ -384,6 +384,7 @@ namespace DALLETRA.FrameworkAdapter
 		private void CheckException()
 		{
 			Exception exception = m_exception;
+			m_exception = null;
 
 			if (exception != null)
 				throw exception;
