@@ -313,6 +313,7 @@ namespace DALLETRA.FrameworkAdapter
             lock (m_lockObj)
             {
                 if (m_mre != null) ThrowInvokeInProgressException();
+                m_exception = null;
                 m_mre = new ManualResetEvent(false);
             }
         }
@@ -381,12 +382,12 @@ namespace DALLETRA.FrameworkAdapter
             // no handle to set.
             CreateWaitHandle();
 
-            // Reset before the call so the first reply of this run is the one captured.
-            m_outputReceived = false;
-            PerformServiceAction(s => s.Invoke());
-
             try
             {
+                // Reset before the call so the first reply of this run is the one captured.
+                m_outputReceived = false;
+                PerformServiceAction(s => s.Invoke());
+
                 return ConcludeSynchronousOperation();
             }
             finally
@@ -414,15 +415,15 @@ namespace DALLETRA.FrameworkAdapter
             CheckForNotLoadedProject();
             CreateWaitHandle();
 
-            // Input is serialised before the service call, so a serialisation failure leaves the
-            // handle to be disposed by no finally; it occurs after CreateWaitHandle.
-            var inputDataBytes = Serialise(data);
-
-            m_outputReceived = false;
-            PerformServiceAction(s => s.Invoke(inputDataBytes));
-
             try
             {
+                // Input is serialised before the service call; a serialisation failure still
+                // reaches the finally that disposes the handle.
+                var inputDataBytes = Serialise(data);
+
+                m_outputReceived = false;
+                PerformServiceAction(s => s.Invoke(inputDataBytes));
+
                 return ConcludeSynchronousOperation();
             }
             finally
