@@ -39,6 +39,9 @@ namespace DALLETRA.FrameworkAdapter
         private int? m_processId;
         private bool m_closed;
         private bool m_processAvailable;
+        private readonly string m_basicProjectServiceAddress = CreateUri();
+        private readonly string m_fullProjectServiceAddress = CreateUri();
+        private readonly string m_fullProjectStatusServiceAddress = CreateUri();
 
         static ServiceHostProcessManager()
         {
@@ -54,7 +57,7 @@ namespace DALLETRA.FrameworkAdapter
             // BindingConfigurationName reads s_bindingConfigName, so the previous line must run
             // first. The three CreateUri calls below need s_bindingType already set.
             s_bindingType = BindingHelper.GetBindingType(BindingConfigurationName);
-            // The addresses are created once per AppDomain and shared by every instance. An
+            // These addresses are created once per AppDomain; each instance creates its own. An
             // unsupported binding makes CreateUri throw, which surfaces as a
             // TypeInitializationException.
             s_basicProjectServiceAddress = CreateUri();
@@ -324,17 +327,17 @@ namespace DALLETRA.FrameworkAdapter
 
         public string BasicProjectServiceAddress
         {
-            get { return s_basicProjectServiceAddress; }
+            get { return m_basicProjectServiceAddress; }
         }
 
         public string FullProjectServiceAddress
         {
-            get { return s_fullProjectServiceAddress; }
+            get { return m_fullProjectServiceAddress; }
         }
 
         public string FullProjectStatusServiceAddress
         {
-            get { return s_fullProjectStatusServiceAddress; }
+            get { return m_fullProjectStatusServiceAddress; }
         }
 
 		public static string BindingConfigurationName
