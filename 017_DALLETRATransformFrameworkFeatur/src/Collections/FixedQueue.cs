@@ -201,6 +201,7 @@ namespace DALLETRA.TransformFramework.Features.Collections
                 // queue.
                 empty = IsEmpty;
                 queue.Capacity = capacity;
+                m_capacity = capacity;
                 isEmpty = IsEmpty;
             }
 
