@@ -83,8 +83,16 @@ namespace DALLETRA.TransformFramework.Features {
             out_ = OutSocket;
             // Checked before each trigger; the run ends once Stop clears the key or a new key
             // replaces it, or when Aborted is set.
-            while (loopKey == m_loopKey && !Aborted) {
-                TriggerSocket(out_);
+            try {
+                while (loopKey == m_loopKey && !Aborted) {
+                    TriggerSocket(out_);
+                }
+            } finally {
+                lock (SyncLock) {
+                    if (m_loopKey == loopKey) {
+                        m_loopKey = null;
+                    }
+                }
             }
         }
 
