@@ -81,8 +81,11 @@ namespace DALLETRA.TransformFramework.Features.DataAccess
 		/// </summary>
 		protected virtual void SetDataSet(DataSet dataSet)
 		{
-			var dataRequest = this.GetCurrentRequest();
-			dataRequest.DataSet = dataSet;
+			lock (this.SyncLock)
+			{
+				var dataRequest = this.GetCurrentRequest();
+				dataRequest.DataSet = dataSet;
+			}
 		}
 
 		protected virtual void AddInstruction(IDataInstruction instruction)
@@ -90,8 +93,11 @@ namespace DALLETRA.TransformFramework.Features.DataAccess
 			// Null instructions are dropped silently, so they never reach the request.
 			if (instruction != null)
 			{
-				var dataRequest = this.GetCurrentRequest();
-				dataRequest.Add(instruction);
+				lock (this.SyncLock)
+				{
+					var dataRequest = this.GetCurrentRequest();
+					dataRequest.Add(instruction);
+				}
 			}
 		}
 
