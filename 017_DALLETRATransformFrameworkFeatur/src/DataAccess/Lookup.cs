@@ -115,6 +115,7 @@ namespace DALLETRA.TransformFramework.Features.DataAccess
 			set
 			{
 				m_provider = value;
+				m_lookupTable = null;
 				Configure(value);
 			}
 		}
@@ -241,6 +242,8 @@ namespace DALLETRA.TransformFramework.Features.DataAccess
 			// (re-)creation of new ones the next time around.
 			m_ipsHelpers = null;
 			m_opsHelpers = null;
+			m_inputArgInfos = null;
+			m_resultsCache = null;
 
 			// If the provider is null, that means that the user has blanked out
 			// the information on what resource provider to use to find a lookup
@@ -571,10 +574,18 @@ namespace DALLETRA.TransformFramework.Features.DataAccess
 				// match) is cached as well, so repeated misses skip the lookup too.
 				var rc = GetResultsCache();
 				var key = new ParameterSettingGroup(settings);
-				if (!rc.TryGetValue(key, out ops))
+				bool found;
+				lock (rc)
+				{
+					found = rc.TryGetValue(key, out ops);
+				}
+				if (!found)
 				{
 					ops = PerformLookup(settings);
-					rc[key] = ops;
+					lock (rc)
+					{
+						rc[key] = ops;
+					}
 				}
 			}
 			else
