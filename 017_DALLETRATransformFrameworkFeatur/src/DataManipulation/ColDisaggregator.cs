@@ -114,9 +114,10 @@ namespace DALLETRA.TransformFramework.Features.DataManipulation
 			}
 
 			// When a conversion fails, the loop stops with earlier values already added to their
-			// columns; nothing clears them on this path.
+			// columns; the cached columns are dropped so the next call starts with empty ones.
 			if (failed)
 			{
+				m_columns = null;
 				this.Throw(Resources.TextResources.ErrMsg_CannotConvertAll, true);
 				return;
 			}
@@ -145,7 +146,7 @@ namespace DALLETRA.TransformFramework.Features.DataManipulation
 
 		/// <summary>
 		/// The columns are built from whichever handlers come with the first call and reused until
-		/// the Collection setter clears them.
+		/// the Collection setter or a failed conversion clears them.
 		/// </summary>
 		private OutputColumn[] GetColumns(SocketHandler[] handlers)
 		{
