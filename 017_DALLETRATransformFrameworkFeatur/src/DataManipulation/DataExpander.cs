@@ -100,13 +100,14 @@ namespace DALLETRA.TransformFramework.Features.DataManipulation
 					if (m_propertyAcquirers == null)
 					{
 						int length = s_socketInfos.Length;
-						m_propertyAcquirers = new PropertyAcquirer[length];
+						PropertyAcquirer[] acquirers = new PropertyAcquirer[length];
 						for (int i = 0; (i < length); i++)
 						{
 							// Needs the sockets to exist already, because each acquirer resolves
 							// its socket by property name here.
-							m_propertyAcquirers[i] = PropertyAcquirer.Create(this, s_socketInfos[i]);
+							acquirers[i] = PropertyAcquirer.Create(this, s_socketInfos[i]);
 						}
+						m_propertyAcquirers = acquirers;
 					}
 				}
 			}
