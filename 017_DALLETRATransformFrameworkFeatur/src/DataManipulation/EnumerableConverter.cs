@@ -106,9 +106,9 @@ namespace DALLETRA.TransformFramework.Features.DataManipulation
 
             // attempt to perform the conversions
             bool failed = false;
-            // Count() enumerates the input once just to size the list, and the foreach enumerates
-            // it again. A lazy sequence is therefore evaluated twice.
-            var outputData = new List<TTo>(data.Count());
+            // The list grows as elements are added, so the input is enumerated only once, by the
+            // foreach inside the try.
+            var outputData = new List<TTo>();
             DynamicTypeConverter<TFrom, TTo> converter = GetConverter();
             try
             {
