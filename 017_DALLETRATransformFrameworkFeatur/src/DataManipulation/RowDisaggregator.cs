@@ -65,7 +65,7 @@ namespace DALLETRA.TransformFramework.Features.DataManipulation
             }
 
             TypeCollection collection = Collection;
-            int numberOfDataTypes = collection.Types.Length;
+            int numberOfDataTypes = collection.Types.Count(t => t != null);
 
             if (numberOfDataTypes == 0)
             {
@@ -105,7 +105,7 @@ namespace DALLETRA.TransformFramework.Features.DataManipulation
             if (m_tupleFactory == null)
             {
                 // Null types are skipped, so the row width here can be smaller than Types.Length,
-                // which is used for the Strict check.
+                // matching the non-null count used for the Strict check.
                 Type[] itemTypes = Collection.Types.Where(t => t != null).ToArray();
                 if (itemTypes != null && itemTypes.Any())
                 {
