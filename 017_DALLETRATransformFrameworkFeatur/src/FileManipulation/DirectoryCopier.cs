@@ -246,9 +246,9 @@ namespace DALLETRA.TransformFramework.Features.FileManipulation
             }
             catch (IOException)
             {
-                // Without overwrite an IOException usually means the target appeared after the
-                // existence check, so it is ignored like the skip above.
-                if (overwrite)
+                // Without overwrite an IOException is ignored only when the target appeared after
+                // the existence check, like the skip above.
+                if (overwrite || !File.Exists(path))
                 {
                     Throw(string.Format(TextResources.ErrMsg_UnspecifiedFileError), true);
                 }
