@@ -188,6 +188,10 @@ namespace DALLETRA.TransformFramework.Features.FileManipulation
       {
         Throw(string.Format(TextResources.ErrMsg_FailedToOpenFile, path), true);
       }
+      catch (UnauthorizedAccessException)
+      {
+        Throw(string.Format(TextResources.ErrMsg_FailedToOpenFile, path), true);
+      }
 
       // If Throw returns after a failure, default(T) is emitted, which is null for the string
       // extractor.
