@@ -156,7 +156,11 @@ namespace DALLETRA.TransformFramework.Features.Iterators
             }
 
             // Cleared before Finished fires so a block wired to Finished can start the loop again.
-            ResetLoopKey();
+            lock (SyncLock)
+            {
+                if (localLoopKey == m_loopKey)
+                    m_loopKey = null;
+            }
             if (uninterrupted)
                 TriggerSocket(FinishedSocket);
         }
