@@ -60,11 +60,10 @@ namespace DALLETRA.TransformFramework.Features.Math
 
         private static T CreateBaseUnit(double value)
         {
-            // The result is always built as TBaseUnit through a constructor taking one double; a
-            // TBaseUnit without one fails here at runtime.
-            object createdObject = Activator.CreateInstance(typeof(TBaseUnit), value);
-            // This cast needs TBaseUnit to be assignable to T, which the constraints do not
-            // guarantee.
+            // The result is built as T through a constructor taking one double, or as TBaseUnit
+            // when T is an abstract family such as Length; a type without one fails here at runtime.
+            Type resultType = typeof(T).IsAbstract ? typeof(TBaseUnit) : typeof(T);
+            object createdObject = Activator.CreateInstance(resultType, value);
             T result = (T)createdObject;
             return result;
         }
