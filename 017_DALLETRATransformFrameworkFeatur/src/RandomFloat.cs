@@ -58,7 +58,10 @@ namespace DALLETRA.TransformFramework.Features
 		/// </summary>
 		protected override void OutputRandomNumber(Random random)
 		{
-			double number = random.NextDouble();
+			double number;
+			// The generator is shared by concurrent Get calls and is not thread safe.
+			lock (random)
+				number = random.NextDouble();
 			this.TriggerSocket(this.OutSocket, number);
 		}
 	}

@@ -105,7 +105,10 @@ namespace DALLETRA.TransformFramework.Features {
             if (max > min)
                 max++;
 
-            var num = random.Next(min, max);
+            int num;
+            // The generator is shared by concurrent Get calls and is not thread safe.
+            lock (random)
+                num = random.Next(min, max);
             TriggerSocket(OutSocket, num);
         }
     }
