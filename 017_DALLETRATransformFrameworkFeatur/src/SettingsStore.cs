@@ -23,8 +23,7 @@ namespace DALLETRA.TransformFramework.Features
 		#region Fields (1)
 
 		/// <summary>
-		/// Callers lock on this field, but Set can replace it, so a thread holding the lock on the
-		/// old instance does not exclude one locking the new instance.
+		/// Access is synchronised by locking on this instance, since Set can replace this field.
 		/// </summary>
 		private Dictionary<K, V> m_dictionary = new Dictionary<K, V>();
 
@@ -59,7 +58,7 @@ namespace DALLETRA.TransformFramework.Features
 		/// </param>
 		public void Add( KeyValuePair<K, V> kvp )
 		{
-			lock ( m_dictionary )
+			lock ( this )
 				m_dictionary[ kvp.Key ] = kvp.Value;
 		}
 
@@ -92,14 +91,17 @@ namespace DALLETRA.TransformFramework.Features
 		/// </returns>
 		protected override bool GetValue( K key, out V value )
 		{
-			// This read takes no lock, unlike the writers.
-			if ( m_dictionary.ContainsKey( key ) )
+			// This read takes the same lock as the writers.
+			lock ( this )
 			{
-				value = m_dictionary[ key ];
-				return true;
+				if ( m_dictionary.ContainsKey( key ) )
+				{
+					value = m_dictionary[ key ];
+					return true;
+				}
+				value = default( V );
+				return false;
 			}
-			value = default( V );
-			return false;
 		}
 
 		/// <summary>
@@ -110,7 +112,7 @@ namespace DALLETRA.TransformFramework.Features
 		/// </param>
 		public void Set( Dictionary<K, V> dictionary )
 		{
-			lock ( m_dictionary )
+			lock ( this )
 			{
 				// A null argument clears the store; otherwise the caller's dictionary becomes the
 				// store without being copied, so later changes the caller makes to it show up
@@ -131,7 +133,7 @@ namespace DALLETRA.TransformFramework.Features
 		/// </param>
 		public void Append( Dictionary<K, V> dictionary )
 		{
-			lock ( m_dictionary )
+			lock ( this )
 			{
 				if ( dictionary != null )
 				{
@@ -150,7 +152,7 @@ namespace DALLETRA.TransformFramework.Features
 		/// </param>
 		public void Remove( K key )
 		{
-			lock ( m_dictionary )
+			lock ( this )
 				m_dictionary.Remove( key );
 		}
 
@@ -159,7 +161,7 @@ namespace DALLETRA.TransformFramework.Features
 		/// </summary>
 		public void Clear()
 		{
-			lock ( m_dictionary )
+			lock ( this )
 				m_dictionary.Clear();
 		}
 
