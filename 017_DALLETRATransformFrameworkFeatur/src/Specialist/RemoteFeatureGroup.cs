@@ -660,7 +660,11 @@ namespace DALLETRA.TransformFramework.Features.Specialist
         protected override void TriggerInwardFacingSocket<T>(ISocket socket, T data)
         {
             var formatter = GetFormatter();
-            var serialized = data.SerializeToBytes(formatter);
+            byte[] serialized;
+            lock (formatter)
+            {
+                serialized = data.SerializeToBytes(formatter);
+            }
 
             SerializeToTargetDomainIfNecessary();
 
@@ -972,7 +976,11 @@ namespace DALLETRA.TransformFramework.Features.Specialist
         private void TriggerSocket<T>(ISocket socket, byte[] data)
         {
             var formatter = GetFormatter();
-            var castedData = data.DeserializeFromBytes<T>(formatter);
+            T castedData;
+            lock (formatter)
+            {
+                castedData = data.DeserializeFromBytes<T>(formatter);
+            }
             TriggerSocket<T>(socket, castedData);
         }
 
