@@ -108,6 +108,7 @@ namespace DALLETRA.TransformFramework.Features.Synchronisation
             // takes the else branch.
             if (Monitor.TryEnter(m_lock))
             {
+                bool isOuterCall = false;
                 try
                 {
                     // Monitor is re-entrant, so the same thread can get back in through a loop in
@@ -116,6 +117,7 @@ namespace DALLETRA.TransformFramework.Features.Synchronisation
                     if (m_lockThread != Thread.CurrentThread)
                     {
                         m_lockThread = Thread.CurrentThread;
+                        isOuterCall = true;
 
                         TriggerSocket<T>(OutSocket, data);
                     }
@@ -124,7 +126,10 @@ namespace DALLETRA.TransformFramework.Features.Synchronisation
                 {
                     // Cleared before the lock is released, so the next caller never sees a stale
                     // owner thread.
-                    m_lockThread = null;
+                    if (isOuterCall)
+                    {
+                        m_lockThread = null;
+                    }
                     Monitor.Exit(m_lock);
                 }
             }
