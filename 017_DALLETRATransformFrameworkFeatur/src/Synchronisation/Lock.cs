@@ -108,12 +108,14 @@ namespace DALLETRA.TransformFramework.Features.Synchronisation
             // TryEnter never waits, so a busy lock goes straight to Blocked.
             if (Monitor.TryEnter(m_lock))
             {
+                bool isOwner = false;
                 try
                 {
                     // The monitor is reentrant, so a signal that loops back on the same thread
                     // enters again; this check stops it from triggering Out a second time.
                     if (m_lockThread != Thread.CurrentThread)
                     {
+                        isOwner = true;
                         m_lockThread = Thread.CurrentThread;
                         TriggerSocket(OutSocket);
                     }
@@ -121,7 +123,8 @@ namespace DALLETRA.TransformFramework.Features.Synchronisation
                 finally
                 {
                     // Cleared before Exit so the next owner starts with no recorded thread.
-                    m_lockThread = null;
+                    if (isOwner)
+                        m_lockThread = null;
                     Monitor.Exit(m_lock);
                 }
             }
