@@ -104,7 +104,19 @@ namespace DALLETRA.TransformFramework.Features.Synchronisation
             var timeoutamount = UseTimeout ? Timeout : System.Threading.Timeout.Infinite; // If we use a timeout blocks for that time. Else block indefinetly
             // WaitOne returns true only when signalled; a false result means the timeout ran out,
             // so the flow goes to TimedOut.
-            ISocket socket = handle.WaitOne(timeoutamount) ? OutSocket : TimedOutSocket;
+            bool signalled = handle.WaitOne(timeoutamount);
+            if (signalled)
+            {
+                // After an abort, pass the signal on so an auto-reset handle releases every waiter.
+                lock (SyncLock)
+                {
+                    if (m_preAbortAutoReset.HasValue)
+                    {
+                        handle.Set();
+                    }
+                }
+            }
+            ISocket socket = signalled ? OutSocket : TimedOutSocket;
             TriggerSocket(socket);
         }
 
