@@ -70,7 +70,7 @@ namespace DALLETRA.TransformFramework.Features.Timers
 		{
 			bool oldValue = Enabled;
 			base.SetEnabled(value, broadcastChange);
-			if (oldValue && !value)
+			if (oldValue && !value && Busy)
 				StopTiming();
 		}
 
