@@ -99,7 +99,10 @@ namespace DALLETRA.TransformFramework.Features.Transforms
             var x = 0.0;
             try
             {
-                x = interpolater.Evaluate(y);
+                lock (SyncLock)
+                {
+                    x = interpolater.Evaluate(y);
+                }
             }
             catch (Exception e)
             {
@@ -126,7 +129,10 @@ namespace DALLETRA.TransformFramework.Features.Transforms
             var y = 0.0;
             try
             {
-                y = interpolater.Evaluate(x);
+                lock (SyncLock)
+                {
+                    y = interpolater.Evaluate(x);
+                }
             }
             catch (Exception e)
             {
@@ -205,7 +211,8 @@ namespace DALLETRA.TransformFramework.Features.Transforms
                     // (0,0),(2,1),(1,2), so the reverse mapping is disabled.
                     var reversedPoints = InvertPoints(points, true);
                     var originalPoints = InvertPoints(reversedPoints, false);
-                    if (!points.SequenceEqual(originalPoints))
+                    if (!points.SequenceEqual(originalPoints) ||
+                        points.Select(p => p.Y).Distinct().Count() != points.Length)
                     {
                         state = CurveState.YToXMappingDisabled;
                     }
