@@ -81,9 +81,10 @@ namespace DALLETRA.TransformFramework.Features.Transforms
 					// The old project is torn down on a background thread so loading does not wait
 					// for its abort and dispose.
 					KillAsync(m_project);
+					m_project = null;
 					replacement.PrepareForExecution();
-					// Handlers are bound before m_project changes, so an incompatible project
-					// leaves m_project unchanged, though the previous one is already being killed.
+					// Handlers are bound before m_project is set, so an incompatible project
+					// leaves no project loaded, as the previous one is already being killed.
 					if (!CreateEntryAndExitHandlers(replacement.EntryPoint, replacement.ExitPoint))
 						Throw(TextResources.ErrMsg_ProjectIncompatibleWithHost, true);
 					m_project = replacement;
