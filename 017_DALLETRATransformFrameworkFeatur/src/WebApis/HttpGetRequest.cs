@@ -77,6 +77,7 @@ namespace DALLETRA.TransformFramework.Features.WebApis
             else
             {
                 // Not 200.
+                response.Close();
                 TriggerSocket(FailedSocket, statusCode);
             }
         }
