@@ -59,6 +59,7 @@ namespace DALLETRA.FrameworkToolkit.Wpf.Services
 		private void OnWindowOpening(ParametersPromptWindow window, object state)
 		{
 			window.Title = Title;
+			m_result = false;
 			// Proxies are rebuilt on every open, so edits discarded by Cancel never carry into the
 			// next showing.
 			ParameterProxies = CreateProxies();
@@ -225,7 +226,10 @@ namespace DALLETRA.FrameworkToolkit.Wpf.Services
 					{
 						// A value that cannot be converted is rejected and the previous value is
 						// kept and rechecked.
-						UpdateSatisfiesConstraints((T)m_value);
+						if (m_value is T || default(T) == null)
+							UpdateSatisfiesConstraints((T)m_value);
+						else
+							SetSatisfiesConstraints(false);
 
 						// Set a flag to suspend the next call to Validate command
 						// in the case of using a TextBox.  Since we are resetting
