@@ -82,7 +82,7 @@ sealed class BitStream
             // Reads stop at BitCapacity itself, not at the byte boundary that WriteBits allows.
             bitCount = BitCapacity - BitPosition;
         }
-        if (bitCount == 0)
+        if (bitCount <= 0)
         {
             return 0;
         }
