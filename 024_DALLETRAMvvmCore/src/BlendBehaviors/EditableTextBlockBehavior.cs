@@ -174,6 +174,7 @@ namespace DALLETRA.MvvmCore.BlendBehaviors
                     // Handle single-click selection change first because if the
                     // selection of the item is changing then we don't want to go
                     // into edit mode.
+                    DisposeOfTimer();
                     m_clickWaitTimer = new DispatcherTimer(
                         new TimeSpan(0, 0, 0, 0, 500),
                         DispatcherPriority.Background,
