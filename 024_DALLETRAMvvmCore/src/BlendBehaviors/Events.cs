@@ -23,5 +23,15 @@ namespace DALLETRA.MvvmCore.BlendBehaviors
         {
             ((UIElement)d).RemoveHandler(InputEventBlockedEvent, h);
         }
+
+        public static void AddInputEventBlockedHandler(DependencyObject d, InputEventBlockedEventHandler h)
+        {
+            AddEventBlockedEventHandler(d, h);
+        }
+
+        public static void RemoveInputEventBlockedHandler(DependencyObject d, InputEventBlockedEventHandler h)
+        {
+            RemoveEventBlockedEventHandler(d, h);
+        }
     }
 }
