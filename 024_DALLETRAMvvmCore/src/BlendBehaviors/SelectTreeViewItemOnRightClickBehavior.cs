@@ -13,8 +13,8 @@ namespace DALLETRA.MvvmCore.BlendBehaviors
     public class SelectTreeViewItemOnRightClickBehavior : Behavior<UIElement>
     {
         /// <summary>
-        /// Found once when attached, so the selected item is the attached element itself or its
-        /// nearest TreeViewItem ancestor, not whatever lies under the mouse later.
+        /// Found again on each right-click, so the selected item is the nearest TreeViewItem
+        /// around the element under the mouse.
         /// </summary>
         private TreeViewItem m_target;
 
@@ -25,8 +25,8 @@ namespace DALLETRA.MvvmCore.BlendBehaviors
         {
             base.OnAttached();
             this.AssociatedObject.MouseRightButtonDown += AssociatedObject_MouseRightButtonDown;
-            // Null when the element is not inside a TreeViewItem; the handler then does nothing
-            // and leaves the event unhandled.
+            // Refreshed by the handler from the clicked element on each right-click; when no
+            // TreeViewItem is found the handler does nothing and leaves the event unhandled.
             this.m_target = base.AssociatedObject.SelfOrFirstAncestor<TreeViewItem>();
         }
 
@@ -40,6 +40,8 @@ namespace DALLETRA.MvvmCore.BlendBehaviors
 
         private void AssociatedObject_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
+            UIElement source = e.OriginalSource as UIElement ?? this.AssociatedObject;
+            this.m_target = source.SelfOrFirstAncestor<TreeViewItem>();
             TreeViewItem item = this.m_target;
             if (item != null)
             {
