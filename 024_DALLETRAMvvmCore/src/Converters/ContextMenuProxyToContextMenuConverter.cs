@@ -91,7 +91,7 @@ namespace DALLETRA.MvvmCore.Converters
                     // Menu items are resource instances shared by every menu that uses the same
                     // name. Their CommandParameter is rebound to the last menu built. Names with
                     // no MenuItem resource are skipped.
-                    var mi = Application.Current.FindResource((c as MenuItemEntry).Name) as MenuItem;
+                    var mi = Application.Current.TryFindResource((c as MenuItemEntry).Name) as MenuItem;
                     if (mi != null)
                     {
                         items.Add(mi);
