@@ -50,12 +50,13 @@ namespace DALLETRA.MvvmCore
         /// <summary>
         /// Raised when the collection changes; see <see cref="OnCollectionChanged"/>.
         /// </summary>
+        [field: NonSerialized]
         public override event NotifyCollectionChangedEventHandler CollectionChanged;
 
         /// <summary>
         /// Raises a <see cref="CollectionChanged"/> event for each listener.
         /// If a target is a DispatcherObject whose Dispatcher is not the current thread's, the
-        /// handler is queued through that Dispatcher with DataBind priority; otherwise the
+        /// handler is invoked through that Dispatcher with DataBind priority; otherwise the
         /// handler is invoked directly.
         /// </summary>
         /// <param name="e">See .Net documentation for NotifyCollectionChangedEventArgs.</param>
@@ -78,14 +79,14 @@ namespace DALLETRA.MvvmCore
                     // The lambda captures this iteration's del and e, so a queued call still
                     // reaches the right handler with the original arguments.
                     Action action = () => del(this, e);
-                    // Direct calls run synchronously; queued calls run later, so a cross-thread
-                    // listener may see the event after further changes have already been made.
+                    // Direct and cross-thread calls both run synchronously, so a listener sees the
+                    // event before further changes are made.
                     if (null != dispatcher && !dispatcher.CheckAccess())
                     {
                         var pri = DispatcherPriority.DataBind;
-                        // BeginInvoke does not wait, so the raising thread continues before the
+                        // Invoke waits, so the raising thread continues only after the
                         // listener has handled the change.
-                        dispatcher.BeginInvoke(pri, action);
+                        dispatcher.Invoke(pri, action);
                     }
                     else
                         action();
