@@ -80,10 +80,10 @@ namespace DALLETRA.MvvmCore
             // Dispatcher.Invoke on another thread that reads this collection would otherwise wait
             // on a lock held by the thread that is waiting for it.
             OnPropertyChanged(new PropertyChangedEventArgs("Count"));
-            // One Add notice carries all the new items, with no starting index.
+            // One Reset notice covers all the new items.
             OnCollectionChanged(
                 new NotifyCollectionChangedEventArgs(
-                    NotifyCollectionChangedAction.Add, list.ToList()));
+                    NotifyCollectionChangedAction.Reset));
         }
 
         private int InternalAdd(T item)
@@ -267,6 +267,7 @@ namespace DALLETRA.MvvmCore
             }
 
             int itemIndex;
+            List<T> removedItems = new List<T>();
 
             lock (m_syncRoot)
             {
@@ -278,6 +279,7 @@ namespace DALLETRA.MvvmCore
                     itemIndex = InternalIndexOf(itemToRemove);
                     if (itemIndex != ItemNotFoundIndex)
                     {
+                        removedItems.Add(m_list[itemIndex]);
                         RemoveItem(itemIndex);
                     }
                 }
@@ -286,7 +288,7 @@ namespace DALLETRA.MvvmCore
             OnPropertyChanged(new PropertyChangedEventArgs("Count"));
             OnCollectionChanged(
                 new NotifyCollectionChangedEventArgs(
-                    NotifyCollectionChangedAction.Remove, list.ToList()));
+                    NotifyCollectionChangedAction.Remove, removedItems));
         }
 
         public void RemoveAt(int index)
