@@ -251,9 +251,9 @@ namespace DALLETRA.MvvmCore
         {
             // The placeholder is skipped because it is a single static instance shared by every
             // node of this type. Discarding it would affect them all.
-            if (!HasDummyChild)
+            foreach (var c in Children.Where(c => !ReferenceEquals(c, s_dummyChild)))
             {
-                base.DiscardChildren();
+                c.Discard();
             }
         }
 
