@@ -201,7 +201,7 @@ namespace DALLETRA.OrthogonalRouter {
             double distance = Math.Sqrt((dx * dx) + (dy * dy));
 
             // A box that covers the near-to point is dropped later rather than scored.
-            return new LocateResult(candidatePoint, target.Contains(nearTo), satisfiesAdjacencyRequirement, distance);
+            return new LocateResult(candidatePoint, nearTo.X > target.Left && nearTo.X < target.Right && nearTo.Y > target.Top && nearTo.Y < target.Bottom, satisfiesAdjacencyRequirement, distance);
         }
 
         private static void GetCandidateLocation(Size size, Point nearTo, Adjacency adjacency, out double left, out double top) {
