@@ -67,7 +67,7 @@ namespace DALLETRA.Security {
                     _stringHandle = GCHandle.Alloc(String, GCHandleType.Pinned);
                 }
 
-                var bstr = IntPtr.Zero;
+                var bstr = new IntPtr[1];
 
                 // Mono's ExecuteCodeWithGuaranteedCleanup runs neither delegate, so both are called here.
                 try {
@@ -80,13 +80,13 @@ namespace DALLETRA.Security {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private unsafe void Try(object bstr) {
-            var p = (IntPtr) bstr;
+            var p = (IntPtr[]) bstr;
             RuntimeHelpers.PrepareConstrainedRegions();
             try { } finally {
-                p = Marshal.SecureStringToBSTR(SecureString);
+                p[0] = Marshal.SecureStringToBSTR(SecureString);
             }
 
-            var charBuffer = (char*) (void*) p;
+            var charBuffer = (char*) (void*) p[0];
             var pinnedString = (char*) (void*) _stringHandle.AddrOfPinnedObject();
 
             var length = SecureString.Length;
@@ -97,7 +97,7 @@ namespace DALLETRA.Security {
         [MethodImpl(MethodImplOptions.NoInlining)]
         [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
         private void Finally(object bstr, bool dummy) {
-            var p = (IntPtr) bstr;
+            var p = ((IntPtr[]) bstr)[0];
             if (p != IntPtr.Zero)
                 Marshal.ZeroFreeBSTR(p);
         }
