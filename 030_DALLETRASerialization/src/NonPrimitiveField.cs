@@ -359,7 +359,7 @@ namespace DALLETRA.Serialization
 				}
 				catch
 				{
-					return null;
+					throw;
 				}
 
 				if (obj == objRef)
