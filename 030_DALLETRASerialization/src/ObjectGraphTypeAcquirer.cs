@@ -36,21 +36,33 @@ namespace DALLETRA.Serialization
 
 		private void RegisterObject(object obj, ObjectTypeCache cache)
 		{
-			var result = cache.Register(obj);
+			var pending = new Stack<object>();
+			pending.Push(obj);
 
-			if (!result.Registered)
-				return;
-
-			foreach (var field in GetFields(result.Type))
-				RegisterObject(field.GetValue(obj), cache);
-
-			var enumerable = obj as IEnumerable;
-
-			if (enumerable != null)
+			while (pending.Count > 0)
 			{
-				var iter = enumerable.GetEnumerator();
-				while (iter.MoveNext())
-					RegisterObject(iter.Current, cache);
+				var current = pending.Pop();
+				var result = cache.Register(current);
+
+				if (!result.Registered)
+					continue;
+
+				var children = new List<object>();
+
+				foreach (var field in GetFields(result.Type))
+					children.Add(field.GetValue(current));
+
+				var enumerable = current as IEnumerable;
+
+				if (enumerable != null)
+				{
+					var iter = enumerable.GetEnumerator();
+					while (iter.MoveNext())
+						children.Add(iter.Current);
+				}
+
+				for (int i = children.Count - 1; i >= 0; i--)
+					pending.Push(children[i]);
 			}
 		}
 
