@@ -137,6 +137,13 @@ namespace DALLETRA.TransformFramework.Features
                 feature.Parent = null;
                 Unsubscribe(feature);
 
+                // A removed child no longer counts towards this group's busy state.
+                lock (m_busyFeatures)
+                {
+                    m_busyFeatures.Remove(feature);
+                    Busy = m_busyFeatures.Any();
+                }
+
 				OnFeatureRemoved(new FeatureGroupEventArgs{ Feature = feature });
             }
 
@@ -199,10 +206,10 @@ namespace DALLETRA.TransformFramework.Features
                     if (sender.Busy)
                         m_busyFeatures.Add(sender);
                     else m_busyFeatures.Remove(sender);
-                }
 
-                // If any of the features are busy, make this busy, otherwise make this idle.
-                Busy = m_busyFeatures.Any();
+                    // If any of the features are busy, make this busy, otherwise make this idle.
+                    Busy = m_busyFeatures.Any();
+                }
             }
         }
 
