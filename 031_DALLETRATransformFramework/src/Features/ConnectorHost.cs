@@ -719,10 +719,10 @@ namespace DALLETRA.TransformFramework.Features
             SubscribeConnectorsToEvents();
 
             // Include flags are not serialized, so they are rebuilt here. A flag is true only when
-            // the stored connector is still hosted under its fixed name; a plug kept while
+            // the stored connector is still hosted; a plug kept while
             // excluded (e.g. removed by the toggle) deserializes as not included.
-            m_includeEnablePlug = (GetPlug(s_enablePlugName) == m_enablePlug && m_enablePlug != null);
-            m_includeErrorSocket = (GetSocket(s_errorSocketName) == m_errorSocket && m_errorSocket != null);
+            m_includeEnablePlug = (m_enablePlug != null && GetPlugs().Contains(m_enablePlug));
+            m_includeErrorSocket = (m_errorSocket != null && GetSockets().Contains(m_errorSocket));
 
             OnInstanceDeserialization(context);
         }
