@@ -784,22 +784,29 @@ namespace DALLETRA.TransformFramework.Features
         {
             // The indexer overwrites rather than adds, so registering the same key again replaces
             // the gate instead of throwing.
-            m_determinantFunctions[key] = function;
+            lock (m_determinantFunctions)
+            {
+                m_determinantFunctions[key] = function;
+            }
         }
 
         private void RegisterPlug(IPlug plug, object functionKey)
         {
-            // This lazy creation covers both a fresh instance and one deserialized without this
-            // optional field.
-            if (m_plugReferences == null)
+            // The dictionary's lock also guards the list, which culling rebuilds.
+            lock (m_determinantFunctions)
             {
-                m_plugReferences = new List<Tuple<WeakReference, object>>();
+                // This lazy creation covers both a fresh instance and one deserialized without this
+                // optional field.
+                if (m_plugReferences == null)
+                {
+                    m_plugReferences = new List<Tuple<WeakReference, object>>();
+                }
+                // A weak reference keeps this facade from holding the plug alive. The plug's liveness
+                // later decides whether its determinant entry is kept.
+                var weakReference = new WeakReference(plug);
+                var tuple = new Tuple<WeakReference,object>(weakReference,functionKey);
+                m_plugReferences.Add(tuple);
             }
-            // A weak reference keeps this facade from holding the plug alive. The plug's liveness
-            // later decides whether its determinant entry is kept.
-            var weakReference = new WeakReference(plug);
-            var tuple = new Tuple<WeakReference,object>(weakReference,functionKey);
-            m_plugReferences.Add(tuple);
         }
 
         [System.Runtime.Serialization.OnSerializing]
@@ -814,33 +821,36 @@ namespace DALLETRA.TransformFramework.Features
 
         /// <summary>
         /// This method works on a snapshot of the list. It rebuilds the list from entries whose
-        /// plug is still alive, and removes the dictionary entry of each dead one. It takes no
-        /// lock.
+        /// plug is still alive, and removes the dictionary entry of each dead one. It holds the
+        /// dictionary's lock, which also guards the list.
         /// </summary>
         private void CullDeterminantFunctions()
         {
-            if (m_plugReferences == null)
+            lock (m_determinantFunctions)
             {
-                return;
-            }
-
-            // remove the plugreferences for which the weak reference is not alive anymore.
-            Tuple<WeakReference, object>[] copyPlugs = m_plugReferences.ToArray();
-            // Clearing the list and re-adding the survivors avoids modifying the list while
-            // iterating over it.
-            m_plugReferences.Clear();
-            for (int i = 0; i < copyPlugs.Length; i++)
-            {
-                Tuple<WeakReference, object> copyPlug = copyPlugs[i];
-                if (copyPlug.Item1.IsAlive)
+                if (m_plugReferences == null)
                 {
-                    m_plugReferences.Add(copyPlug);
+                    return;
                 }
-                else
+
+                // remove the plugreferences for which the weak reference is not alive anymore.
+                Tuple<WeakReference, object>[] copyPlugs = m_plugReferences.ToArray();
+                // Clearing the list and re-adding the survivors avoids modifying the list while
+                // iterating over it.
+                m_plugReferences.Clear();
+                for (int i = 0; i < copyPlugs.Length; i++)
                 {
-                    // Removing a key that is absent does nothing, so this call cannot throw on a
-                    // missing entry.
-                    m_determinantFunctions.Remove(copyPlug.Item2);
+                    Tuple<WeakReference, object> copyPlug = copyPlugs[i];
+                    if (copyPlug.Item1.IsAlive)
+                    {
+                        m_plugReferences.Add(copyPlug);
+                    }
+                    else
+                    {
+                        // Removing a key that is absent does nothing, so this call cannot throw on a
+                        // missing entry.
+                        m_determinantFunctions.Remove(copyPlug.Item2);
+                    }
                 }
             }
         }
@@ -850,7 +860,10 @@ namespace DALLETRA.TransformFramework.Features
             CascadingFunction<bool> function;
             // TryGetValue leaves the output null when the key is absent, for example after
             // culling.
-            m_determinantFunctions.TryGetValue(key, out function);
+            lock (m_determinantFunctions)
+            {
+                m_determinantFunctions.TryGetValue(key, out function);
+            }
             return function;
         }
 
