@@ -65,6 +65,7 @@ namespace DALLETRA.TransformFramework.Features
 		protected TOut InvokeFunction(TIn data)
 		{
 			bool canInvoke = false;
+			TOut received = default(TOut);
 			bool gotLock = false;
 			try
 			{
@@ -126,13 +127,14 @@ namespace DALLETRA.TransformFramework.Features
 				finally
 				{
 					// Cleared in finally so a thrown timeout or abort still allows the next call.
+					received = m_receivedData;
 					m_invoking = false;
 				}
 			}
 			else
 				Throw(TextResources.ErrMsg_FunctionInvokedResponsePending, true);
 
-			return m_receivedData;
+			return received;
 		}
 
 		private AutoResetEvent GetWaitHandle()
