@@ -457,11 +457,13 @@ namespace DALLETRA.TransformFramework.Features
     {
       ParameterSettingWrapper setting;
       // The lookup is locked because CreateDefaultParameterValues may replace the dictionary
-      // contents. The value is written after the lock is released.
+      // contents. The value is written under the same lock.
       lock (SyncLock)
+      {
         setting = m_parameterValues[index];
-      setting.Value = data;
-      setting.SetByClient = true;
+        setting.Value = data;
+        setting.SetByClient = true;
+      }
     }
 
     [Serializable]
