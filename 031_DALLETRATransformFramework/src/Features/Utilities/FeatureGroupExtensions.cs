@@ -42,7 +42,7 @@ namespace DALLETRA.TransformFramework.Features.Utilities
         {
             var result = false;
             var features = group.GetFeatures();
-            var existingNames = features.Select(f => f.Name).ToList();
+            var existingNames = (features ?? new IFeature[0]).Select(f => f.Name).ToList();
             for (var i = 0; i < candidateNames.Length; i++)
             {
                 var name = candidateNames[i];
