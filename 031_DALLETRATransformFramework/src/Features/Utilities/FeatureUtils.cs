@@ -252,22 +252,28 @@ namespace DALLETRA.TransformFramework.Features.Utilities
 
                 // The clone is taken while the target is detached, so the clone carries no
                 // connections.
-                var clonedTarget = SerializationUtil.Clone((T)target);
-
-                if(parent != null)
+                T clonedTarget;
+                try
                 {
-                    // Adds the original back to its group; the clone is not added anywhere.
-                    parent.Add(target);
+                    clonedTarget = SerializationUtil.Clone((T)target);
                 }
-
-                // Reconnecting in ascending connection-number order and then reassigning each
-                // number restores the original numbering on the target.
-                foreach(var connection in orderedConnections)
+                finally
                 {
-                    ISocket socket = connection.Connection.Socket;
-                    IPlug plug = connection.Connection.Plug;
-                    socket.Connect(plug);
-                    connection.Connection.ConnectionNumber = connection.ConnectionNumber;
+                    if(parent != null)
+                    {
+                        // Adds the original back to its group; the clone is not added anywhere.
+                        parent.Add(target);
+                    }
+
+                    // Reconnecting in ascending connection-number order and then reassigning each
+                    // number restores the original numbering on the target.
+                    foreach(var connection in orderedConnections)
+                    {
+                        ISocket socket = connection.Connection.Socket;
+                        IPlug plug = connection.Connection.Plug;
+                        socket.Connect(plug);
+                        connection.Connection.ConnectionNumber = connection.ConnectionNumber;
+                    }
                 }
 
                 return clonedTarget;
