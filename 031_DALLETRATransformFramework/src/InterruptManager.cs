@@ -710,16 +710,16 @@ namespace DALLETRA.TransformFramework
 
         private void ReleaseEach()
         {
-            Dictionary<IInterruptible, IInterruptBehaviour>.KeyCollection interruptibles;
+            IInterruptible[] interruptibles;
 
             lock (m_register)
             {
-                // The register lock is held only while reading the key collection; the components
+                // The register lock is held only while copying the keys; the components
                 // are released under SyncLock.
-                interruptibles = m_register.Keys;
+                interruptibles = m_register.Keys.ToArray();
             }
 
-            // Could break if new interruptibles are being added to this manager whilst still unsynchronised!
+            // The copy is not changed by interruptibles added to or removed from this manager meanwhile.
             lock (SyncLock)
             {
                 foreach (IInterruptible interruptible in interruptibles)
