@@ -117,6 +117,8 @@ namespace DALLETRA.TransformFramework
             {
                 OnBlocked(threadId);
                 blockedThreadState.WaitHandle.WaitOne();
+                // The waiting thread owns the handle's disposal, once its wait has ended.
+                blockedThreadState.Dispose();
             }
 
             return blockedThreadState;
@@ -398,9 +400,8 @@ namespace DALLETRA.TransformFramework
             if (bts != null)
             {
                 bts.WaitHandle.Set();
-                // The handle is disposed right after being set; the waiting thread only needs the
-                // signal.
-                bts.Dispose();
+                // The waiting thread disposes the state after its wait returns, so the handle
+                // stays valid until then.
             }
         }
 
