@@ -132,10 +132,10 @@ namespace DALLETRA.TypeConversion
                 TypeConversionPair tcp = new TypeConversionPair(typeof(FromType),
                     typeof(ToType));
 
-                // A key present here counts as existing even when it maps to a cached null.
+                // A key present here counts as existing only when it maps to a non-null converter.
                 if (s_converters.ContainsKey(tcp))
                 {
-                    return true;
+                    return s_converters[tcp] != null;
                 }
             }
             // This runs outside the lock and adds nothing to the cache, so asking whether a
@@ -359,11 +359,14 @@ namespace DALLETRA.TypeConversion
                 Type1 = obj.GetType(),
                 Type2 = toType
             };
-            // This cache has no lock; Dictionary is not safe for concurrent writers.
-            if (!s_converterMethods.TryGetValue(tp, out closedGenericMethod))
+            // This cache is locked because Dictionary is not safe for concurrent writers.
+            lock (s_converterMethods)
             {
-                closedGenericMethod = s_convertMethod.MakeGenericMethod(obj.GetType(), toType);
-                s_converterMethods[tp] = closedGenericMethod;
+                if (!s_converterMethods.TryGetValue(tp, out closedGenericMethod))
+                {
+                    closedGenericMethod = s_convertMethod.MakeGenericMethod(obj.GetType(), toType);
+                    s_converterMethods[tp] = closedGenericMethod;
+                }
             }
             // The generic path catches its own exceptions, so failures come back through
             // ConversionInfo instead of being thrown from Invoke.
