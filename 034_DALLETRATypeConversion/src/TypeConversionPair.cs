@@ -38,6 +38,7 @@ namespace DALLETRA.TypeConversion
         /// <summary>
         /// Equality and the hash code depend on the two types, so this is used as a Hashtable key.
         /// </summary>
+        [OnDeserialized]
         private void OnDeserialized(StreamingContext context)
         {
             // Zero also stands for "not set", so a pair whose real hash is 0 is simply
