@@ -160,25 +160,27 @@ namespace DALLETRA.Units
         private static bool SetsAreEqual(DimensionSet set1, DimensionSet set2)
         {
             bool equal;
+            Dictionary<Type, int> other;
+            lock (set2.m_lockObj)
+            {
+                other = new Dictionary<Type, int>(set2.m_dimensions);
+            }
             lock (set1.m_lockObj)
             {
-                lock (set2.m_lockObj)
+                equal = set1.m_dimensions.Count == other.Count;
+                if (equal)
                 {
-                    equal = set1.m_dimensions.Count == set2.m_dimensions.Count;
-                    if (equal)
+                    foreach (KeyValuePair<Type, int> p in set1.m_dimensions)
                     {
-                        foreach (KeyValuePair<Type, int> p in set1.m_dimensions)
+                        if (!other.ContainsKey(p.Key))
                         {
-                            if (!set2.m_dimensions.ContainsKey(p.Key))
-                            {
-                                equal = false;
-                                break;
-                            }
-                            if (set1.m_dimensions[p.Key] != set2.m_dimensions[p.Key])
-                            {
-                                equal = false;
-                                break;
-                            }
+                            equal = false;
+                            break;
+                        }
+                        if (set1.m_dimensions[p.Key] != other[p.Key])
+                        {
+                            equal = false;
+                            break;
                         }
                     }
                 }
