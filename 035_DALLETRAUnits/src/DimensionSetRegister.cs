@@ -33,12 +33,15 @@ namespace DALLETRA.Units
 			s_dimensionSetTypes = new Dictionary<DimensionSet, Type>();
             s_typesWithDimensionSets = new Dictionary<Type, DimensionSet>();
 
-			// The handler is attached before the own assembly is scanned, so assemblies loaded
+			// The handler is attached before the loaded assemblies are scanned, so assemblies loaded
 			// later are also registered.
 			AppDomain.CurrentDomain.AssemblyLoad += CurrentDomain_AssemblyLoad;
 
-			// Register types in this assembly.
-			ProcessAssembly(Assembly.GetExecutingAssembly());
+			// Register types in all assemblies already loaded, including this one.
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				ProcessAssembly(assembly);
+			}
 		}
 
 		private static void CurrentDomain_AssemblyLoad(
@@ -49,7 +52,21 @@ namespace DALLETRA.Units
 
 		private static void ProcessAssembly(Assembly assembly)
 		{
-			Type[] types = assembly.GetExportedTypes();
+			if (assembly.IsDynamic)
+			{
+				return;
+			}
+			Type[] types;
+			try
+			{
+				types = assembly.GetExportedTypes();
+			}
+			catch
+			{
+				// An assembly whose types cannot be listed is skipped, so it cannot break the scan of
+				// the loaded assemblies or the code that loads it.
+				return;
+			}
 			Type baseType = typeof(Unit<>);
 			lock (s_dimensionSetTypes)
 			{
@@ -73,7 +90,7 @@ namespace DALLETRA.Units
 						{ // Do not record types lacking dimensionality.
 							// Two quantity classes with identical dimension sets would make
 							// GetType ambiguous, so the second one throws.
-							if (s_dimensionSetTypes.ContainsKey(dSet))
+							if (s_dimensionSetTypes.ContainsKey(dSet) && s_dimensionSetTypes[dSet] != type)
 							{
 								Type otherType = s_dimensionSetTypes[dSet];
 								string msg = GetDuplicateAttributesErrorMessage(type, otherType);
