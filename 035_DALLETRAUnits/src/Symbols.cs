@@ -71,7 +71,7 @@ namespace DALLETRA.Units
 
             // Negative input is written with a superscript minus first and the digits after it,
             // e.g. -2 gives "⁻²" and 10 gives "¹⁰".
-            string value = num.ToString();
+            string value = num.ToString(System.Globalization.CultureInfo.InvariantCulture);
             if (num < 0)
             {
                 builder.Append(SuperscriptMinus);
