@@ -663,7 +663,7 @@ namespace DALLETRA.ViewModel
                             DeselectAllConnectors();
                         }
 
-                        var unused = state == null ? Enumerable.Concat(m_connected, m_available) : state.ExistingViewModels;
+                        IEnumerable<ConnectorViewModel> unused = state == null ? Enumerable.Concat(m_connected, m_available).ToArray() : state.ExistingViewModels;
 
                         m_connected.StartBatch();
                         m_available.StartBatch();
