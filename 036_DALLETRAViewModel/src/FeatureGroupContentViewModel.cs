@@ -336,7 +336,8 @@ namespace DALLETRA.ViewModel
                 // needs a matching down.
                 StoreLastMouseUpPosition(point);
                 var eventInfo = MouseButtonEventInfo.Create(this, eventArgs);
-                // The event info has no Position set here, unlike the other mouse handlers.
+                // The event info has its Position set here, like the other mouse handlers.
+                eventInfo.Position = point;
                 tool.Execute(ToolAction.PreviewMouseRightButtonUp, eventInfo);
             });
         }
