@@ -622,8 +622,8 @@ namespace DALLETRA.ViewModel
                     var vm = (FilterTemplateViewModel)filterTemplate;
                     object result = this.CreateFilter( vm.Type );
 
-                    this.SetFilterBuilderFilter( result, false );
-                    e.Effects = DragDropEffects.Move;
+                    bool created = ( result != null ) && this.SetFilterBuilderFilter( result, false );
+                    e.Effects = ( created ) ? DragDropEffects.Move : DragDropEffects.None;
                     return;
                 }
 
