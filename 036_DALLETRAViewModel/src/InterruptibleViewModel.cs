@@ -103,7 +103,7 @@ namespace DALLETRA.ViewModel
                 {
                     interruptBehaviour.Enabled = value;
                     this.OnPropertyChanged(() => this.InterruptBehaviourIsEnabled);
-                    SetInterruptBehaviourImageName();
+                    Update();
                     m_mediator.NotifyColleagues("BreakpointBehaviourChanged", Interruptible);
                 }
             }
