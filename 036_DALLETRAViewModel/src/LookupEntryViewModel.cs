@@ -917,7 +917,11 @@ namespace DALLETRA.ViewModel
             clone.m_canSelectSecondOperator = this.m_canSelectSecondOperator;
             clone.m_defaultValues = new List<StringRepresentationViewModel>();
             foreach(StringRepresentationViewModel svm in this.m_defaultValues)
-                clone.m_defaultValues.Add(svm.Clone());
+            {
+                StringRepresentationViewModel copy = svm.Clone();
+                copy.PropertyChanged += new PropertyChangedEventHandler(clone.DefaultValue_PropertyChanged);
+                clone.m_defaultValues.Add(copy);
+            }
             clone.m_description = this.m_description;
             clone.m_hasDefaultValue = this.m_hasDefaultValue;
             clone.m_isEditing = false; // Clone should not be edited.
