@@ -71,8 +71,9 @@ namespace DALLETRA.ViewModel
 
         internal void ChangeType(Type to)
         {
-            InputValue = StringRepresentationViewModel.Convert(InputValue, this.Type, to);
+            string converted = StringRepresentationViewModel.Convert(InputValue, this.Type, to);
             this.Type = to;
+            InputValue = converted;
         }
 
         public string InputValue
