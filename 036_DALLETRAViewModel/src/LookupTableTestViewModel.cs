@@ -259,6 +259,14 @@ namespace DALLETRA.ViewModel
 
                 var convertedInputValue = ConverterFactory.Convert(vm.InputValue, vm.Type, out success);
 
+                // The flag reports a failed conversion, despite its name.
+                if (success)
+                {
+                    Neutralise();
+
+                    return matchingRowNumber;
+                }
+
                 // The target is null because AddParameter is static.
                 method.Invoke(null, new object[] { inputParameterSet, vm.InputName, convertedInputValue });
             }
