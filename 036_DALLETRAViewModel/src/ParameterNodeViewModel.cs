@@ -42,6 +42,7 @@ namespace DALLETRA.ViewModel
             // op's own value rather than "x".
             m_parameter = op;
             Representation = op.Representation;
+            m_parameter = op;
         }
 
         /// <summary>Gets or sets the Representation property.</summary>
