@@ -129,9 +129,10 @@ namespace DALLETRA.ViewModel
 
             if (this.m_rootProject == null)
             {
-                // Only the project list is emptied. SelectedSource and the parameter list are left
-                // as they are.
+                // The project list is emptied and the selection cleared, which also empties the
+                // parameter list.
                 this.m_projects.Clear();
+                this.SelectedSource = null;
                 return;
             }
 
@@ -160,7 +161,7 @@ namespace DALLETRA.ViewModel
             }
 
             ParameterSourceViewModel source = this.SelectedSource;
-            if (source == null)
+            if (source == null || !this.m_projects.Contains(source))
             {
                 // A default is picked in the view's order, which is by Name rather than by
                 // insertion order.
@@ -456,14 +457,19 @@ namespace DALLETRA.ViewModel
 
             // Order follows the sorted view, not the underlying collection.
             List<ProjectParameterViewModel> ordered = this.SourceParameters.Cast<ProjectParameterViewModel>().ToList();
+            if (ordered.Count == 0)
+            {
+                return;
+            }
+
             // Navigation wraps around: with a, b, c, going back from a selects c.
-            if (sp == ordered[0])
+            int index = ordered.IndexOf(sp);
+            if (index <= 0)
             {
                 this.SelectedParameter = ordered.Last();
             }
             else
             {
-                int index = ordered.IndexOf(sp);
                 this.SelectedParameter = ordered[index - 1];
             }
 
