@@ -180,7 +180,7 @@ namespace DALLETRA.ViewModel
             m_adder.PerformOperationWithinUndoableTransaction(TextResources.UndoableAction_ChangeProjectParameterProperty, true, () =>
             {
                 setAction();
-                OnPropertyChanged(property);
+                Refresh();
 
                 // The value is read back because the parameter may not store exactly what was
                 // assigned.
