@@ -232,12 +232,21 @@ namespace DALLETRA.ViewModel
                     // Captured on the calling thread so the result is applied back on it; this
                     // must run on the UI thread for the bindings to update.
                     Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+                    IProject project = this.m_project;
                     Action action = null;
                     action = delegate
                     {
                         // Runs on a thread-pool thread through the delegate's BeginInvoke;
-                        // m_project is read there, so it must not become null while the work runs.
-                        string sig = this.m_project.GetSignature<ISignatureProvider>(this.m_sp);
+                        // the project is captured beforehand, so clearing m_project does not affect it.
+                        string sig = null;
+                        try
+                        {
+                            sig = project.GetSignature<ISignatureProvider>(this.m_sp);
+                        }
+                        catch (Exception)
+                        {
+                            sig = null;
+                        }
                         dispatcher.BeginInvoke(new Action(delegate
                         {
                             this.RecalculatingSignature = false;
@@ -248,8 +257,8 @@ namespace DALLETRA.ViewModel
                     action.BeginInvoke(delegate(IAsyncResult i)
                     {
                         // EndInvoke completes the asynchronous call and rethrows any exception
-                        // from the worker here. If GetSignature throws, the dispatcher callback
-                        // never runs and RecalculatingSignature stays true.
+                        // from the worker here. If GetSignature throws, the signature is cleared
+                        // and RecalculatingSignature is still reset.
                         action.EndInvoke(i);
                     }, action);
                 }
