@@ -49,9 +49,9 @@ namespace DALLETRA.ViewModel.Reference
         {
             // Whitespace runs become alternation, so "add  number" matches either "add" or
             // "number"; null yields an empty pattern that matches any text.
-            text = (text == null) ? string.Empty : Regex.Replace(text.Trim(), @"\s+", "|");
-            // The search words are used as regular expression syntax as they stand, so characters
-            // such as "(" keep their pattern meaning.
+            text = (text == null) ? string.Empty : string.Join("|", Regex.Split(text.Trim(), @"\s+").Select(w => Regex.Escape(w)).ToArray());
+            // The search words are matched as literal text, so characters such as "(" have no
+            // pattern meaning.
             return new Regex(text, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
         }
 
