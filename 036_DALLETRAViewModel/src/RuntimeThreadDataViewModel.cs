@@ -56,7 +56,7 @@ namespace DALLETRA.ViewModel
         #region member viewmodel updates...
 
         /// <summary>
-        /// m_key and m_value are assigned directly. Going through the Value setter would write the
+        /// m_key is assigned directly and m_value through SetProperty. Going through the Value setter would write the
         /// value back to the runtime. m_value is set before IsNull, so the IsNull setter already
         /// sees the new value when it decides whether to touch Value.
         /// </summary>
@@ -66,7 +66,7 @@ namespace DALLETRA.ViewModel
             this.Name = threadData.Name;
             m_key = threadData.Key;
             this.TypeName = threadData.TypeName;
-            m_value = threadData.Value;
+            base.SetProperty(ref m_value, threadData.Value, () => this.Value);
             this.FormattedValue = threadData.FormattedValue;
             this.CanUpdate = !threadData.IsReadOnly;
             this.IsNullable = threadData.IsNullable;
@@ -107,7 +107,7 @@ namespace DALLETRA.ViewModel
         /// </summary>
         private void MatchNewPropertyValuesWithExisting()
         {
-            var propertyValues = GetPropertyValues();
+            var propertyValues = GetPropertyValues() ?? new ThreadData[0];
             // Snapshot, because Children is changed inside the loop.
             var existingChildren = Children.Cast<RuntimeThreadDataViewModel>().ToArray();
             var childManipulator = Children as IList<FlattenedTreeViewItemViewModel>;
@@ -128,6 +128,14 @@ namespace DALLETRA.ViewModel
                 {
 
                     vm.UpdateSelfAndChildren(td);
+
+                    var index = childManipulator.IndexOf(vm);
+
+                    if (index > i)
+                    {
+                        childManipulator.RemoveAt(index);
+                        childManipulator.Insert(i, vm);
+                    }
                 }
 
                 children.Add(vm);
