@@ -87,22 +87,22 @@ namespace DALLETRA.ViewModel.Services
         public bool Start(IProject project, bool withFeedback)
         {
             return Start(project,
-                         a => a.BeginExecute(project,
+                         (a, run) => a.BeginExecute(project,
                                              withFeedback,
                                              this,
                                              ProjectConcluded,
-                                             null));
+                                             run));
         }
 
         public bool Start(IProject project, CommaSeparableString startupData, bool withFeedback)
         {
             return Start(project,
-                         a => a.BeginExecute(project,
+                         (a, run) => a.BeginExecute(project,
                                              startupData,
                                              withFeedback,
                                              this,
                                              ProjectConcluded,
-                                             null));
+                                             run));
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace DALLETRA.ViewModel.Services
         /// not paused on success. On failure the exception message goes to the output, fields are
         /// nulled, and the project reports not running but paused.
         /// </summary>
-        private bool Start(IProject project, Func<IInteractiveRuntimeService, IKeyedAsyncResult> func)
+        private bool Start(IProject project, Func<IInteractiveRuntimeService, object, IKeyedAsyncResult> func)
         {
             bool result = false;
 
@@ -121,7 +121,13 @@ namespace DALLETRA.ViewModel.Services
                     OnCleared();
 
                     m_project = project;
-                    m_kar = func(m_runtimeService);
+                    // The run's own handle reaches its completion callback as the state object;
+                    // the lock holds the callback back until the handle is stored.
+                    var run = new IKeyedAsyncResult[1];
+                    lock (run)
+                    {
+                        m_kar = run[0] = func(m_runtimeService, run);
+                    }
 
                     WriteLineToOutput(TR.Runtime_ProjectStarting);
 
@@ -151,9 +157,15 @@ namespace DALLETRA.ViewModel.Services
         {
             try
             {
-                // Uses the stored handle rather than the callback argument, so m_kar must still
-                // refer to this run here.
-                m_runtimeService.EndExecute(m_kar);
+                // Uses the handle of the run that concluded rather than the stored one, which may
+                // not be assigned yet or may belong to a newer run.
+                var run = (IKeyedAsyncResult[])result.AsyncState;
+                IKeyedAsyncResult kar;
+                lock (run)
+                {
+                    kar = run[0];
+                }
+                m_runtimeService.EndExecute(kar);
             }
             catch
             {
