@@ -110,7 +110,7 @@ namespace DALLETRA.ViewModel
       }
       else
       {
-        return result.ToString();
+        return result == null ? null : result.ToString();
       }
     }
 
