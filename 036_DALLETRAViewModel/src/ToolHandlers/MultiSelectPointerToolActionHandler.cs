@@ -94,8 +94,8 @@ namespace DALLETRA.ViewModel.ToolHandlers
             if (dragOutline != null) { MoveSelectedViewModels(dragOutline); }
 
             // An item that this press selected stays selected. Pressing an item that was already
-            // selected deselects it on release, even after a drag.
-            if (Provider.TopmostClickPointViewModel != null && !m_topmostClickPointVMWasSelected)
+            // selected deselects it on release, unless the selection was dragged.
+            if (Provider.TopmostClickPointViewModel != null && !m_topmostClickPointVMWasSelected && dragOutline == null)
             {
                 SelectionManager.ToggleSelection(new FrameworkVisualViewModel[] { Provider.TopmostClickPointViewModel });
             }
