@@ -333,9 +333,11 @@ namespace DALLETRA.ViewModel.Visuals
             var parent = GetFirstCommonHostParent(connection);
 
             // Saved when the common parent, or an ancestor of it, is among the features being
-            // saved, or when the connection is listed itself.
-            if ((parent.FindEquivalentOrAncestor(wi.Features) != null)
-                || wi.Connections.Contains(connection))
+            // saved, or when the connection is listed itself; never without a common parent, which
+            // the properties need as their placeholder.
+            if (parent != null
+                && ((parent.FindEquivalentOrAncestor(wi.Features) != null)
+                || wi.Connections.Contains(connection)))
             {
                 var cwp = new ConnectionWorkspaceProperties(parent, connection);
 
