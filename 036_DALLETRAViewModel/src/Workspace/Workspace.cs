@@ -141,9 +141,9 @@ namespace DALLETRA.ViewModel.Workspace
             }
             else
             {
-                // Parent is not null-checked here; a top-level workspace whose name differs from
-                // the root's name reaches this line with no parent.
-                IFeatureGroup ig = Parent.FeatureGroup;
+                // A top-level workspace whose name differs from the root's name reaches this line
+                // with no parent and stays unlinked.
+                IFeatureGroup ig = Parent?.FeatureGroup;
                 FeatureGroup = ig == null ? null : ig.GetFeature(Name) as IFeatureGroup;
             }
         }
