@@ -118,8 +118,16 @@ namespace DALLETRA.ViewModel
                     // The template's type is not checked against T while dragging over. A template
                     // whose filter is not IFilter<T> throws InvalidCastException here.
                     IFilter<T> filter = CreateFilter(filterTemplate.Type);
-                    AddFilter(filter);
-                    arg.Effects = DragDropEffects.Copy;
+                    // No filter is created when its type selection is cancelled.
+                    if (filter == null)
+                    {
+                        arg.Effects = DragDropEffects.None;
+                    }
+                    else
+                    {
+                        AddFilter(filter);
+                        arg.Effects = DragDropEffects.Copy;
+                    }
                 }
                 else if (compositeFitlerVM != null && IsCompliantFilter(compositeFitlerVM.Filter))
                 {
