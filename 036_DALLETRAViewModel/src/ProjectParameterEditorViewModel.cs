@@ -490,6 +490,11 @@ namespace DALLETRA.ViewModel
             }
 
             List<ProjectParameterViewModel> ordered = this.SourceParameters.Cast<ProjectParameterViewModel>().ToList();
+            if (ordered.Count == 0)
+            {
+                return;
+            }
+
             // Navigation wraps around: with a, b, c, going forward from c selects a.
             if (sp == ordered.Last())
             {
