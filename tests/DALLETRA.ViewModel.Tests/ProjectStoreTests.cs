@@ -66,5 +66,19 @@ namespace DALLETRA.ViewModel.Tests
             Assert.Null(info.Project);
             Assert.Empty(m_refresh.Refreshed);
         }
+
+        /// <summary>
+        /// A saved layout whose root is named other than the project, as after a rename, is
+        /// hydrated unlinked instead of failing.
+        /// </summary>
+        [Fact]
+        public void WorkspaceNamedOtherThanTheProjectHydratesUnlinked()
+        {
+            var workspace = Workspace.Workspace.CreateEmpty("Before");
+
+            workspace.Hydrate(new Project("After"));
+
+            Assert.Null(workspace.FeatureGroup);
+        }
     }
 }

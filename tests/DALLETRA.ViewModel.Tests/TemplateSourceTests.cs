@@ -1,5 +1,6 @@
 using System.Linq;
 using DALLETRA.TransformFramework.Features.LogicGates;
+using DALLETRA.ViewModel.Reference;
 using DALLETRA.ViewModel.Services;
 using Xunit;
 
@@ -18,6 +19,19 @@ namespace DALLETRA.ViewModel.Tests
 
             Assert.Contains(typeof(Inverter).Assembly, assemblies);
             Assert.All(assemblies, a => Assert.StartsWith("DALLETRA.", a.GetName().Name));
+        }
+
+        /// <summary>
+        /// The feature tray's search matches each typed word as literal text, so a bracket the user
+        /// types finds itself.
+        /// </summary>
+        [Fact]
+        public void TemplateSearchMatchesTypedWordsAsText()
+        {
+            var regex = new FeatureTemplateSearchInfo("round (").SearchRegex;
+
+            Assert.Equal(2, regex.Matches("Round (to nearest)").Count);
+            Assert.DoesNotMatch(regex, "Average");
         }
     }
 }
