@@ -38,6 +38,8 @@ namespace DALLETRA.TransformFramework.Features.Transforms
 
 		protected override bool CreateEntryAndExitHandlers(IPlug entryPoint, ISocket exitPoint)
 		{
+			// Cleared first, so a rejected project leaves no entry into the project being killed.
+			m_entryPoint = null;
 			// A plug with no data type is taken to be a signal plug, which the cast below relies
 			// on.
 			bool success = entryPoint.DataType == null;
