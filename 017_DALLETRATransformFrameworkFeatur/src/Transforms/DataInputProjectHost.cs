@@ -40,6 +40,8 @@ namespace DALLETRA.TransformFramework.Features.Transforms
 
 		protected override bool CreateEntryAndExitHandlers(IPlug entryPoint, ISocket exitPoint)
 		{
+			// Cleared first, so a rejected project leaves no entry into the project being killed.
+			m_entryPointPipe = null;
 			// A null pipe means the project's entry point cannot take T, and the load is rejected.
 			Pipe<T> pipe = Pipe<T>.Create(entryPoint);
 			bool success = pipe != null;
