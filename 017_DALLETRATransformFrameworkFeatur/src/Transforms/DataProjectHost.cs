@@ -50,6 +50,8 @@ namespace DALLETRA.TransformFramework.Features.Transforms
 
         protected override bool CreateEntryAndExitHandlers(IPlug entryPoint, ISocket exitPoint)
         {
+            // Cleared first, so a rejected project leaves no entry into the project being killed.
+            m_entryPointPipe = null;
             // A null pipe means the entry point cannot carry TIn, and then no handler is kept.
             var inPipe = Pipe<TIn>.Create(entryPoint);
             var handlersCreated = inPipe != null;
@@ -62,6 +64,7 @@ namespace DALLETRA.TransformFramework.Features.Transforms
                 if (!m_exitDataHandler.IsOperable)
                 {
                     m_exitDataHandler = null;
+                    m_entryPointPipe = null;
                     handlersCreated = false;
                 }
             }
