@@ -53,6 +53,8 @@ namespace DALLETRA.TransformFramework.Features.Transforms
 
         protected override bool CreateEntryAndExitHandlers(IPlug entryPoint, ISocket exitPoint)
         {
+            // Cleared first, so a rejected project leaves no entry into the project being killed.
+            m_entryPoint = null;
             // The exit point must have a data type before a typed exit handler can be attached.
             var handlersCreated = (exitPoint.DataType != null);
             if (handlersCreated)
@@ -64,6 +66,7 @@ namespace DALLETRA.TransformFramework.Features.Transforms
                 if (!m_exitDataHandler.IsOperable)
                 {
                     m_exitDataHandler = null;
+                    m_entryPoint = null;
                     handlersCreated = false;
                 }
             }
