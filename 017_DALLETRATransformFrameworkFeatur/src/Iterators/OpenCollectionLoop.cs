@@ -143,23 +143,29 @@ namespace DALLETRA.TransformFramework.Features.Iterators
 
             outSocket = OutSocket;
             list = List;
-            foreach (Ti item in list)
+            try
             {
-                // Compares against the key captured at start, so a Stop followed by a new Start
-                // also ends this older loop.
-                if (localLoopKey != m_loopKey || Aborted)
+                foreach (Ti item in list)
                 {
-                    uninterrupted = false;
-                    break;
+                    // Compares against the key captured at start, so a Stop followed by a new Start
+                    // also ends this older loop.
+                    if (localLoopKey != m_loopKey || Aborted)
+                    {
+                        uninterrupted = false;
+                        break;
+                    }
+                    TriggerSocket(outSocket, item);
                 }
-                TriggerSocket(outSocket, item);
             }
-
-            // Cleared before Finished fires so a block wired to Finished can start the loop again.
-            lock (SyncLock)
+            finally
             {
-                if (localLoopKey == m_loopKey)
-                    m_loopKey = null;
+                // Cleared before Finished fires so a block wired to Finished can start the loop
+                // again, and also when a trigger throws, so the loop is not left busy.
+                lock (SyncLock)
+                {
+                    if (localLoopKey == m_loopKey)
+                        m_loopKey = null;
+                }
             }
             if (uninterrupted)
                 TriggerSocket(FinishedSocket);
