@@ -157,12 +157,13 @@ namespace DALLETRA.TransformFramework.Features.DataManipulation
 					if (m_columns == null)
 					{
 						var count = handlers.Length;
-						m_columns = new OutputColumn[count];
+						var columns = new OutputColumn[count];
 
 						for (var i = 0; i < count; i++)
 						{
-							m_columns[i] = OutputColumn.Create(handlers[i]);
+							columns[i] = OutputColumn.Create(handlers[i]);
 						}
+						m_columns = columns;
 					}
 				}
 			}
