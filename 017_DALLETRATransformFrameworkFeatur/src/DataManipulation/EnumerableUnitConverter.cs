@@ -56,8 +56,8 @@ namespace DALLETRA.TransformFramework.Features.DataManipulation
             }
 
             var failed = false;
-            // Count() enumerates the input once extra, before conversion enumerates it again.
-            var list = new List<TTo>(data.Count());
+            // The list grows as items are added, so the input is enumerated only once, inside the try.
+            var list = new List<TTo>();
             try
             {
                 list.AddRange(
