@@ -60,6 +60,8 @@ namespace DALLETRA.TransformFramework.Features.WebApis
         protected override void ProcessResponse(HttpWebResponse response)
         {
             var statusCode = response.StatusCode;
+            // No body is read, so the response is closed to release its connection.
+            response.Close();
             switch (statusCode)
             {
                 // 200, 202 and 204 count as success for DELETE; every other status, including
