@@ -48,6 +48,30 @@ namespace DALLETRA.TransformFramework.Features.Tests
         }
 
         [Fact]
+        public void UnitsAverage_OfKilometres_AndOfMixedLengths()
+        {
+            var km = new DataProject<Kilometre[], Kilometre>("K");
+            var kmAverage = new UnitsAverage<Kilometre, Metre>("Average");
+            km.Add(kmAverage);
+            FromEntry(km, kmAverage, "Values");
+            ToExit(kmAverage, "Result", km);
+
+            Kilometre average = Assert.Single(Run(km, new[] { new Kilometre(1), new Kilometre(2) }));
+            Assert.Equal(1.5, average.Value, 9);
+
+            // An abstract element type still gives its base unit.
+            var lengths = new DataProject<Length[], Length>("L");
+            var lengthAverage = new UnitsAverage<Length, Metre>("Average");
+            lengths.Add(lengthAverage);
+            FromEntry(lengths, lengthAverage, "Values");
+            ToExit(lengthAverage, "Result", lengths);
+
+            Length mean = Assert.Single(Run(lengths, new Length[] { new Metre(1), new Metre(3) }));
+            Assert.IsType<Metre>(mean);
+            Assert.Equal(2.0, mean.Value, 9);
+        }
+
+        [Fact]
         public void UnitsAdder_AddsMetresToConfiguredKilometres()
         {
             var project = new DataProject<Length, Length>("P");
