@@ -34,6 +34,19 @@ namespace DALLETRA.TransformFramework.Features.Tests
         }
 
         [Fact]
+        public void Curve_WithAFlatSectionMapsOnlyXToY()
+        {
+            // Y is 1 for both X = 1 and X = 2, so no single X belongs to it.
+            var curve = new Curve("Curve")
+            {
+                Provider = new CubicSplineInterpolaterProvider(),
+                Points = new[] { new Point(0, 0), new Point(1, 1), new Point(2, 1), new Point(3, 2) }
+            };
+
+            Assert.Equal(CurveState.YToXMappingDisabled, curve.State);
+        }
+
+        [Fact]
         public void ProjectHost_RunsASubProjectLoadedFromFile()
         {
             // The saved sub-project passes each signal on until its own counter reaches 2.
