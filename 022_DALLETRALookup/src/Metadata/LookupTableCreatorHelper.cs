@@ -19,12 +19,22 @@ namespace DALLETRA.Lookup.Metadata
             if (!(m_indexedTypes.TryGetValue(typeId, out type)))
             {
                 var md = metadata.Types.FirstOrDefault(m => m.Id == typeId);
-                // Null when no type has this id or the stored name cannot be loaded by
-                // Type.GetType.
-                type = (md == null) ? null : Type.GetType(md.TypeName);
+                // Null when no type has this id or the stored name is found in no loaded
+                // assembly.
+                type = (md == null) ? null : FindType(md.TypeName);
                 m_indexedTypes[typeId] = type;
             }
             return type;
+        }
+
+        /// <summary>
+        /// The name is stored without its assembly, so a type that Type.GetType cannot find, such
+        /// as a user's enum, is looked up in the assemblies already loaded.
+        /// </summary>
+        private static Type FindType(string typeName)
+        {
+            return Type.GetType(typeName) ??
+                AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null);
         }
 
         public TableOutput GetTableOutputForId(LookupTableMetadata metadata, int tableOutputId)
