@@ -108,6 +108,21 @@ namespace DALLETRA.Lookup.Tests
             Assert.Null(LookupTableMetadataJsonConverter.Create("{ not json"));
         }
 
+        public enum Grade { None, High }
+
+        [Fact]
+        public void ATableWithAUserOutputTypeLoadsBackFromJson()
+        {
+            var table = new LookupTable<Grade>("Grades", "Grade", Grade.None);
+            table.Add("Score", new GreaterThanOperator<int>(50), Grade.High);
+
+            string json = new LookupTableMetadataJsonConverter().Convert(LookupTableMetadata.CreateMetadata(table));
+            ILookupTable loaded = LookupTableMetadataJsonConverter.Create(json);
+
+            Assert.Equal(Grade.High, Output<Grade>(loaded.Find(Inputs(60)), "Grade"));
+            Assert.Equal(Grade.None, Output<Grade>(loaded.Find(Inputs(40)), "Grade"));
+        }
+
         [Fact]
         public void AParameterNameKeepsOneType()
         {
