@@ -1093,9 +1093,9 @@ namespace DALLETRA.TransformFramework.Features.Specialist
                 {
                     busyFeatures.Remove(feature);
                 }
-            }
 
-            Busy = busyFeatures.Count > 0;
+                Busy = busyFeatures.Count > 0;
+            }
         }
 
         public void OnLoadedChanged(string[] hierarchicalFeatureGroupName, bool loaded)
