@@ -490,14 +490,16 @@ namespace DALLETRA.FrameworkAdapter
         /// </summary>
         public void Unload()
         {
+            bool unloading = false;
             lock (m_lockObj)
             {
                 if (ProjectLoaded)
                 {
                     m_loadState = ProjectLoadState.Unloading;
+                    unloading = true;
                 }
             }
-            if (m_loadState == ProjectLoadState.Unloading)
+            if (unloading)
             {
                 PerformServiceAction(s =>
                                          {
