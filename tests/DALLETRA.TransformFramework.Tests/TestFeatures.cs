@@ -29,6 +29,18 @@ namespace DALLETRA.TransformFramework.Tests
         }
     }
 
+    /// <summary>Becomes busy or idle when told to.</summary>
+    [Serializable]
+    public class Worker : Transform
+    {
+        public Worker(string name) : base(name) { }
+
+        public void Work(bool busy)
+        {
+            Busy = busy;
+        }
+    }
+
     /// <summary>Fails on every signal, sending the error from its Error socket.</summary>
     [Serializable]
     public class Failer : Transform
