@@ -68,6 +68,34 @@ namespace DALLETRA.TransformFramework.Tests
         }
 
         [Fact]
+        public void AThreadResumedByABlockedSubscriberContinues()
+        {
+            var project = new DataProject<int, int>("P");
+            var doubler = new Doubler("D");
+            project.Add(doubler);
+            Assert.True(project.Input.Connect(doubler.GetPlug("I")));
+            Assert.True(doubler.GetSocket("O").Connect(project.Output));
+            ((IInterruptible)project.Input).InterruptBehaviour = new PauseBehaviour();
+
+            EventHandler<EventArgs<InterruptibleEventInfo>> onBlocked = (s, e) => InterruptManager.ResumeAll();
+            InterruptManager.InterruptBlocked += onBlocked;
+            project.RegisterInterruptManagers();
+            int received = 0;
+            try
+            {
+                using (new SocketDataHandler<int>(project.ExitPoint, d => received = d))
+                    ((IDataPlug<int>)project.EntryPoint).Receive(5);
+            }
+            finally
+            {
+                InterruptManager.InterruptBlocked -= onBlocked;
+                project.DeregisterInterruptManagers();
+            }
+
+            Assert.Equal(10, received);
+        }
+
+        [Fact]
         public void AHitCountBreakpointPausesOnlyOnMultiplesOfItsThreshold()
         {
             var behaviour = new HitCountPauseBehaviour
