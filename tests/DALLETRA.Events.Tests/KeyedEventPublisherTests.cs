@@ -88,6 +88,28 @@ namespace DALLETRA.Events.Tests
             Assert.Equal(new[] { "again:Opened:2" }, copiedLog);
         }
 
+        [Fact]
+        public void DataSubscriberMayUnsubscribeItselfWhileNotified()
+        {
+            var publisher = new KeyedDataEventPublisher<TestEvent>(TestEvent.Opened);
+            var log = new List<string>();
+            var once = new DataCallback(s => { log.Add("once"); publisher.Unsubscribe(TestEvent.Opened, s); });
+            publisher.Subscribe(TestEvent.Opened, once);
+            publisher.Subscribe(TestEvent.Opened, new DataCallback(s => log.Add("always")));
+
+            publisher.Fire(TestEvent.Opened, this, new EventArgs<int>(1));
+            publisher.Fire(TestEvent.Opened, this, new EventArgs<int>(2));
+
+            Assert.Equal(new[] { "once", "always", "always" }, log);
+        }
+
+        class DataCallback : IKeyedDataEventSubscriber<TestEvent>
+        {
+            readonly Action<DataCallback> m_action;
+            public DataCallback(Action<DataCallback> action) { m_action = action; }
+            public void OnEvent<TData>(object sender, KeyedEventArgs<TestEvent, TData> args) { m_action(this); }
+        }
+
         class Callback : IKeyedEventSubscriber<TestEvent>
         {
             readonly Action m_action;
