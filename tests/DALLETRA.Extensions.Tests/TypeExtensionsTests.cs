@@ -8,6 +8,7 @@ namespace DALLETRA.Extensions.Tests
 {
     public class Pair<TFirst, TSecond> { }
     public class IntKeyed<TValue> : Pair<int, TValue> { }
+    public class NamedIntKeyed<TItem> : IntKeyed<TItem> { }
     public interface IFoo<T> { }
     public class FooBase : IFoo<int> { }
     public class FooDerived : FooBase, IFoo<string> { }
@@ -28,6 +29,16 @@ namespace DALLETRA.Extensions.Tests
 
             var basePairs = typeof(IntKeyed<>).GetGenericTypeDefinitionConstraints(typeof(Pair<int, string>));
             Assert.Equal(typeof(string), Assert.Single(basePairs).ConstrainedType);
+        }
+
+        [Fact]
+        public void ConstraintsResolveThroughAGrandparentAndToAConstructedArgument()
+        {
+            var pairs = typeof(NamedIntKeyed<>).GetGenericTypeDefinitionConstraints(typeof(Pair<int, string>));
+            Assert.Equal(typeof(string), Assert.Single(pairs).ConstrainedType);
+
+            pairs = typeof(List<>).GetGenericTypeDefinitionConstraints(typeof(IEnumerable<List<int>>));
+            Assert.Equal(typeof(List<int>), Assert.Single(pairs).ConstrainedType);
         }
 
         [Fact]
