@@ -54,6 +54,13 @@ namespace DALLETRA.TypeConversion.Tests
         }
 
         [Fact]
+        public void PairWithoutConverterStaysMissingOnceLookedUp()
+        {
+            Assert.Null(ConverterFactory.GetConverter<Derived, Meters>());
+            Assert.False(ConverterFactory.ConverterExists<Derived, Meters>());
+        }
+
+        [Fact]
         public void ExplicitOperatorIsInvoked()
         {
             bool failed;
