@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using DALLETRA.Units;
 using DALLETRA.Units.Areas;
 using DALLETRA.Units.Lengths;
@@ -62,6 +64,23 @@ namespace DALLETRA.Units.Tests
             Assert.IsType<UnknownUnit>(product);
             Assert.Equal(6.0, product.Value, 9);
             Assert.Throws<ArgumentException>(() => product.Convert("m"));
+        }
+
+        [Fact]
+        public void NegativeExponentIsSuperscriptedWhateverTheCulturesMinusSign()
+        {
+            var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.NumberFormat.NegativeSign = "\u2212";
+            var previous = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = culture;
+            try
+            {
+                Assert.Equal("⁻²", Symbols.GetNumberSuperscript(-2));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = previous;
+            }
         }
 
         [Fact]
