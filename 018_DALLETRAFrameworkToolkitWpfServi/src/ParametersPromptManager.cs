@@ -246,17 +246,17 @@ namespace DALLETRA.FrameworkToolkit.Wpf.Services
 			/// </summary>
 			private static bool TryGetValue(object param, out T value)
 			{
-				bool converted;
+				bool failed;
 				if (param is T)
 				{
 					value = (T)param;
-					converted = false;
+					failed = false;
 				}
 				else
 				{
-					value = (T)ConverterFactory.Convert(param, typeof(T), out converted);
+					value = (T)ConverterFactory.Convert(param, typeof(T), out failed);
 				}
-				return !converted;
+				return !failed;
 			}
 
 			private void UpdateSatisfiesConstraints(T value)

@@ -131,10 +131,10 @@ namespace DALLETRA.ViewModel
                 // dirty flag.
                 if (m_defaultValue != value)
                 {
-                    var convertedValue = ConverterFactory.Convert(value, this.Type, out var handled);
-                    // When the converter reports handled, the value is not stored. The change
+                    var convertedValue = ConverterFactory.Convert(value, this.Type, out var failed);
+                    // When the conversion fails, the value is not stored. The change
                     // notification makes bindings read back the old value.
-                    if (handled == true)
+                    if (failed)
                     {
                         this.OnPropertyChanged(() => DefaultValue);
 

@@ -255,12 +255,11 @@ namespace DALLETRA.ViewModel
                 // throw.
                 var method = s_genericAddMethod.MakeGenericMethod(vm.Type);
 
-                bool success;
+                bool failed;
 
-                var convertedInputValue = ConverterFactory.Convert(vm.InputValue, vm.Type, out success);
+                var convertedInputValue = ConverterFactory.Convert(vm.InputValue, vm.Type, out failed);
 
-                // The flag reports a failed conversion, despite its name.
-                if (success)
+                if (failed)
                 {
                     Neutralise();
 

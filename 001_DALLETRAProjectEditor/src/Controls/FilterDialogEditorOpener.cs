@@ -56,12 +56,12 @@ namespace DALLETRA.ProjectEditor.Controls {
             var result = dlg.ShowDialog();
             // Cancelling leaves Value untouched.
             if(result == true) {
-                bool isEmpty;
-                object root = vm.GetRootFilterClone(out isEmpty);
+                bool cloneFailed;
+                object root = vm.GetRootFilterClone(out cloneFailed);
                 FilterAndType filter;
-                // An empty result keeps the same FilterAndType object, while a null root gives a
+                // A failed clone keeps the same FilterAndType object, while a null root gives a
                 // type-only FilterAndType, which drops the filter but keeps the data type.
-                if(isEmpty) {
+                if(cloneFailed) {
                     filter = currentFilter;
                 } else if(root == null) {
                     filter = new FilterAndType(currentFilter.DataType);
