@@ -808,7 +808,7 @@ namespace DALLETRA.TransformFramework.Features
             {
                 // GetSockets already copies under the same lock; SyncLock is assumed reentrant,
                 // which C# lock is. Returns the first match, or null when none matches.
-                ISocket socket = GetSockets().FirstOrDefault(socket1 => socket1.UserName == userName);
+                ISocket socket = GetSockets().FirstOrDefault(s => s.UserName == userName);
                 return socket;
             }
         }
@@ -817,7 +817,7 @@ namespace DALLETRA.TransformFramework.Features
         {
             lock (SyncLock)
             {
-                IPlug plug = GetPlugs().FirstOrDefault(plug1 => plug1.UserName == userName);
+                IPlug plug = GetPlugs().FirstOrDefault(p => p.UserName == userName);
                 return plug;
             }
         }
