@@ -18,9 +18,9 @@ using DALLETRA.ViewModel.Visuals;
 namespace DALLETRA.ViewModel
 {
     /// <summary>
-    /// Construction, mediator registration, and the members the other pieces rely on: the
-    /// connection and feature bookkeeping driven by model events, placement and z-order of added
-    /// visuals, endpoint alignment, auto-layout and select-all.
+    /// Construction, mediator registration, the connection and feature bookkeeping driven by
+    /// model events, placement and z-order of added visuals, endpoint alignment, auto-layout and
+    /// select-all.
     /// </summary>
     public partial class FeatureGroupContentViewModel : WorkspaceViewModelBase, IWeakEventListener, IZoomable, IToolServiceProvider, IScrollViewer, IConnectorConnectionService,
         IFeatureService, ILimitableService, IInterruptibleService, IVisualOrderService, IAutoLayout, IPrintable, IItemSelector
