@@ -1,13 +1,15 @@
 using System;
+using DALLETRA.ViewModel.Services;
 
 namespace DALLETRA.ViewModel.Services.Contracts
 {
     public interface IRecentProjectsSource
     {
         /// <summary>
-        /// maxNumber caps how many recent projects come back.
+        /// maxProjects caps how many recent projects come back.
+        /// maxProjects is the upper bound the caller wants; the recent-projects menu caps it at 9.
         /// </summary>
-        ProjectInfo[] Fetch(int maxNumber);
+        ProjectInfo[] Fetch(int maxProjects);
         void Add(ProjectInfo info);
         void Open(ProjectInfo info);
         void Remove(ProjectInfo info);
