@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace DALLETRA.ProjectEditor
 {
     /// <summary>
-    /// Interaction logic for SQLConnectionStringWindow.xaml
+    /// Interaction logic for SqlConnectionStringWindow.xaml
     /// </summary>
     public partial class SqlConnectionStringWindow : Window
     {
