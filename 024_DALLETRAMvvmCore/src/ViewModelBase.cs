@@ -40,7 +40,7 @@ namespace DALLETRA.MvvmCore
 
         #region PropertyChanged Event Handler
 
-        private PropertyChangedEventHandler m_PropertyChangedEventHandler;
+        private PropertyChangedEventHandler m_propertyChanged;
 
         /// <summary>
         /// Occurs when a property value changes.
@@ -49,33 +49,33 @@ namespace DALLETRA.MvvmCore
         {
             add
             {
-                PropertyChangedEventHandler propertyChangedEventHandler = this. m_PropertyChangedEventHandler;
-                PropertyChangedEventHandler propertyChangedEventHandler2;
+                PropertyChangedEventHandler currentHandler = this.m_propertyChanged;
+                PropertyChangedEventHandler oldHandler;
 
                 // Lock-free add: delegates are immutable, so build the combined list and swap it
                 // in only if the field still holds what was read; otherwise retry with the newer
                 // value.
                 do
                 {
-                    propertyChangedEventHandler2 = propertyChangedEventHandler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Combine(propertyChangedEventHandler2, value);
-                    propertyChangedEventHandler = Interlocked.CompareExchange(ref this. m_PropertyChangedEventHandler, value2, propertyChangedEventHandler2);
+                    oldHandler = currentHandler;
+                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Combine(oldHandler, value);
+                    currentHandler = Interlocked.CompareExchange(ref this.m_propertyChanged, newHandler, oldHandler);
                 }
-                while (propertyChangedEventHandler != propertyChangedEventHandler2);
+                while (currentHandler != oldHandler);
             }
             remove
             {
-                PropertyChangedEventHandler propertyChangedEventHandler = this. m_PropertyChangedEventHandler;
-                PropertyChangedEventHandler propertyChangedEventHandler2;
+                PropertyChangedEventHandler currentHandler = this.m_propertyChanged;
+                PropertyChangedEventHandler oldHandler;
 
                 // Same retry loop as add, so a concurrent add or remove is never lost.
                 do
                 {
-                    propertyChangedEventHandler2 = propertyChangedEventHandler;
-                    PropertyChangedEventHandler value2 = (PropertyChangedEventHandler)Delegate.Remove(propertyChangedEventHandler2, value);
-                    propertyChangedEventHandler = Interlocked.CompareExchange(ref this. m_PropertyChangedEventHandler, value2, propertyChangedEventHandler2);
+                    oldHandler = currentHandler;
+                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Remove(oldHandler, value);
+                    currentHandler = Interlocked.CompareExchange(ref this.m_propertyChanged, newHandler, oldHandler);
                 }
-                while (propertyChangedEventHandler != propertyChangedEventHandler2);
+                while (currentHandler != oldHandler);
             }
         }
 
@@ -98,7 +98,7 @@ namespace DALLETRA.MvvmCore
         {
             // Copy to a local so a remove on another thread cannot null the field between the
             // check and the call.
-            PropertyChangedEventHandler handler = this.m_PropertyChangedEventHandler;
+            PropertyChangedEventHandler handler = this.m_propertyChanged;
 
             if (handler != null)
             {
