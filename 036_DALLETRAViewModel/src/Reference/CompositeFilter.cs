@@ -31,27 +31,27 @@ namespace DALLETRA.ViewModel.Reference
             {
                 // Lock-free add: the loop retries until CompareExchange finds the field unchanged
                 // since it was read, so concurrent add and remove calls cannot lose a handler.
-                EventHandler eventHandler = m_changed;
-                EventHandler eventHandler2;
+                EventHandler currentHandler = m_changed;
+                EventHandler oldHandler;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler changed = (EventHandler)Delegate.Combine(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange(ref m_changed, changed, eventHandler2);
+                    oldHandler = currentHandler;
+                    EventHandler newHandler = (EventHandler)Delegate.Combine(oldHandler, value);
+                    currentHandler = System.Threading.Interlocked.CompareExchange(ref m_changed, newHandler, oldHandler);
                 }
-                while (eventHandler != eventHandler2);
+                while (currentHandler != oldHandler);
             }
             remove
             {
-                EventHandler eventHandler = m_changed;
-                EventHandler eventHandler2;
+                EventHandler currentHandler = m_changed;
+                EventHandler oldHandler;
                 do
                 {
-                    eventHandler2 = eventHandler;
-                    EventHandler changed = (EventHandler)Delegate.Remove(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange(ref m_changed, changed, eventHandler2);
+                    oldHandler = currentHandler;
+                    EventHandler newHandler = (EventHandler)Delegate.Remove(oldHandler, value);
+                    currentHandler = System.Threading.Interlocked.CompareExchange(ref m_changed, newHandler, oldHandler);
                 }
-                while (eventHandler != eventHandler2);
+                while (currentHandler != oldHandler);
             }
         }
 
