@@ -40,11 +40,11 @@ namespace DALLETRA.ViewModel.Reference
         {
             Dictionary<int, BooleanRaceConditionMitigator> interruptibleDictionary = this.GetInterruptibleDictionary(info.Interruptible);
             BooleanRaceConditionMitigator mitigator = this.GetMitigator(interruptibleDictionary, info.ThreadId);
-            bool flag = mitigator.Value;
-            bool flag2 = mitigator.SetValue(true);
-            if (flag2)
+            bool wasBlocked = mitigator.Value;
+            bool isBlocked = mitigator.SetValue(true);
+            if (isBlocked)
             {
-                if (flag)
+                if (wasBlocked)
                 {
                     this.Reblock(info);
                 }
@@ -63,9 +63,9 @@ namespace DALLETRA.ViewModel.Reference
         {
             Dictionary<int, BooleanRaceConditionMitigator> interruptibleDictionary = this.GetInterruptibleDictionary(info.Interruptible);
             BooleanRaceConditionMitigator mitigator = this.GetMitigator(interruptibleDictionary, info.ThreadId);
-            bool flag = mitigator.Value;
-            bool flag2 = mitigator.SetValue(false);
-            if (!flag2 && flag)
+            bool wasBlocked = mitigator.Value;
+            bool isBlocked = mitigator.SetValue(false);
+            if (!isBlocked && wasBlocked)
             {
                 this.Release(info);
             }
