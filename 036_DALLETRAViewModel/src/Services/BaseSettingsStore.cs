@@ -58,17 +58,17 @@ namespace DALLETRA.ViewModel.Services
         private string GetDefaultGridLineColour()
         {
             string theDefault = "#CCCCFF";
-            string str2 = ConfigurationManagerHelper.GetAppSetting<string>("DefaultGridLineColour", theDefault);
+            string colour = ConfigurationManagerHelper.GetAppSetting<string>("DefaultGridLineColour", theDefault);
             try
             {
                 // The result is discarded; the call is made only so that an invalid string throws.
-                TypeDescriptor.GetConverter(typeof(System.Windows.Media.Color)).ConvertFromString(str2);
+                TypeDescriptor.GetConverter(typeof(System.Windows.Media.Color)).ConvertFromString(colour);
             }
             catch
             {
-                str2 = theDefault;
+                colour = theDefault;
             }
-            return str2;
+            return colour;
         }
 
         /// <summary>
@@ -79,13 +79,13 @@ namespace DALLETRA.ViewModel.Services
         /// </summary>
         public T GetValue<T>(string key)
         {
-            object obj2;
-            bool flag;
-            if (this.m_defaultPropertyValues.TryGetValue(key, out obj2))
+            object localDefault;
+            bool conversionFailed;
+            if (this.m_defaultPropertyValues.TryGetValue(key, out localDefault))
             {   
                 Type toType = typeof(T);
-                T theDefault = (T)(ConverterFactory.Convert(obj2, toType, out flag));
-                if (!flag)
+                T theDefault = (T)(ConverterFactory.Convert(localDefault, toType, out conversionFailed));
+                if (!conversionFailed)
                 {
                     return this.m_store.GetValue<T>(key, theDefault);
                 }
@@ -98,12 +98,12 @@ namespace DALLETRA.ViewModel.Services
         /// </summary>
         public T GetDefaultValue<T>(string key)
         {
-            object obj2;
-            bool flag;
-            if (this.m_defaultPropertyValues.TryGetValue(key, out obj2))
+            object localDefault;
+            bool conversionFailed;
+            if (this.m_defaultPropertyValues.TryGetValue(key, out localDefault))
             {                          
-                T theDefault = (T)(ConverterFactory.Convert(obj2, typeof(T), out flag));
-                if (!flag)
+                T theDefault = (T)(ConverterFactory.Convert(localDefault, typeof(T), out conversionFailed));
+                if (!conversionFailed)
                 {
                     return theDefault;
                 }
