@@ -9,13 +9,13 @@ namespace DALLETRA.MvvmCore.AttachedBehaviors
         {
             // The default is 0 and the callback runs only on a change, so binding 0 or repeating
             // the last value never scrolls. User scrolling does not write back to the property.
-            var pmWithDefV = new FrameworkPropertyMetadata((double) 0, OnHorizontalOffsetChanged);
+            var horizontalOffsetMetadata = new FrameworkPropertyMetadata((double) 0, OnHorizontalOffsetChanged);
             HorizontalOffsetProperty = DependencyProperty.RegisterAttached("HorizontalOffset", typeof(double),
-                typeof(ScrollViewerBehavior), pmWithDefV as PropertyMetadata);
+                typeof(ScrollViewerBehavior), horizontalOffsetMetadata as PropertyMetadata);
             
-            var p2mWithDefV = new FrameworkPropertyMetadata((double)0, OnVerticalOffsetChanged);
+            var verticalOffsetMetadata = new FrameworkPropertyMetadata((double)0, OnVerticalOffsetChanged);
             VerticalOffsetProperty = DependencyProperty.RegisterAttached("VerticalOffset", typeof(double),
-                typeof(ScrollViewerBehavior), p2mWithDefV as PropertyMetadata);
+                typeof(ScrollViewerBehavior), verticalOffsetMetadata as PropertyMetadata);
         }
 
 
