@@ -34,14 +34,14 @@ namespace DALLETRA.Serialization
             if (!m_actions.TryGetValue(type, out action))
             {
                 var method = s_writeMethod.MakeGenericMethod(type);
-                var param1 = Expression.Parameter(typeof(object));
-                var param2 = Expression.Convert(param1, type);
-                var param3 = Expression.Parameter(typeof(Field));
-                var param4 = Expression.Parameter(typeof(Stream));
-                var param5 = Expression.Parameter(typeof(StreamingContext));
-                var param6 = Expression.Parameter(typeof(MetadataCache));
-                var call = Expression.Call(param3, method, param2, param4, param5, param6);
-                action = Expression.Lambda<Action<Field, object, Stream, StreamingContext, MetadataCache>>(call, param3, param1, param4, param5, param6).Compile();
+                var valueParameter = Expression.Parameter(typeof(object));
+                var typedValue = Expression.Convert(valueParameter, type);
+                var fieldParameter = Expression.Parameter(typeof(Field));
+                var streamParameter = Expression.Parameter(typeof(Stream));
+                var contextParameter = Expression.Parameter(typeof(StreamingContext));
+                var cacheParameter = Expression.Parameter(typeof(MetadataCache));
+                var call = Expression.Call(fieldParameter, method, typedValue, streamParameter, contextParameter, cacheParameter);
+                action = Expression.Lambda<Action<Field, object, Stream, StreamingContext, MetadataCache>>(call, fieldParameter, valueParameter, streamParameter, contextParameter, cacheParameter).Compile();
                 m_actions[type]= action;
             }
             return action;
