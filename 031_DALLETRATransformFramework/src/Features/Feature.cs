@@ -329,20 +329,20 @@ namespace DALLETRA.TransformFramework.Features
         /// </summary>
         public bool Disconnect()
         {
-            bool flag = false;
+            bool anyDisconnected = false;
             foreach (IPlug plug in this.GetPlugs())
             {
                 var sockets = plug.Disconnect();
-                flag |= (sockets != null) && sockets.Any();
+                anyDisconnected |= (sockets != null) && sockets.Any();
             }
 
             foreach (ISocket socket in this.GetSockets())
             {
                 var plugs = socket.Disconnect();
-                flag |= (plugs != null) && plugs.Any();
+                anyDisconnected |= (plugs != null) && plugs.Any();
             }
 
-            return flag;
+            return anyDisconnected;
         }
 
         #endregion
