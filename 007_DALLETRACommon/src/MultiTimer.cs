@@ -223,8 +223,8 @@ namespace DALLETRA.Common
         /// </summary>
         private void CheckIndex(int index)
         {
-            int num = this.NumberOfTimers;
-            if ((index < 0) || (index > (num - 1)))
+            int numberOfTimers = this.NumberOfTimers;
+            if ((index < 0) || (index > (numberOfTimers - 1)))
             {
                 throw new IndexOutOfRangeException();
             }
