@@ -108,14 +108,14 @@ namespace DALLETRA.ViewModel
             {
                 SetActiveTool(tool);
             }
-            bool flag;
-            if (cache.GetMostRecentMessage("ProjectRunning", out flag))
+            bool inProgress;
+            if (cache.GetMostRecentMessage("ProjectRunning", out inProgress))
             {
-                SetProjectIsRunning(flag);
+                SetProjectIsRunning(inProgress);
             }
-            if (cache.GetMostRecentMessage("ProjectAssimilationInProgress", out flag))
+            if (cache.GetMostRecentMessage("ProjectAssimilationInProgress", out inProgress))
             {
-                SetProjectAssimilationInProgress(flag);
+                SetProjectAssimilationInProgress(inProgress);
             }
             FeatureTemplateViewModel template;
             if (cache.GetMostRecentMessage("SelectedFeatureTemplateChanged", out template))
