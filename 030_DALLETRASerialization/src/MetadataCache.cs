@@ -252,8 +252,7 @@ namespace DALLETRA.Serialization
 
         public ISerializationSurrogate GetSurrogate(Type type)
         {
-            ISurrogateSelector selector;
-            return GetSurrogate(type, out selector);
+            return GetSurrogate(type, out _);
         }
 
         public ISerializationSurrogate GetSurrogate(Type type, out ISurrogateSelector selector)

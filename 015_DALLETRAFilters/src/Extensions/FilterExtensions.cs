@@ -13,8 +13,7 @@ namespace DALLETRA.Filters.Extensions
 
     public static bool IsFilter(this Type type)
     {
-      Type dataType;
-      return type.IsFilter(out dataType);
+      return type.IsFilter(out _);
     }
 
     /// <summary>
@@ -28,8 +27,7 @@ namespace DALLETRA.Filters.Extensions
 
     public static bool IsLimitable(this Type type)
     {
-      Type dataType;
-      return type.IsLimitable(out dataType);
+      return type.IsLimitable(out _);
     }
 
     public static bool IsLimitable(this Type type, out Type dataType)
