@@ -11,11 +11,11 @@ namespace DALLETRA.MvvmCore.AttachedBehaviors
             // the last value never scrolls. User scrolling does not write back to the property.
             var horizontalOffsetMetadata = new FrameworkPropertyMetadata((double) 0, OnHorizontalOffsetChanged);
             HorizontalOffsetProperty = DependencyProperty.RegisterAttached("HorizontalOffset", typeof(double),
-                typeof(ScrollViewerBehavior), horizontalOffsetMetadata as PropertyMetadata);
+                typeof(ScrollViewerBehavior), horizontalOffsetMetadata);
             
             var verticalOffsetMetadata = new FrameworkPropertyMetadata((double)0, OnVerticalOffsetChanged);
             VerticalOffsetProperty = DependencyProperty.RegisterAttached("VerticalOffset", typeof(double),
-                typeof(ScrollViewerBehavior), verticalOffsetMetadata as PropertyMetadata);
+                typeof(ScrollViewerBehavior), verticalOffsetMetadata);
         }
 
 
