@@ -215,7 +215,7 @@ namespace DALLETRA.TransformFramework.Features
 
                 IPlug[] changedInputs = GetVariableInputPlugsInRange(from, to);
 
-                var changing = new ApiChangingEventArgs((ISocket[])null, changedInputs, additiveChange);
+                var changing = new ApiChangingEventArgs(null, changedInputs, additiveChange);
                 OnApiChanging(changing);
 
                 // A listener may veto the change; the count then stays as it was.
@@ -229,7 +229,7 @@ namespace DALLETRA.TransformFramework.Features
                             Remove(input);
                     }
 
-                    OnApiChanged(new ApiChangedEventArgs((ISocket[])null, changedInputs, additiveChange));
+                    OnApiChanged(new ApiChangedEventArgs(null, changedInputs, additiveChange));
 
                     m_variableInputCount = numOfInputs;
 

@@ -259,7 +259,7 @@ namespace DALLETRA.TransformFramework.Features
 
 		private bool RaiseApiChangingEvent(ISocket[] changedSockets, bool additiveChange)
 		{
-			var e = new ApiChangingEventArgs(changedSockets, (IPlug[])null, additiveChange);
+			var e = new ApiChangingEventArgs(changedSockets, null, additiveChange);
 
 			OnApiChanging(e);
 
@@ -270,7 +270,7 @@ namespace DALLETRA.TransformFramework.Features
 
 		private void RaiseApiChangedEvent(ISocket[] changedSockets, bool additiveChange)
 		{
-			var e = new ApiChangedEventArgs(changedSockets, (IPlug[])null, additiveChange);
+			var e = new ApiChangedEventArgs(changedSockets, null, additiveChange);
 			
 			OnApiChanged(e);
 		}
