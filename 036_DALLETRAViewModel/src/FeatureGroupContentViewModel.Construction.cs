@@ -252,7 +252,7 @@ namespace DALLETRA.ViewModel
             {
                 var socket = connector as ISocket;
                 ivm = socket != null
-                    ? (InnerConnectorVisualViewModel)new InwardFacingInputVisualViewModel(socket, UndoableActionAdder, Mediator, BatchManager)
+                    ? new InwardFacingInputVisualViewModel(socket, UndoableActionAdder, Mediator, BatchManager)
                     : new InwardFacingOutputVisualViewModel((IPlug)connector, UndoableActionAdder, Mediator, BatchManager);
                 if (ivm.SetProperties(Resolver, FeatureGroup))
                 {

@@ -82,7 +82,7 @@ namespace DALLETRA.ViewModel.Services
             IFeatureGroup grandparent = parent.GetParent();
             // Only a configurable group can carry the gateways for connections left behind.
             CoreFeatureTransferer transferer = parent is IConfigurableFeatureGroup
-                ? (CoreFeatureTransferer)new OutboundFeatureTransferer(m_adder, m_mediator, m_nameChanger)
+                ? new OutboundFeatureTransferer(m_adder, m_mediator, m_nameChanger)
                 : new BasicFeatureTransferer(m_nameChanger);
             return Transfer(transferer, features, parent, grandparent);
         }

@@ -21,7 +21,7 @@ namespace DALLETRA.ViewModel.ToolHandlers
         static ConnectionToolActionHandler()
         {
             s_contextMenuSource = CreateBaseProxy();
-            var section1 = ((MenuItemGroup)s_contextMenuSource).Collection;
+            var section1 = s_contextMenuSource.Collection;
             section1.Add(new MenuItemEntry("RerouteConnectionsMenuItem"));
             section1.Add(new MenuItemEntry("DisconnectConnectorMenuItem"));
             section1.Add(new MenuItemSeparator());

@@ -20,7 +20,7 @@ namespace DALLETRA.ViewModel.ToolHandlers
             // Feature-tray entries are appended after the base entries, and separators split the
             // menu into groups.
             s_contextMenuSource = ToolActionHandler.CreateBaseProxy();
-            var collection = ((MenuItemGroup)s_contextMenuSource).Collection;
+            var collection = s_contextMenuSource.Collection;
             collection.Add(new MenuItemEntry("DisconnectFeatureMenuItem"));
             collection.Add(new MenuItemEntry("ReplaceFeatureMenuItem"));
             var filterGroup = new MenuItemGroup(DALLETRA.Resources.TextResources.MenuItem_Filter_Name);

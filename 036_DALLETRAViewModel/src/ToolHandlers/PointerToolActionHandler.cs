@@ -29,7 +29,7 @@ namespace DALLETRA.ViewModel.ToolHandlers
         static PointerToolActionHandler()
         {
             s_contextMenuSource = CreateBaseProxy();
-            var collection = ((MenuItemGroup)s_contextMenuSource).Collection;
+            var collection = s_contextMenuSource.Collection;
             collection.Add(new MenuItemEntry("DisconnectFeatureMenuItem"));
             collection.Add(new MenuItemEntry("DisconnectConnectorMenuItem"));
             collection.Add(new MenuItemEntry("ReplaceFeatureMenuItem"));
