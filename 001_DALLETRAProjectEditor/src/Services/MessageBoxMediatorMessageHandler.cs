@@ -42,7 +42,7 @@ namespace DALLETRA.ProjectEditor.Services
             Func<MessageBoxResult> show = () => MessageBox.Show(m_owner, message.MessageBoxText, message.Caption, button, image);
             MessageBoxResult result = m_owner.Dispatcher.CheckAccess()
                 ? show()
-                : (MessageBoxResult)m_owner.Dispatcher.Invoke(show);
+                : m_owner.Dispatcher.Invoke(show);
             message.ProcessResult(result);
         }
     }
