@@ -1,64 +1,43 @@
 using System;
+using System.Reflection;
+
 using DALLETRA.TransformFramework.Server;
-using DALLETRA.TypeConversion;
 
 namespace DALLETRA.TransformFramework.Connections
 {
-
-    [Serializable]
-    public abstract class Pipe<T>
+    /// <summary>
+    /// Allows for simple <see cref="IPipe"/> instantiation by way of its <see cref="Create"/> method.
+    /// </summary>
+    public static class Pipe
     {
-
-        #region Constructors
-
-        protected Pipe()
-        {
-        }
-        #endregion Constructors
-
-
         /// <summary>
-        /// A pipe feeds one plug, converting values of type T to the plug's data type.
+        /// Instantiates a type derived from <see cref="IPipe"/> supporting the specified type of data.
         /// </summary>
-        public abstract IPlug Plug { get; }
-        
-        public abstract bool Transmit(T data);
-        public abstract bool TransmissionGuaranteed { get; }
-
-        /// <summary>
-        /// Signal plugs accept any T because the data is dropped; data plugs need a converter from
-        /// T.
-        /// </summary>
-        public static bool CanCreate(IPlug plug)
+        /// <param name="inputDataType">The type of data to be supported by the pipe.</param>
+        /// <param name="plug">The plug on which a pipe is required.</param>
+        /// <param name="transmitMethod">The method available to transmit data down the returned pipe.</param>
+        /// <returns>An instance of a generic pipe implementation, supporting type <paramref name="inputDataType"/>.</returns>
+        /// <exception cref="ArgumentNullException"><paramref name="inputDataType"/> is <see langword="null"/>.</exception>
+        public static object Create(Type inputDataType, IPlug plug, out MethodInfo transmitMethod)
         {
-            return (plug != null)
-                && (plug is ISignalPlug
-                    || ConverterFactory.ConverterExists(typeof(T), plug.DataType));
+            Type pipeType = typeof(Pipe<>);
+
+            // parameterise the generic type definition with inputDataType ...
+            Type parameterisedPipeType = pipeType.MakeGenericType(inputDataType);
+
+            // identify and invoke the Create method ...
+
+            var createMethod = parameterisedPipeType.GetMethod("Create", BindingFlags.Static | BindingFlags.Public);
+
+            // The generic Create takes the plug as its only argument; a null result leaves
+            // transmitMethod null too.
+            object pipe = createMethod.Invoke(null, new object[] { plug });
+
+            // retrieve the Transmit method ...
+
+            transmitMethod = (pipe == null ? null : pipe.GetType().GetMethod("Transmit"));
+
+            return pipe;
         }
-
-        /// <summary>
-        /// Returns null instead of throwing when no pipe is possible.
-        /// </summary>
-        public static Pipe<T> Create(IPlug plug)
-        {
-            if (!CanCreate(plug))
-                return null;
-
-            var signalPlug = plug as ISignalPlug;
-            if (signalPlug == null)
-            {
-                var dataType = plug.DataType;
-                var dataPipeGenericType = typeof(DataPipe<,>);
-                // The generic type is closed at runtime, because the plug's data type is known
-                // only from the plug.
-                var dataPipeType = dataPipeGenericType.MakeGenericType(typeof(T), dataType);
-                var dataPipe = Activator.CreateInstance(dataPipeType, new object[1] { plug });
-                return (Pipe<T>)dataPipe;
-            }
-
-            return new SocketDataPipe<T>(signalPlug);
-        }
-
     }
-
 }

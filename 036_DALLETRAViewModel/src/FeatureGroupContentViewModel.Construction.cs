@@ -18,9 +18,9 @@ using DALLETRA.ViewModel.Visuals;
 namespace DALLETRA.ViewModel
 {
     /// <summary>
-    /// Construction, mediator registration, and the members the other pieces rely on: the
-    /// connection and feature bookkeeping driven by model events, placement and z-order of added
-    /// visuals, endpoint alignment, auto-layout and select-all.
+    /// Construction, mediator registration, the connection and feature bookkeeping driven by
+    /// model events, placement and z-order of added visuals, endpoint alignment, auto-layout and
+    /// select-all.
     /// </summary>
     public partial class FeatureGroupContentViewModel : WorkspaceViewModelBase, IWeakEventListener, IZoomable, IToolServiceProvider, IScrollViewer, IConnectorConnectionService,
         IFeatureService, ILimitableService, IInterruptibleService, IVisualOrderService, IAutoLayout, IPrintable, IItemSelector
@@ -108,14 +108,14 @@ namespace DALLETRA.ViewModel
             {
                 SetActiveTool(tool);
             }
-            bool flag;
-            if (cache.GetMostRecentMessage("ProjectRunning", out flag))
+            bool inProgress;
+            if (cache.GetMostRecentMessage("ProjectRunning", out inProgress))
             {
-                SetProjectIsRunning(flag);
+                SetProjectIsRunning(inProgress);
             }
-            if (cache.GetMostRecentMessage("ProjectAssimilationInProgress", out flag))
+            if (cache.GetMostRecentMessage("ProjectAssimilationInProgress", out inProgress))
             {
-                SetProjectAssimilationInProgress(flag);
+                SetProjectAssimilationInProgress(inProgress);
             }
             FeatureTemplateViewModel template;
             if (cache.GetMostRecentMessage("SelectedFeatureTemplateChanged", out template))
@@ -252,7 +252,7 @@ namespace DALLETRA.ViewModel
             {
                 var socket = connector as ISocket;
                 ivm = socket != null
-                    ? (InnerConnectorVisualViewModel)new InwardFacingInputVisualViewModel(socket, UndoableActionAdder, Mediator, BatchManager)
+                    ? new InwardFacingInputVisualViewModel(socket, UndoableActionAdder, Mediator, BatchManager)
                     : new InwardFacingOutputVisualViewModel((IPlug)connector, UndoableActionAdder, Mediator, BatchManager);
                 if (ivm.SetProperties(Resolver, FeatureGroup))
                 {
