@@ -224,210 +224,82 @@ namespace DALLETRA.FrameworkAdapter
         /// </summary>
         public IOperationResult Execute(string filePath)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            try
-            {
-                return adapter.Execute(filePath);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(), adapter => adapter.Execute(filePath));
         }
 
         public IOperationResult Execute(string filePath, IStartupArgs args)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            try
-            {
-                return adapter.Execute(filePath);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(args), adapter => adapter.Execute(filePath));
         }
 
         public IOperationResult Execute(string filePath, object data)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            try
-            {
-                return adapter.Execute(filePath, data);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(), adapter => adapter.Execute(filePath, data));
         }
 
         public IOperationResult Execute(string filePath, object data, IStartupArgs args)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            try
-            {
-                return adapter.Execute(filePath, data);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(args), adapter => adapter.Execute(filePath, data));
         }
 
         public IOperationResult Execute(string filePath, string signature)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            try
-            {
-                return adapter.Execute(filePath, signature);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(), adapter => adapter.Execute(filePath, signature));
         }
 
         public IOperationResult Execute(string filePath, string signature, IStartupArgs args)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            try
-            {
-                return adapter.Execute(filePath, signature);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(args), adapter => adapter.Execute(filePath, signature));
         }
 
         public IOperationResult Execute(string filePath, object data, string signature)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            try
-            {
-                return adapter.Execute(filePath, data, signature);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(), adapter => adapter.Execute(filePath, data, signature));
         }
 
         public IOperationResult Execute(string filePath, object data, string signature, IStartupArgs args)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            try
-            {
-                return adapter.Execute(filePath, data, signature);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(args), adapter => adapter.Execute(filePath, data, signature));
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            try
-            {
-                return adapter.Execute(assembly, resourceName);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(), adapter => adapter.Execute(assembly, resourceName));
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, IStartupArgs args)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            try
-            {
-                return adapter.Execute(assembly, resourceName);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(args), adapter => adapter.Execute(assembly, resourceName));
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, object data)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            try
-            {
-                return adapter.Execute(assembly, resourceName, data);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(), adapter => adapter.Execute(assembly, resourceName, data));
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, object data, IStartupArgs args)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            try
-            {
-                return adapter.Execute(assembly, resourceName, data);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(args), adapter => adapter.Execute(assembly, resourceName, data));
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, string signature)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            try
-            {
-                return adapter.Execute(assembly, resourceName, signature);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(), adapter => adapter.Execute(assembly, resourceName, signature));
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, string signature, IStartupArgs args)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            try
-            {
-                return adapter.Execute(assembly, resourceName, signature);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(args), adapter => adapter.Execute(assembly, resourceName, signature));
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, object data, string signature)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter();
-            try
-            {
-                return adapter.Execute(assembly, resourceName, data, signature);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(), adapter => adapter.Execute(assembly, resourceName, data, signature));
         }
 
         public IOperationResult Execute(Assembly assembly, string resourceName, object data, string signature, IStartupArgs args)
         {
-            OneTimeExecutionAdapter adapter = CreateOneTimeExecutionAdapter(args);
-            try
-            {
-                return adapter.Execute(assembly, resourceName, data, signature);
-            }
-            finally
-            {
-                adapter.Dispose();
-            }
+            return ExecuteOnce(CreateOneTimeExecutionAdapter(args), adapter => adapter.Execute(assembly, resourceName, data, signature));
         }
         #endregion
 
@@ -1049,6 +921,21 @@ namespace DALLETRA.FrameworkAdapter
 
         #region Private Implementation
         #region "Create" Methods
+        /// <summary>
+        /// Runs one call on a one-time adapter and disposes the adapter afterwards.
+        /// </summary>
+        private static IOperationResult ExecuteOnce(OneTimeExecutionAdapter adapter, Func<OneTimeExecutionAdapter, IOperationResult> execute)
+        {
+            try
+            {
+                return execute(adapter);
+            }
+            finally
+            {
+                adapter.Dispose();
+            }
+        }
+
         private OneTimeExecutionAdapter CreateOneTimeExecutionAdapter()
         {
             return CreateAdapter<OneTimeExecutionAdapter, IBasicProjectService>(m => m.BasicProjectServiceAddress, true);
