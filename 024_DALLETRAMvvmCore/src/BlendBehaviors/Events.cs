@@ -14,24 +14,14 @@ namespace DALLETRA.MvvmCore.BlendBehaviors
         /// <summary>
         /// The target must be a UIElement, otherwise the cast throws.
         /// </summary>
-        public static void AddEventBlockedEventHandler(DependencyObject d, InputEventBlockedEventHandler h)
+        public static void AddInputEventBlockedHandler(DependencyObject d, InputEventBlockedEventHandler h)
         {
             ((UIElement)d).AddHandler(InputEventBlockedEvent, h);
         }
 
-        public static void RemoveEventBlockedEventHandler(DependencyObject d, InputEventBlockedEventHandler h)
-        {
-            ((UIElement)d).RemoveHandler(InputEventBlockedEvent, h);
-        }
-
-        public static void AddInputEventBlockedHandler(DependencyObject d, InputEventBlockedEventHandler h)
-        {
-            AddEventBlockedEventHandler(d, h);
-        }
-
         public static void RemoveInputEventBlockedHandler(DependencyObject d, InputEventBlockedEventHandler h)
         {
-            RemoveEventBlockedEventHandler(d, h);
+            ((UIElement)d).RemoveHandler(InputEventBlockedEvent, h);
         }
     }
 }
