@@ -12,12 +12,6 @@ namespace DALLETRA.MvvmCore.BlendBehaviors
     // the user can simply right-click on an unselected item to show its context menu.
     public class SelectTreeViewItemOnRightClickBehavior : Behavior<UIElement>
     {
-        /// <summary>
-        /// Found again on each right-click, so the selected item is the nearest TreeViewItem
-        /// around the element under the mouse.
-        /// </summary>
-        private TreeViewItem m_target;
-
         public SelectTreeViewItemOnRightClickBehavior()
         { }
 
@@ -25,24 +19,20 @@ namespace DALLETRA.MvvmCore.BlendBehaviors
         {
             base.OnAttached();
             this.AssociatedObject.MouseRightButtonDown += AssociatedObject_MouseRightButtonDown;
-            // Refreshed by the handler from the clicked element on each right-click; when no
-            // TreeViewItem is found the handler does nothing and leaves the event unhandled.
-            this.m_target = base.AssociatedObject.SelfOrFirstAncestor<TreeViewItem>();
         }
 
         protected override void OnDetaching()
         {
             base.OnDetaching();
             this.AssociatedObject.MouseRightButtonDown -= AssociatedObject_MouseRightButtonDown;
-            // Cleared so a detached behavior keeps no reference to the tree item.
-            this.m_target = null;
         }
 
         private void AssociatedObject_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
+            // Found on each right-click, as the nearest TreeViewItem around the element under the
+            // mouse; when there is none the event is left unhandled.
             UIElement source = e.OriginalSource as UIElement ?? this.AssociatedObject;
-            this.m_target = source.SelfOrFirstAncestor<TreeViewItem>();
-            TreeViewItem item = this.m_target;
+            TreeViewItem item = source.SelfOrFirstAncestor<TreeViewItem>();
             if (item != null)
             {
                 item.IsSelected = true;
