@@ -56,9 +56,9 @@ namespace DALLETRA.ViewModel
         #region member viewmodel updates...
 
         /// <summary>
-        /// m_key is assigned directly and m_value through SetProperty. Going through the Value setter would write the
-        /// value back to the runtime. m_value is set before IsNull, so the IsNull setter already
-        /// sees the new value when it decides whether to touch Value.
+        /// m_key is assigned directly and m_value through SetProperty. Going through the Value
+        /// setter would write the value back to the runtime. m_value is set before IsNull, so the
+        /// IsNull setter already sees the new value when it decides whether to touch Value.
         /// </summary>
         private void Update(ThreadData threadData)
         {
