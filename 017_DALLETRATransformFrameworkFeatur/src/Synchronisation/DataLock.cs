@@ -108,7 +108,7 @@ namespace DALLETRA.TransformFramework.Features.Synchronisation
             // takes the else branch.
             if (Monitor.TryEnter(m_lock))
             {
-                bool isOuterCall = false;
+                bool isOwner = false;
                 try
                 {
                     // Monitor is re-entrant, so the same thread can get back in through a loop in
@@ -117,7 +117,7 @@ namespace DALLETRA.TransformFramework.Features.Synchronisation
                     if (m_lockThread != Thread.CurrentThread)
                     {
                         m_lockThread = Thread.CurrentThread;
-                        isOuterCall = true;
+                        isOwner = true;
 
                         TriggerSocket<T>(OutSocket, data);
                     }
@@ -126,7 +126,7 @@ namespace DALLETRA.TransformFramework.Features.Synchronisation
                 {
                     // Cleared before the lock is released, so the next caller never sees a stale
                     // owner thread.
-                    if (isOuterCall)
+                    if (isOwner)
                     {
                         m_lockThread = null;
                     }
