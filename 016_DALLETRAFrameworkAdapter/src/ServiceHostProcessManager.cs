@@ -23,9 +23,6 @@ namespace DALLETRA.FrameworkAdapter
 	/// </summary>
     internal sealed class ServiceHostProcessManager : IDisposable
 	{
-        private static readonly string s_basicProjectServiceAddress;
-        private static readonly string s_fullProjectServiceAddress;
-        private static readonly string s_fullProjectStatusServiceAddress;
         private static readonly string s_basicProjectTypeName;
         private static readonly string s_fullProjectTypeName;
         private static readonly string s_fullProjectStatusTypeName;
@@ -55,14 +52,12 @@ namespace DALLETRA.FrameworkAdapter
             s_bindingConfigName =
                 ConfigurationManager.AppSettings["TransformHostBindingConfigName"];
             // BindingConfigurationName reads s_bindingConfigName, so the previous line must run
-            // first. The three CreateUri calls below need s_bindingType already set.
+            // first. The CreateUri call below needs s_bindingType already set.
             s_bindingType = BindingHelper.GetBindingType(BindingConfigurationName);
-            // These addresses are created once per AppDomain; each instance creates its own. An
+            // Each instance creates its own addresses; this call only checks the binding. An
             // unsupported binding makes CreateUri throw, which surfaces as a
             // TypeInitializationException.
-            s_basicProjectServiceAddress = CreateUri();
-            s_fullProjectServiceAddress = CreateUri();
-            s_fullProjectStatusServiceAddress = CreateUri();
+            CreateUri();
             SetHostAppPath();
         }
 
