@@ -42,6 +42,7 @@ namespace DALLETRA.ViewModel
             // op's own value rather than "x".
             m_parameter = op;
             Representation = op.Representation;
+            // The Representation setter drops the cached parameter, so op is kept again here.
             m_parameter = op;
         }
 
