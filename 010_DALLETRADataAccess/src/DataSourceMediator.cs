@@ -300,8 +300,7 @@ namespace DALLETRA.DataAccess
                     // wait for the service to shut down if necessary
                     if (sc.Status == ServiceControllerStatus.StopPending)
                     {
-                        // Short waits; if they time out, the status checks below see neither
-                        // Stopped nor Paused, and the Running wait decides the outcome.
+                        // Short waits; a wait that times out throws, and the service counts as not started.
                         sc.WaitForStatus(
                             ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(0.5d));
                     }
@@ -332,6 +331,10 @@ namespace DALLETRA.DataAccess
             catch (Win32Exception)
             {
                 // no such service
+            }
+            catch (System.ServiceProcess.TimeoutException)
+            {
+                // the service did not reach the awaited state in time
             }
             catch (InvalidOperationException)
             {
