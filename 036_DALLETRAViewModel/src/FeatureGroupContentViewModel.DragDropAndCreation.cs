@@ -582,12 +582,11 @@ namespace DALLETRA.ViewModel
         private void SetVisualViewModelOfType<T>(T viewModel) where T : VisualViewModel
         {
             T oldValue = GetVisualViewModelOfType<T>();
-            // The old entry is removed only when it differs from the new one, so setting the same
-            // instance again leaves it in place and then adds it a second time.
+            // Setting the same instance again leaves it in place.
             if (oldValue != viewModel)
                 VisualViewModels.Remove(oldValue);
 
-            if (viewModel != null)
+            if (viewModel != null && oldValue != viewModel)
                 VisualViewModels.Add(viewModel);
         }
 
