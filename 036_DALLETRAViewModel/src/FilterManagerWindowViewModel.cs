@@ -47,11 +47,9 @@ namespace DALLETRA.ViewModel
 					viewModel.IsActive = true;
 					viewModel.IsActiveDocument = true;
 				}
-			}
 
-			// Recorded even when the parameter is not a workspace, so the next focused workspace
-			// is activated without clearing the earlier one.
-			m_lastFocusedViewModel = viewModel;
+				m_lastFocusedViewModel = viewModel;
+			}
 		}
 
 		private WorkspaceViewModelBase m_lastFocusedViewModel;
