@@ -90,14 +90,12 @@ namespace DALLETRA.ViewModel
             // choice through SetScopeOptions.
             SetScopeOptions(SearchScope.Project);
 
-            // This runs after SetScopeOptions, so the history's Scope overwrites the Scope set by
-            // selecting a name. The selected name is not changed to match it.
+            // SetScopeOptions has already taken the history's scope where it is offered.
             LoadStateFromHistory();
         }
 
         void LoadStateFromHistory()
         {
-            this.Scope = this.m_history.Scope;
             this.MatchCase = this.m_history.MatchCase;
             this.MatchWholeWord = this.m_history.MatchWholeWord;
             this.SearchText =
