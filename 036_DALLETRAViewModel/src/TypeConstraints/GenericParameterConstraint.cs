@@ -34,17 +34,16 @@ namespace DALLETRA.ViewModel.TypeConstraints
 
             CreateWrappers(genericType, viewModel, siblings);
 
+            // The definition is assigned before the snapshot below, which reads it through
+            // ResolvedType.
+            m_genericTypeDefinition = genericType.GetGenericTypeDefinition();
+            m_genTypeDefIsInterface = m_genericTypeDefinition.IsInterface;
+
             // Snapshots the initial state so Wrapper_StateChanged raises events only on a real
             // change; the wrappers must already exist here because both properties read
             // m_wrappers.
             m_lastCanSetType = this.CanSetType;
             m_lastResolvedType = this.ResolvedType;
-
-            // This is assigned after the snapshot above, so the initial m_lastResolvedType is read
-            // while m_genericTypeDefinition is still null; it only matters if GetGenericType is
-            // reached with no null arguments.
-            m_genericTypeDefinition = genericType.GetGenericTypeDefinition();
-            m_genTypeDefIsInterface = m_genericTypeDefinition.IsInterface;
         }
 
         /// <summary>
