@@ -305,15 +305,15 @@ namespace DALLETRA.ViewModel
 						m_interruptibles.Remove(viewModel);
 					}
 				}
+			}
 
-				// Decremented only when a view model was found, so a release for an unlisted
-				// interruptible leaves the count unchanged. ThreadsBlocked(false) is sent only on
-				// the return to zero.
-				if(--m_blockedThreadCount == 0)
-				{
-					// This message will also cause the state of the run project command to be updated after stepping a breakpoint
-					Mediator.NotifyColleagues("ThreadsBlocked", false);
-				}
+			// The mitigator releases only what it blocked, so the count goes down even when the
+			// row is gone (the list was reloaded). ThreadsBlocked(false) is sent only on the return
+			// to zero.
+			if(--m_blockedThreadCount == 0)
+			{
+				// This message will also cause the state of the run project command to be updated after stepping a breakpoint
+				Mediator.NotifyColleagues("ThreadsBlocked", false);
 			}
 		}
 
