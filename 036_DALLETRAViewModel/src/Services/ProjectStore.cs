@@ -153,7 +153,13 @@ namespace DALLETRA.ViewModel.Services
             string fileName = string.Format("{0}.{1}", fileNameWithoutExtension, ProjectExtensions.ProjectFileExtension);
             string pathAndFileName = System.IO.Path.Combine(path, fileName);
 
-            FileSaver.Save(project, pathAndFileName, m_formatter);
+            if (!m_facilitator.PerformWriteAction(() =>
+            {
+                FileSaver.Save(project, pathAndFileName, m_formatter);
+            }, path, TextResources.MessageBox_Caption_FailedToSaveProject, TextResources.MessageBox_Text_ProjectSerialisationProblem))
+            {
+                return false;
+            }
 
             // now save usersettings
             fileName = string.Format("{0}.{1}", fileNameWithoutExtension, WorkspaceFileExtension);
