@@ -637,15 +637,10 @@ namespace DALLETRA.TransformFramework.Features.Specialist
                 {
                     proxy.Send(socket.UserName);
                 }
-                catch
+                catch (Exception ex)
                 {
-                    try
-                    {
-                        proxy.Unload();
-                    }
-                    catch
-                    {
-                    }
+                    Unload();
+                    Throw(TextResources.ErrMsg_RemoteGroupStoppedRunning, ex, true);
                 }
             }
         }
@@ -675,15 +670,10 @@ namespace DALLETRA.TransformFramework.Features.Specialist
                 {
                     proxy.Send(socket.UserName, serialized);
                 }
-                catch
+                catch (Exception ex)
                 {
-                    try
-                    {
-                        proxy.Unload();
-                    }
-                    catch
-                    {
-                    }
+                    Unload();
+                    Throw(TextResources.ErrMsg_RemoteGroupStoppedRunning, ex, true);
                 }
             }
         }
