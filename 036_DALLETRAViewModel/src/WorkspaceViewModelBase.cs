@@ -16,8 +16,8 @@ namespace DALLETRA.ViewModel
         protected WorkspaceViewModelBase(IMediator mediator) : base(mediator)
         {
             Owner = WorkspaceOwners.Application;
-            // The default close command does nothing, so Close has no effect until CloseCommand is
-            // replaced with a real command.
+            // The close command does nothing itself; the editor closes the document when it
+            // completes.
             CloseCommand = new SimpleCommand<object, object>(o => { });
             IsWindowListParticipant = true;
         }
