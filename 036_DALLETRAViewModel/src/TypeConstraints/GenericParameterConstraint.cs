@@ -383,12 +383,11 @@ namespace DALLETRA.ViewModel.TypeConstraints
             {
                 CreateWrappers(type, viewModel, siblings);
 
+                // As in the outer constraint, the definition is set before the snapshot.
+                m_genericTypeDefinition = type.GetGenericTypeDefinition();
+
                 m_lastCanSetType = this.CanSetType;
                 m_lastResolvedType = this.ResolvedType;
-
-                // As in the outer constraint, the definition is set after the snapshot, so
-                // m_lastResolvedType is read while m_genericTypeDefinition is still null.
-                m_genericTypeDefinition = type.GetGenericTypeDefinition();
             }
 
             private void CreateWrappers(Type genericType, ResolvedGenericParameterTypeViewModel viewModel, IEnumerable<ResolvedGenericParameterTypeViewModel> siblings)
