@@ -40,6 +40,20 @@ namespace DALLETRA.ViewModel.Tests
         public event System.Action ViewDeactivated { add { } remove { } }
     }
 
+    // The file action facilitator's contract without its message box, whose message type needs
+    // WPF: a failed action is recorded by its caption and reported as false, never rethrown.
+    internal sealed class ReportingFacilitator : IFileActionFacilitator
+    {
+        public string ReportedCaption { get; private set; }
+        public bool PerformWriteAction(System.Action action, string path, string failureCaption, string catchAllMessage) { return Perform(action, failureCaption); }
+        public bool PerformReadAction(System.Action action, string path, string failureCaption, string catchAllMessage) { return Perform(action, failureCaption); }
+        private bool Perform(System.Action action, string failureCaption)
+        {
+            try { action(); return true; }
+            catch { ReportedCaption = failureCaption; return false; }
+        }
+    }
+
     internal sealed class DecliningPasswordProvider : IPasswordProvider
     {
         public System.Security.SecureString GetPassword(IPasswordRequester requester, out bool declined) { declined = true; return null; }

@@ -56,6 +56,22 @@ namespace DALLETRA.ViewModel.Tests
         }
 
         [Fact]
+        public void ProjectThatCannotBeWrittenIsReportedAndNotSaved()
+        {
+            // The chosen file lies in a directory that does not exist, so it can't be created.
+            string file = Path.Combine(m_directory, "Missing", "Sample." + DALLETRA.TransformFramework.Features.Utilities.ProjectExtensions.ProjectFileExtension);
+            var facilitator = new ReportingFacilitator();
+            IProject saved = null;
+            m_mediator.RegisterHandler<IProject>("ProjectSaved", p => saved = p);
+
+            var store = new ProjectStore(m_mediator, m_coordinator, new ChosenFileSelector(file), facilitator, m_refresh);
+
+            Assert.False(store.Save(new Project("Sample"), Workspace.Workspace.CreateEmpty("Sample")));
+            Assert.Equal(DALLETRA.Resources.TextResources.MessageBox_Caption_FailedToSaveProject, facilitator.ReportedCaption);
+            Assert.Null(saved);
+        }
+
+        [Fact]
         public void FileThatIsNoProjectLoadsAsNoProject()
         {
             string file = Path.Combine(m_directory, "NotAProject." + DALLETRA.TransformFramework.Features.Utilities.ProjectExtensions.ProjectFileExtension);
