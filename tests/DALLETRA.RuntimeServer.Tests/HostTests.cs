@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -7,8 +9,14 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Threading;
 using DALLETRA.FrameworkAdapter;
+using DALLETRA.Resources;
 using DALLETRA.Serialization;
+using DALLETRA.TransformFramework;
+using DALLETRA.TransformFramework.Connections;
+using DALLETRA.TransformFramework.Features.Counters;
 using DALLETRA.TransformFramework.Features.Projects;
+using DALLETRA.TransformFramework.Features.Specialist;
+using DALLETRA.TransformFramework.Server;
 using DALLETRA.TransformFramework.Server.Services;
 using Xunit;
 
@@ -93,6 +101,57 @@ namespace DALLETRA.RuntimeServer.Tests
                 finally
                 {
                     factory.Abort();
+                }
+            }
+        }
+
+        /// <summary>
+        /// A counter in a remote group on the host, the group in a project run where it was built;
+        /// once the host is gone, the next input fails to reach the group, as the binding's send
+        /// timeout (the test configuration's) ends the call.
+        /// </summary>
+        [Fact]
+        public void ASendToARemoteGroupWhoseHostIsGoneUnloadsTheGroupAndRaisesTheError()
+        {
+            string address = string.Format("net.tcp://127.0.0.1:{0}/Controller/{1}", GetFreePort(), Guid.NewGuid());
+            var project = new DataProject<string, int>("P");
+            var group = new RemoteFeatureGroup("Remote") { Uri = address, IncludeErrorSocket = true };
+            var counter = new Counter("Counter");
+            group.Add(counter);
+            Assert.True(group.AddGatewayPlug<string>("In") && group.AddGatewaySocket<int>("Out"));
+            Assert.True(group.InnerSockets.Single().Connect(counter.GetPlug("Increment")) && counter.GetSocket("Count").Connect(group.InnerPlugs.Single()));
+            project.Add(group);
+            Assert.True(project.Input.Connect(group.GetPlug("In")) && group.GetSocket("Out").Connect(project.Output));
+            project.PrepareForExecution();
+            project.Enabled = true;
+            ThreadCoordinator.GetCoordinator().Start();
+            var entry = (IDataPlug<string>)project.EntryPoint;
+            var counts = new BlockingCollection<int>();
+            var errors = new BlockingCollection<string>();
+
+            using (ServiceHost host = BuildHost(address, "TcpBinding", typeof(IRemoteFeatureGroupService).FullName))
+            using (new SocketDataHandler<int>(project.ExitPoint, counts.Add))
+            using (new SocketDataHandler<IError>(group.GetSocket("Error"), e => errors.Add(e.Description)))
+            {
+                host.Open();
+                project.IsRunning = true;
+                try
+                {
+                    entry.Receive("a");
+                    int count;
+                    Assert.True(counts.TryTake(out count, 30000), "the remote group's count");
+                    Assert.True(group.IsRemoteLoaded);
+
+                    host.Abort();
+
+                    var error = Assert.Throws<TransformException>(() => entry.Receive("b"));
+                    Assert.Equal(TextResources.ErrMsg_RemoteGroupStoppedRunning, error.Message);
+                    Assert.False(group.IsRemoteLoaded);
+                    Assert.Contains(TextResources.ErrMsg_RemoteGroupStoppedRunning, errors.ToArray());
+                }
+                finally
+                {
+                    project.IsRunning = false;
                 }
             }
         }
