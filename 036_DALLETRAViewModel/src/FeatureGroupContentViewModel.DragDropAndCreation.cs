@@ -583,10 +583,12 @@ namespace DALLETRA.ViewModel
         {
             T oldValue = GetVisualViewModelOfType<T>();
             // Setting the same instance again leaves it in place.
-            if (oldValue != viewModel)
-                VisualViewModels.Remove(oldValue);
+            if (oldValue == viewModel)
+                return;
 
-            if (viewModel != null && oldValue != viewModel)
+            VisualViewModels.Remove(oldValue);
+
+            if (viewModel != null)
                 VisualViewModels.Add(viewModel);
         }
 
